@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Row of the status-effect table; fields are filled by the config loader and hold no logic of
+/// their own.
+/// </summary>
+public class ConfigBuffData : ConfigBase {
+	public int id;
+	public string name;
+	public int type;
+	public float duration;
+	public float value;
+	public int overlap;
+	public int mutex;
+	public int ratio_flags;
+	public int robot;
+	public int[] end_buffs;
+	public string desc;
+	public string icon;
+	public int effect_pos;
+	public string effect;
+	public string camera_effect;
+	public string snd;
+	public string voice;
+}

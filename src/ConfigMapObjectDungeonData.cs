@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the same layout and parsing as ConfigMapObjectData for dungeon maps.
+/// </summary>
+public class ConfigMapObjectDungeonData:ConfigMapObjectData {
+}
