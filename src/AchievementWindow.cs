@@ -1,4 +1,4 @@
-using GuiDefine;
+using static GuiDefine;
 using Module;
 using protobuf;
 using System;

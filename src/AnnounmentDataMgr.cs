@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using protobuf;
 using Module;
-using GuiDefine;
+using static GuiDefine;
 
 /// <summary>
 /// This holds the current server announcements and decides when the announcement window opens.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityBase;
-using Settings;
 using System;
 using System.Collections;
 using System.Collections.Generic;

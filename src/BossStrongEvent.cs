@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityBase;
-using Settings;
 
 public class BossStrongEvent : MonoBehaviour
 {

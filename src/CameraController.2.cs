@@ -88,6 +88,11 @@ public class ConfigCameraDataMgr
         }
     }
 
+    public static T Get<T>(int id) where T : CameraController.Config
+    {
+        return Get(id) as T;
+    }
+
     public static CameraController.Config Get(int id)
     {
         // All four tables are created together by the first Add, so if any one is null the data

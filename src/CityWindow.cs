@@ -147,7 +147,7 @@ public class CityWindow : SingletonWindow<CityWindow> {
 
 	public void SwitchToFlyAway()
 	{
-		CityManager.Instance.SwitchToFlyAway();
+		Module<CityManager>.Instance.SwitchToFlyAway();
 	}
 
 	public bool isFlyClick = false;
@@ -440,7 +440,7 @@ public class CityWindow : SingletonWindow<CityWindow> {
 		SoundManager.PlayAudio ("guodu");
 		// The scene switch is passed as the close callback, so it runs only after the bottom-left
 		// panel has fully slid out.
-		Close(() => CityManager.Instance.SwitchToFlyAway());
+		Close(() => Module<CityManager>.Instance.SwitchToFlyAway());
 	}
 
 	private void _OnLevelClick(GameObject go)
@@ -464,7 +464,7 @@ public class CityWindow : SingletonWindow<CityWindow> {
 
 	public void OpenCharacterScene(){
 		SoundManager.PlayAudio ("guodu");
-		Close(() => CityManager.Instance.SwitchToCharacterScene());
+		Close(() => Module<CityManager>.Instance.SwitchToCharacterScene());
 	}
 
 	/// <summary>

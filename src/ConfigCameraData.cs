@@ -29,7 +29,7 @@ public class ConfigCameraData : ConfigBase {
 				JsonData jd = JsonMapper.ToObject(reader);
 				// A missing transitionMode falls back to NONE; any other value is cast straight to
 				// the enum without a range check.
-				rConfig.transitionMode = jd.Keys.Contains("transitionMode") == false ? CameraController.TransitionMode.NONE : (CameraController.TransitionMode)((int)jd["transitionMode"]);
+				rConfig.transitionMode = jd.Keys.Contains("transitionMode") == false ? CameraController.TransitionMode.DEFAULT : (CameraController.TransitionMode)((int)jd["transitionMode"]);
 				if(jd.Keys.Contains("lookAt")) {
 					rConfig.lookAt = ((int)jd["lookAt"])==0?false:true;
 				} else {
@@ -94,7 +94,7 @@ public class ConfigCameraData : ConfigBase {
 				CameraController.SecondRootConfig srConfig = new CameraController.SecondRootConfig();
 				JsonReader reader = new JsonReader(data);
 				JsonData jd = JsonMapper.ToObject(reader);
-				srConfig.transitionMode = jd.Keys.Contains("transitionMode") == false ? CameraController.TransitionMode.NONE : (CameraController.TransitionMode)((int)jd["transitionMode"]);
+				srConfig.transitionMode = jd.Keys.Contains("transitionMode") == false ? CameraController.TransitionMode.DEFAULT : (CameraController.TransitionMode)((int)jd["transitionMode"]);
 				// Only the first key found, checked in the order 1, 2, 3, 4, 5, 0, is used; the
 				// value is itself a JSON string that is parsed again.
 				if(jd.Keys.Contains("1")) {
@@ -150,7 +150,7 @@ public class ConfigCameraData : ConfigBase {
 				CameraController.ThirdRootConfig trConfig = new CameraController.ThirdRootConfig();
 				JsonReader reader = new JsonReader(data);
 				JsonData jd = JsonMapper.ToObject(reader);
-				trConfig.transitionMode = jd.Keys.Contains("transitionMode") == false ? CameraController.TransitionMode.NONE : (CameraController.TransitionMode)((int)jd["transitionMode"]);
+				trConfig.transitionMode = jd.Keys.Contains("transitionMode") == false ? CameraController.TransitionMode.DEFAULT : (CameraController.TransitionMode)((int)jd["transitionMode"]);
 				if(jd.Keys.Contains("camAniStateName")) {
 					trConfig.camAniStateName = (string)jd["camAniStateName"];
 				} else {
@@ -166,7 +166,7 @@ public class ConfigCameraData : ConfigBase {
 				CameraController.StoryConfig sConfig = new CameraController.StoryConfig();
 				JsonReader reader = new JsonReader(data);
 				JsonData jd = JsonMapper.ToObject(reader);
-				sConfig.transitionMode = jd.Keys.Contains("transitionMode") == false ? CameraController.TransitionMode.NONE : (CameraController.TransitionMode)((int)jd["transitionMode"]);
+				sConfig.transitionMode = jd.Keys.Contains("transitionMode") == false ? CameraController.TransitionMode.DEFAULT : (CameraController.TransitionMode)((int)jd["transitionMode"]);
 				if(jd.Keys.Contains("storyAniStateName")) {
 					sConfig.storyAniStateName = (string)jd["storyAniStateName"];
 				} else {

@@ -6,6 +6,11 @@ using LitJson;
 /// or cached in Init.
 /// </summary>
 public class ConfigDungeonData : ConfigBase {
+	/// <summary>
+	/// The rewards of a star: BASE its "reward", ADD its "fixed_reward" (GetRewardByStar's type).
+	/// </summary>
+	public enum RewardState { BASE = 1, ADD = 2 }
+
 	public struct Condition {
 		public int arg1;
 		public int arg2;

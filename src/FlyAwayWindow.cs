@@ -224,7 +224,7 @@ public class FlyAwayWindow : SingletonWindow<FlyAwayWindow>
                 .Ease(global::Holoville.HOTween.EaseType.Linear)
                 .OnComplete(SingletonWindow<FlyAwayWindow>.Instance._SwitchToChallenge));
             double delay = 1000.0;
-            Scheduler.RegisterEvent(delay, delegate
+            Scheduler.RegisterEvent(delay, delegate()
             {
                 SingletonWindow<FlyAwayWindow>.Instance.Close();
             });
@@ -242,7 +242,7 @@ public class FlyAwayWindow : SingletonWindow<FlyAwayWindow>
                     .Ease(global::Holoville.HOTween.EaseType.Linear)
                     .OnComplete(SingletonWindow<FlyAwayWindow>.Instance._SwitchToChallenge));
                 double delay = 1000.0;
-                Scheduler.RegisterEvent(delay, delegate
+                Scheduler.RegisterEvent(delay, delegate()
                 {
                     SingletonWindow<FlyAwayWindow>.Instance.Close();
                 });

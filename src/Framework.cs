@@ -11,6 +11,14 @@ public class Framework
 {
     public const float TimeoutDefault = 5.0f;
 
+    /// <summary>
+    /// Kinds of dungeon (ConfigDungeonData.type); 1 is a level of the map.
+    /// </summary>
+    public enum FlyType
+    {
+        Dungeon = 1,
+    }
+
     const int RetryCountMax = 2;
 
     public static Framework Instance;
@@ -209,7 +217,7 @@ public class Framework
         var tipsTemp = ConfigTipsDataMgr.Get(27001);
         string header = tipsTemp.caption;
         string message = tipsTemp.content;
-        int flag = MessageBox.Flag.CONFIRM;
+        int flag = (int)MessageBox.Mode.OkCancel;
         Action<Array> confirm = delegate(Array args)
         {
             // Confirming calls Reconnect, which re-arms the timeout and its retry cycle.

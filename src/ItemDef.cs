@@ -12,6 +12,8 @@ public class ItemDef
 
 	public enum SubType
 	{ 
+		General = 0,
+
 		StartAccel = 1,
 		SprintAccel = 2,
 		Shield = 3,

@@ -378,7 +378,7 @@ public class KupaoModeChallenge : IKupaoMode
         }
         ConfigItemDataMgr.Loop((ConfigItemData cid) =>
         {
-            if (cid.type == (int)ItemDef.MainType.Item && cid.sub_type != (int)ItemDef.SubType.General)
+            if (cid.type == (int)ItemDef.MainType.InitProp && cid.sub_type != (int)ItemDef.SubType.General)
             {
                 if (ItemDef.Use((ItemDef.MainType)cid.type, (ItemDef.SubType)cid.sub_type, checkDeduct, true))
                 {

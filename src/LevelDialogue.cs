@@ -6,6 +6,11 @@ using UnityEngine;
 /// dialogue chain survives window destruction.
 /// </summary>
 public class LevelDialogue : SingletonWindow<LevelDialogue> {
+    /// <summary>
+    /// CheckDialog's types: 1 on the map, 2 at the start of a level's run.
+    /// </summary>
+    public static class Trigger { public const int Prelude = 2; }
+
     private GameObject _leftDialog;
     private GameObject _rightDialog;
 

@@ -1,5 +1,5 @@
 using System;
-using Holoville.HOTween.Core.TweenDelegate;
+using static Holoville.HOTween.Core.TweenDelegate;
 using UnityEngine;
 using Cmd;
 

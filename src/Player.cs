@@ -1090,7 +1090,7 @@ public class Player : MonoBehaviour
         // group is dropped even if the new buff is then rejected.
         BuffMutex(buff);
 
-        if (buff.overlapFlags != Buff.OverlapFlags.Disable)
+        if (buff.overlapFlags != Buff.OverlapFlags.Alone)
         {
             List<Buff> buffs = FindBuffs(buff.type);
             if (buffs.Count > 0)

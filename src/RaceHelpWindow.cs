@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using protobuf;
-using CMD;
 using Cmd;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using protobuf;
-using CMD;
 using Cmd;
 public class RaceJoinWindow : SingletonWindow<RaceJoinWindow>
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Module;
 using protobuf;
 using Cmd;
-using GuiDefine;
+using static GuiDefine;
 
 /// <summary>
 /// Result screen shown after a run. It plays the score, then experience animations, and sends the

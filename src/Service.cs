@@ -94,10 +94,13 @@ public class Service
         BufferReader reader  = new BufferReader(data, 0, size);
         while (reader.RemainBytes >= 2)
         {
+            long frameStart = reader.BaseStream.Position;
             int compresedSize = Utils.Reverse(reader.ReadUInt16());
             
             if (reader.RemainBytes < compresedSize)
             {
+                // The length is left unread too, so the partial frame is kept whole for the next read.
+                reader.BaseStream.Position = frameStart;
                 break;
             }
 

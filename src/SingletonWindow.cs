@@ -1,5 +1,5 @@
 using UnityEngine;
-using GuiDefine;
+using static GuiDefine;
 
 /// <summary>
 /// Each window constructor overwrites the shared instance, so Instance refers to the most recently

@@ -3,6 +3,7 @@ using UnityEngine;
 public class TreasureCamera : MonoBehaviour
 {
     public static TreasureCamera Instance;
+    public bool canMove = true;
     public Vector3 offsetPos;
     Transform _cachedTr;
     Vector3 resultPosition;

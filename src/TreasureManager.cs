@@ -50,7 +50,7 @@ public class TreasureManager: IDisposable
                 {
                     s_openDiamondCallback = arg => { SingletonWindow<PurchaseWindow>.Instance.OpenDiamond(); };
                 }
-                MessageBox.Open(cdata.caption, content, MessageBox.Mode.OkAndCancel, s_openDiamondCallback, null, null);
+                MessageBox.Open(cdata.caption, content, MessageBox.Mode.OkCancel, s_openDiamondCallback, null, null);
             }
             else
             {
@@ -64,7 +64,7 @@ public class TreasureManager: IDisposable
                         Framework.Instance.SetTimeout();
                     };
                 }
-                MessageBox.Open(cdata.caption, cdata.content, MessageBox.Mode.OkAndCancel, s_buyItemCallback, null, null);
+                MessageBox.Open(cdata.caption, cdata.content, MessageBox.Mode.OkCancel, s_buyItemCallback, null, null);
                 // Sent as soon as the prompt opens, whether or not the player confirms.
                 Cmd.OpenPurchaseWindowCountCmd rest = new Cmd.OpenPurchaseWindowCountCmd();
                 rest.data.id = 8;

@@ -1,0 +1,130 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// 窗口基类: a window is a plain object registered by name with WindowManager. Its GameObject
+/// (m_wnd) is instanced from the bundle named by Bundle the first time it opens; OnStart runs once
+/// then, OnActive on every open and close, OnUpdate each frame while it is open.
+/// </summary>
+public class Window
+{
+    protected string m_name;
+    public GameObject m_wnd;
+    GuiDefine.LayerType m_layer;
+    bool m_done;
+
+    public Window(GuiDefine.LayerType layer)
+    {
+        m_layer = layer;
+        m_name = GetType().Name;
+    }
+
+    public string Name { get { return m_name; } }
+
+    public GuiDefine.LayerType Layer { get { return m_layer; } }
+
+    public virtual string Bundle { get { return m_name; } }
+
+    public GameObject Wnd { get { return m_wnd; } }
+
+    /// <summary>
+    /// True once the window's object is loaded and OnStart has run.
+    /// </summary>
+    public bool Done { get { return m_done; } }
+
+    public virtual bool IsOpened { get { return m_wnd != null && m_wnd.activeSelf; } }
+
+    public void Active(bool active)
+    {
+        Singleton<WindowManager>.Instance.Active(m_name, active);
+    }
+
+    internal void Start(GameObject wnd)
+    {
+        m_wnd = wnd;
+        OnStart();
+        m_done = true;
+    }
+
+    internal void Activate(bool active)
+    {
+        OnActive(active);
+    }
+
+    internal void Update()
+    {
+        OnUpdate();
+    }
+
+    internal void Destroy()
+    {
+        if (m_wnd != null)
+            Object.Destroy(m_wnd);
+        OnDestroy();
+        m_wnd = null;
+        m_done = false;
+    }
+
+    protected virtual void OnStart() { }
+
+    protected virtual void OnActive(bool active) { }
+
+    protected virtual void OnUpdate() { }
+
+    protected virtual void OnDestroy() { }
+
+    public GameObject Find(string path)
+    {
+        return Utils.Find(m_wnd, path);
+    }
+
+    public T Find<T>(string path) where T : Component
+    {
+        return Utils.Find<T>(m_wnd, path);
+    }
+
+    protected UIEventListener Register(string path)
+    {
+        return UIEventListener.Get(Find(path));
+    }
+
+    protected UIEventListener Register(GameObject go)
+    {
+        return UIEventListener.Get(go);
+    }
+
+    protected void SetUILabel(string path, string text)
+    {
+        UILabel label = Find<UILabel>(path);
+        if (label != null)
+            label.text = text;
+    }
+
+    protected void SetUISprite(string path, string spriteName, bool pixelPerfect)
+    {
+        UISprite sprite = Find<UISprite>(path);
+        if (sprite == null)
+            return;
+        sprite.spriteName = spriteName;
+        if (pixelPerfect)
+            sprite.MakePixelPerfect();
+    }
+
+    protected void SetUISlider(string path, float value)
+    {
+        UISlider slider = Find<UISlider>(path);
+        if (slider != null)
+            slider.value = value;
+    }
+
+    protected IEnumerator StartCoroutine(IEnumerator routine)
+    {
+        CoroutineProvider.Instance.StartCoroutine(routine);
+        return routine;
+    }
+
+    protected void StopCoroutine(IEnumerator routine)
+    {
+        CoroutineProvider.Instance.StopCoroutine(routine);
+    }
+}
