@@ -5,10 +5,10 @@ public static class ItemSystem
     /// </summary>
     public enum DisplayType
     {
-        Clothes = 1,
-        Weapon = 2,
-        LiBao = 4,
-        FlyItem = 6,
-        InGameItem = 7,
+        FlyItem = 1,
+        LiBao = 2,
+        InGameItem = 4,
+        Clothes = 6,
+        Weapon = 7,
     }
 }
