@@ -1,7 +1,8 @@
 // Unity engine stand-in: Animator and clips. Nothing moves; an Animator knows the state it was told
 // to play and how far it is into it. The states a layout declares (name, length, loop, events) set
 // the length, and their events are sent to the object's scripts once their time has passed, as the
-// clip would. An undeclared state lasts one second and does not loop.
+// clip would. An undeclared state lasts one second and does not loop. The first declared state is
+// the default one, played when the Animator is enabled.
 using System;
 using System.Collections.Generic;
 
@@ -104,7 +105,18 @@ namespace UnityEngine
             return new[] { new AnimationInfo { clip = Clip(m_state) ?? new AnimationClip { name = m_state }, weight = 1f } };
         }
 
-        public void Rebind() { m_state = null; m_time = 0f; }
+        /// <summary>Starts the default state (the first declared) when enabled, as a controller does.</summary>
+        void OnEnable()
+        {
+            if (m_state == null && states.Length > 0 && states[0] != null) Play(states[0].name);
+        }
+
+        public void Rebind()
+        {
+            m_state = null;
+            m_time = 0f;
+            OnEnable();
+        }
 
         public void SetFloat(string name, float value) { m_floats[name] = value; }
         public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
