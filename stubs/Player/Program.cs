@@ -7,6 +7,7 @@
 //   swipe <left|right|up|down>
 //   tap <object path>        a touch at that object's point on the screen, seen by the world camera
 //   wait <seconds>           lets frames run before the next command
+//   background <seconds>     the app goes to the background for that long and comes back
 //   screen                   prints every active UI object with its text, sprite, value or state
 //   quit
 // Options: --data <folder> (default: Data beside the program), --persistent <folder> (default:
@@ -86,6 +87,10 @@ public static class Program
                 return -1;
             case "wait":
                 return double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
+            case "background":
+                Runtime.Background(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+                Reply("back after " + arg);
+                break;
             case "screen":
                 Console.Out.Write(ScreenDump.Dump());
                 break;

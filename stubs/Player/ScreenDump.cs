@@ -33,7 +33,7 @@ public static class ScreenDump
     public static string Dump()
     {
         StringBuilder sb = new StringBuilder();
-        sb.Append("== screen ").Append(Application.loadedLevelName).Append('\n');
+        sb.Append("== screen ").Append(Application.loadedLevelName).Append(' ').Append(StateManager.Instance.CurrentStateName).Append('\n');
         foreach (GameObject root in Runtime.SceneRoots)
         {
             if (root.activeInHierarchy && root.GetComponent<UIRoot>() != null) Walk(root.transform, sb);

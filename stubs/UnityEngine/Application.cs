@@ -45,6 +45,7 @@ namespace UnityEngine
     {
         static readonly Stopwatch s_clock = Stopwatch.StartNew();
         static double s_lastReal;
+        static double s_away;
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
@@ -55,7 +56,13 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
+        public static float realtimeSinceStartup { get { return (float)(s_clock.Elapsed.TotalSeconds + s_away); } }
+
+        /// <summary>Time the app spent in the background, which the real clock counts but no frame sees.</summary>
+        internal static void AddTimeAway(float seconds)
+        {
+            s_away += seconds;
+        }
 
         /// <summary>When above 0, each frame advances the game clock by 1/captureFramerate, whatever the real time.</summary>
         public static int captureFramerate { get; set; }

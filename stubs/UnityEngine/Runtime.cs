@@ -102,6 +102,14 @@ namespace UnityEngine
             Broadcast("OnApplicationPause", paused);
         }
 
+        /// <summary>The app goes to the background for a while and comes back, as on a device.</summary>
+        public static void Background(float seconds)
+        {
+            Pause(true);
+            Time.AddTimeAway(seconds);
+            Pause(false);
+        }
+
         /// <summary>Sends OnApplicationQuit and tears the scene down.</summary>
         public static void Quit()
         {
