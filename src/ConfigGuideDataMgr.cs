@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -62,6 +63,24 @@ public static class ConfigGuideDataMgr
         if (data.condition == 1 && _flyingGuideCeilId < data.next_id)
         {
             _flyingGuideCeilId = data.next_id;
+        }
+    }
+
+    /// <summary>
+    /// Visits every step until func returns true.
+    /// </summary>
+    public static void Loop(Predicate<ConfigGuideData> func)
+    {
+        if (_guideDataDict == null)
+        {
+            Load();
+        }
+        foreach (var kv in _guideDataDict)
+        {
+            if (func(kv.Value))
+            {
+                break;
+            }
         }
     }
 

@@ -1,25 +1,31 @@
 using System;
 using System.Reflection;
+using LitJson;
 using UnityEngine;
 
 /// <summary>
-/// 新手引导: leads a new account through the steps of the Guide table. The account's progress is
-/// the id of the step it is at (pbUser.guide_id, 0 before the first step), kept on the device as
-/// the steps with a record_id are passed. A step of condition 0 waits for its window (trigger_wnd)
-/// to call DoGuiGuide, then shows its cursor and dialog on the trigger; clicking the trigger runs
-/// the window's guide method (trigger_func) and moves to next_id. Steps of condition 1 are the
-/// flying guide of a run, started by GuideStep objects on the track. The guide is over when the
-/// progress reaches the table's ceiling.
+/// 新手引导: leads an account through the Guide table. Steps chain by next_id into groups; a group
+/// starts at a head step once the user's level reaches its cond_value, and a step with a record_id
+/// marks its bit (record_id2) in the account's guide record when passed. The record starts from
+/// pbUser.guide_id and is kept on the device (no command reports it to the server). A window step
+/// (condition 0) shows when its window (trigger_wnd) calls DoGuiGuide: the mask, the cursor on the
+/// trigger and the dialog; clicking the trigger runs the step's guide method (trigger_func, on
+/// trigger_wnd or as "Window.method") and moves on. Flying steps (condition 1) are shown in a run
+/// by the GuideStep objects on the track. A step whose skip condition holds is passed over.
 /// </summary>
 public class GuideWindow : SingletonWindow<GuideWindow>
 {
-    static int s_progress;
     static bool s_inited;
+    static int s_records;
+    static ConfigGuideData s_current;
 
     public event Utils.VoidHandle OnGuideFlyComplete;
 
     UILabel _dialog;
-    GameObject _trigger;
+    UITexture _portrait;
+    GameObject _mask;
+    GameObject _cursor;
+    bool _ready;
 
     public GuideWindow()
         : base(GuiDefine.LayerType.LockPanel)
@@ -28,30 +34,38 @@ public class GuideWindow : SingletonWindow<GuideWindow>
 
     public override string Bundle { get { return "GuideWindow"; } }
 
-    static string ProgressKey { get { return Singleton<User>.Instance.user.id + ".guide"; } }
+    static string RecordKey { get { return Singleton<User>.Instance.user.id + ".guide"; } }
 
-    public int CurrentGuideId
+    /// <summary>
+    /// The current step; when none is in progress, the next group the account may start.
+    /// </summary>
+    static ConfigGuideData Current
     {
-        get { return s_progress; }
-        set
+        get
         {
-            s_progress = value;
-            ConfigGuideData step = ConfigGuideDataMgr.Get(value);
-            if (step != null && step.record_id > 0)
-                PlayerPrefs.SetInt(ProgressKey, step.record_id);
+            if (s_inited && s_current == null)
+            {
+                s_current = NextHead();
+                SkipSatisfied();
+            }
+            return s_current;
         }
     }
 
-    static ConfigGuideData CurrentStep { get { return s_inited ? ConfigGuideDataMgr.Get(s_progress) : null; } }
+    public int CurrentGuideId
+    {
+        get { return Current == null ? 0 : Current.id; }
+        set { s_current = ConfigGuideDataMgr.Get(value); }
+    }
 
     public static bool HasGuide
     {
-        get { return s_inited && s_progress < ConfigGuideDataMgr.GuideCeilId && CurrentStep != null; }
+        get { return Current != null && Current.condition == 0; }
     }
 
     public static bool HasFlyingGuide
     {
-        get { return HasGuide && s_progress < ConfigGuideDataMgr.GuideFlyingCeilId && CurrentStep.condition == 1; }
+        get { return Current != null && Current.condition == 1; }
     }
 
     /// <summary>
@@ -61,59 +75,62 @@ public class GuideWindow : SingletonWindow<GuideWindow>
     {
         get
         {
-            ConfigGuideData step = CurrentStep;
-            if (step != null && (step.trigger_wnd == "MapWindow" || step.trigger_wnd == "LevelWindow"))
-                return "MapState";
-            return "CityState";
+            string wnd = Current == null ? null : Current.trigger_wnd;
+            return wnd == "MapWindow" || wnd == "LevelWindow" || wnd == "LevelResultWindow" ? "MapState" : "CityState";
         }
     }
 
     public static void Init()
     {
-        int progress = Mathf.Max(Singleton<User>.Instance.user.guide_id, PlayerPrefs.GetInt(ProgressKey, 0));
-        if (progress == 0)
-            progress = FirstStepId();
+        s_records = Singleton<User>.Instance.user.guide_id | PlayerPrefs.GetInt(RecordKey, 0);
+        s_current = null;
         s_inited = true;
-        s_progress = progress;
-        SkipDone();
     }
 
     public static void Free()
     {
         s_inited = false;
-        s_progress = 0;
+        s_current = null;
         if (Instance != null)
             Instance.Close();
     }
 
-    /// <summary>
-    /// The step no other step leads to.
-    /// </summary>
-    static int FirstStepId()
+    static bool IsRecorded(ConfigGuideData step)
     {
-        int first = 0;
-        for (int id = 1; id < ConfigGuideDataMgr.GuideCeilId; ++id)
+        for (ConfigGuideData s = step; s != null; s = ConfigGuideDataMgr.Get(s.next_id))
         {
-            if (ConfigGuideDataMgr.Get(id) != null)
-            {
-                first = id;
-                break;
-            }
+            if (s.record_id > 0)
+                return (s_records & s.record_id2) != 0;
         }
-        return first;
+        return false;
     }
 
     /// <summary>
-    /// Passes over the steps whose skip condition holds for the account.
+    /// A head starts a group: no step leads to it, or the step leading to it records a group.
     /// </summary>
-    static void SkipDone()
+    static bool IsHead(ConfigGuideData step)
     {
-        ConfigGuideData step = CurrentStep;
-        while (step != null && IsSkipped(step))
+        bool head = true;
+        ConfigGuideDataMgr.Loop((ConfigGuideData s) =>
         {
-            s_progress = step.next_id;
-            step = CurrentStep;
-        }
+            if (s.next_id == step.id && s.record_id == 0)
+                head = false;
+            return !head;
+        });
+        return head;
+    }
+
+    static ConfigGuideData NextHead()
+    {
+        ConfigGuideData found = null;
+        int lv = Singleton<User>.Instance.lv;
+        ConfigGuideDataMgr.Loop((ConfigGuideData s) =>
+        {
+            if ((found == null || s.id < found.id) && lv >= (s.cond_value.Length > 0 ? s.cond_value[0] : 0) && IsHead(s) && !IsRecorded(s))
+                found = s;
+            return false;
+        });
+        return found;
     }
 
     static bool IsSkipped(ConfigGuideData step)
@@ -134,29 +151,47 @@ public class GuideWindow : SingletonWindow<GuideWindow>
         return false;
     }
 
+    static void SkipSatisfied()
+    {
+        while (s_current != null && IsSkipped(s_current))
+            Pass(s_current);
+    }
+
+    /// <summary>
+    /// Leaves a step: records its group when it says so and moves to the next one.
+    /// </summary>
+    static void Pass(ConfigGuideData step)
+    {
+        if (step.record_id > 0)
+        {
+            s_records |= step.record_id2;
+            PlayerPrefs.SetInt(RecordKey, s_records);
+        }
+        s_current = ConfigGuideDataMgr.Get(step.next_id);
+    }
+
     /// <summary>
     /// Called by a window when it is ready; shows the current step if it belongs to that window.
     /// </summary>
     public static void DoGuiGuide(string bundle)
     {
-        ConfigGuideData step = CurrentStep;
-        if (!HasGuide || step.condition != 0 || step.trigger_wnd != bundle || Instance == null)
-            return;
-        Instance.Show(step);
+        if (HasGuide && Current.trigger_wnd == bundle && Instance != null)
+            Instance.Show(Current, false);
     }
 
+    /// <summary>
+    /// A run with a flying guide starts paused; the first click lets it go.
+    /// </summary>
     public void DoFlyingGuideReady()
     {
-        ConfigGuideData step = CurrentStep;
-        if (step != null)
-            Show(step);
+        if (HasFlyingGuide)
+            Show(Current, true);
     }
 
     public void DoFlyingGuide()
     {
-        ConfigGuideData step = CurrentStep;
-        if (step != null)
-            Show(step);
+        if (HasFlyingGuide)
+            Show(Current, false);
     }
 
     public void OpenModifyNamePanel()
@@ -164,53 +199,94 @@ public class GuideWindow : SingletonWindow<GuideWindow>
         SingletonWindow<SetNameWindow>.Instance.Open();
     }
 
-    void Show(ConfigGuideData step)
+    void Show(ConfigGuideData step, bool ready)
     {
+        _ready = ready;
         Open();
-        _dialog.text = step.dialog;
+        string text = step.dialog;
+        if (!string.IsNullOrEmpty(text) && text.StartsWith("{"))
+        {
+            JsonData dialog = JsonMapper.ToObject(text);
+            text = dialog.Keys.Contains("text") ? (string)dialog["text"] : string.Empty;
+        }
+        _dialog.text = ready ? "准备好了吗？点击开始飞行！" : (text ?? string.Empty).Replace('@', '\n');
+        _mask.SetActive(!ready && !string.IsNullOrEmpty(step.mask));
+        _cursor.SetActive(!ready && !string.IsNullOrEmpty(step.cursor));
+        Utils.SetUITexture(_portrait, step.conversation);
     }
 
     protected override void OnStart()
     {
         base.OnStart();
         _dialog = Find<UILabel>("Dialog/Text");
-        _trigger = Find("Trigger");
-        Register(_trigger).onClick += OnClickTrigger;
+        _portrait = Find<UITexture>("Dialog/Portrait");
+        _mask = Find("Mask");
+        _cursor = Find("Cursor");
+        Register("Trigger").onClick += OnClickTrigger;
     }
 
     void OnClickTrigger(GameObject go)
     {
-        ConfigGuideData step = CurrentStep;
+        ConfigGuideData step = Current;
+        Close();
         if (step == null)
             return;
-        Close();
-        CurrentGuideId = step.next_id;
-        if (step.condition == 1)
-        {
-            if (OnGuideFlyComplete != null)
-                OnGuideFlyComplete();
-            if (Module<KupaoModeMgr>.Instance != null)
-                Module<KupaoModeMgr>.Instance.KupaoMode.Play();
-        }
+        bool flying = step.condition == 1;
+        if (flying && Module<KupaoModeMgr>.Instance != null)
+            Module<KupaoModeMgr>.Instance.KupaoMode.Play();
+        if (_ready)
+            return;
+
         RunTrigger(step);
-        SkipDone();
-        ConfigGuideData next = CurrentStep;
-        if (next != null && next.condition == 0)
-            DoGuiGuide(next.trigger_wnd);
+        // A guide method may move the guide on by itself (CityWindow.guideOpenTreasureWnd).
+        if (s_current == step)
+            Pass(step);
+        SkipSatisfied();
+        if (flying && !HasFlyingGuide && OnGuideFlyComplete != null)
+            OnGuideFlyComplete();
+        ShowIfOpen();
     }
 
     /// <summary>
-    /// Runs the step's guide method on its window.
+    /// Shows the next step at once when its window is already open.
+    /// </summary>
+    static void ShowIfOpen()
+    {
+        ConfigGuideData step = Current;
+        if (step == null || step.condition != 0)
+            return;
+        Window window = WindowOf(step.trigger_wnd);
+        if (window != null && window.IsOpened)
+            DoGuiGuide(step.trigger_wnd);
+    }
+
+    static Window WindowOf(string name)
+    {
+        Type type = Type.GetType(name);
+        PropertyInfo instance = type == null ? null : type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+        return instance == null ? null : instance.GetValue(null, null) as Window;
+    }
+
+    /// <summary>
+    /// Runs the step's guide method: a method of its window, or "Window.method".
     /// </summary>
     static void RunTrigger(ConfigGuideData step)
     {
         if (string.IsNullOrEmpty(step.trigger_func))
             return;
-        Type type = Type.GetType(step.trigger_wnd);
-        PropertyInfo instance = type == null ? null : type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
-        object window = instance == null ? null : instance.GetValue(null, null);
-        MethodInfo method = type == null ? null : type.GetMethod(step.trigger_func, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (window != null && method != null)
+        string wnd = step.trigger_wnd;
+        string func = step.trigger_func;
+        int dot = func.IndexOf('.');
+        if (dot > 0)
+        {
+            wnd = func.Substring(0, dot);
+            func = func.Substring(dot + 1);
+        }
+        Window window = WindowOf(wnd);
+        MethodInfo method = window == null ? null : window.GetType().GetMethod(func, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (method != null)
             method.Invoke(window, null);
+        else
+            Logger.Error("Guide {0}: no {1}.{2}", step.id, wnd, func);
     }
 }

@@ -18,12 +18,29 @@ public sealed class GameSession : IDisposable
     readonly BlockingCollection<string> _lines = new BlockingCollection<string>();
     readonly StringBuilder _log = new StringBuilder();
 
-    public GameSession(GameServer server = null, string persistent = null)
+    /// <summary>
+    /// A game on a new device. With account, the device's account is made on the server before
+    /// the first start and account changes it (e.g. GuideDone for an account past the guide).
+    /// </summary>
+    public GameSession(GameServer server = null, string persistent = null, Action<GameServer.Account> account = null)
     {
         _ownsServer = server == null;
         Server = server ?? StartServer();
         Persistent = persistent ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+        if (account != null)
+        {
+            Directory.CreateDirectory(Persistent);
+            string udid = Guid.NewGuid().ToString("N");
+            File.WriteAllText(Path.Combine(Persistent, "device_id"), udid);
+            account(Server.GetOrCreateAccount(udid));
+        }
         StartPlayer();
+    }
+
+    /// <summary>An account that has been through every group of the guide.</summary>
+    public static void GuideDone(GameServer.Account account)
+    {
+        account.User.guide_id = 31;
     }
 
     public static GameServer StartServer(string bundleDir = null)
