@@ -2,7 +2,8 @@
 // (see DESIGN.md, "Layouts"). An object: name, optional active/layer/tag, components (type name ->
 // serialized fields), children. A field value: number, string, bool, array, [x,y,z] for a vector,
 // a nested object for a [Serializable] class, "@path/to/object" for a reference within the layout.
-// An asset: {"type": "...", "name": "...", "fields": {...}}.
+// An asset: {"type": "...", "name": "...", "fields": {...}}; in a field, an asset of the field's
+// type may also be written {"name": "...", <field>: <value>...}.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,6 +60,23 @@ namespace UnityEngine
             Object asset = (Object)Activator.CreateInstance(t, true);
             asset.name = Has(node, "name") ? (string)node["name"] : t.Name;
             if (Has(node, "fields")) AssignFields(asset, node["fields"], ctx);
+            return asset;
+        }
+
+        /// <summary>An asset written in place, of the field's type: its name and fields side by side.</summary>
+        static Object BuildInline(JsonData node, Type t, Context ctx)
+        {
+            Object asset = (Object)Activator.CreateInstance(t, true);
+            foreach (string key in node.Keys)
+            {
+                if (key == "name") asset.name = (string)node[key];
+                else
+                {
+                    FieldInfo f = FindMember(t, key) as FieldInfo;
+                    if (f == null) throw Error(ctx, t.Name + " has no field " + key);
+                    f.SetValue(asset, Convert(node[key], f.FieldType, ctx));
+                }
+            }
             return asset;
         }
 
@@ -158,7 +176,7 @@ namespace UnityEngine
             if (v == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
             if (typeof(Object).IsAssignableFrom(t))
             {
-                if (v.IsObject) return BuildAsset(v, ctx);
+                if (v.IsObject) return Has(v, "type") ? BuildAsset(v, ctx) : BuildInline(v, t, ctx);
                 string s = (string)v;
                 if (!s.StartsWith("@"))
                 {
