@@ -374,15 +374,15 @@ public class CityWindow : SingletonWindow<CityWindow> {
 	int toyRaceRank;
 	
 	// The user's ranks win only when they changed after the last qualifying data. Otherwise the
-	// stored ranks are read, which requires all three race types to be keys in RaceRankDic.
+	// stored ranks are read; a race with no qualifying reply yet counts as not entered (0).
 	if(User.Instance.qualifyRankChangeTimestamp > RaceDataMgr.Instance.qualifyingTimestamp){
 		goldRaceRank = User.Instance.goldRaceRank;
 		diamondRaceRank = User.Instance.diamondRaceRank;
 		toyRaceRank = User.Instance.toyRaceRank;
 	}else{
-		goldRaceRank = RaceDataMgr.Instance.RaceRankDic[(int)GeneralConst.QualifyingType.goldProc];
-		diamondRaceRank = RaceDataMgr.Instance.RaceRankDic[(int)GeneralConst.QualifyingType.diamondProc];
-		toyRaceRank = RaceDataMgr.Instance.RaceRankDic[(int)GeneralConst.QualifyingType.toyProc];
+		RaceDataMgr.Instance.RaceRankDic.TryGetValue((int)GeneralConst.QualifyingType.goldProc, out goldRaceRank);
+		RaceDataMgr.Instance.RaceRankDic.TryGetValue((int)GeneralConst.QualifyingType.diamondProc, out diamondRaceRank);
+		RaceDataMgr.Instance.RaceRankDic.TryGetValue((int)GeneralConst.QualifyingType.toyProc, out toyRaceRank);
 	}
 		var macthLabel = Find<UILabel>("AnchorTL/TopLeft/Match/Label");
 		var goldMatchLabel = Find<UILabel>("AnchorTL/TopLeft/Match/GoldMatch");

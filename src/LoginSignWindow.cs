@@ -55,7 +55,8 @@ public class LoginSignWindow : SingletonWindow<LoginSignWindow>
 
     public void RefreshLoginDay()
     {
-        if (!LoginSignWindow.Instance.Done)
+        // Nothing to mark before the day tiles are built (they are built in OnStart, which calls this).
+        if (m_day_list.Count == 0)
         {
             return;
         }

@@ -80,8 +80,9 @@ class RaceDataMgr : Singleton<RaceDataMgr>
             m_race_rank_dic[i] = rank;
         }
 
-        // The city window shows race stats, so it is refreshed only while it is open.
-        if (SingletonWindow<CityWindow>.Instance != null && SingletonWindow<CityWindow>.Instance.IsOpened)
+        // The city window shows race stats, so it is refreshed only while it is shown (its panels
+        // may still be sliding in: the query it sends on start is answered then).
+        if (SingletonWindow<CityWindow>.Instance != null && SingletonWindow<CityWindow>.Instance.Wnd != null && SingletonWindow<CityWindow>.Instance.Wnd.activeSelf)
         {
             SingletonWindow<CityWindow>.Instance.RefreshRaceStats();
         }

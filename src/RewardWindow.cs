@@ -56,12 +56,13 @@ public class RewardWindow : SingletonWindow<RewardWindow>
 	protected override void OnActive(bool active)
 	{
 		base.OnActive(active);
-		// The items are built on every activation. OnClickClose is the only place that destroys
+		// The items are built on every opening. OnClickClose is the only place that destroys
 		// them, so closing any other way leaves the old items in place.
-		Singleton<AssetMgr>.Instance.LoadUI("ui_mainscene_reward_item", delegate(GameObject prefab)
-		{
-			CreateItems(prefab);
-		}, false);
+		if (active)
+			Singleton<AssetMgr>.Instance.LoadUI("ui_mainscene_reward_item", delegate(GameObject prefab)
+			{
+				CreateItems(prefab);
+			}, false);
 	}
 
 	private void OnClickClose(GameObject go)

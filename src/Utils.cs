@@ -279,8 +279,14 @@ public static class Utils
         return string.IsNullOrEmpty(s) || s.Trim().Length == 0;
     }
 
+    /// <summary>
+    /// Length in double-byte (GBK) text: 1 for an ASCII character, 2 for any other.
+    /// </summary>
     public static int GetByteCount(string s)
     {
-        return string.IsNullOrEmpty(s) ? 0 : Encoding.UTF8.GetByteCount(s);
+        int n = 0;
+        foreach (char c in s ?? string.Empty)
+            n += c < 0x80 ? 1 : 2;
+        return n;
     }
 }

@@ -64,6 +64,7 @@ public partial class GameServer
             DailyQuestOf(acc),
             DungeonList(acc),
             LoginNotices(),
+            AnnouncementsOf(),
             RaceList(acc),
             UserOf(acc));
     }

@@ -1,0 +1,191 @@
+// The hub's reward windows, played from the hub against the server stand-in: achievements, the daily
+// quest, mail (one, then all with the rewards merged) and the 7-day sign-in.
+using System;
+using System.Threading;
+using protobuf;
+using Xunit;
+
+public class RewardTests
+{
+    const string LoginButton = "LoginPanel/LoginBySoltetor/btn_soltetor";
+    const string Top = "MainFrameTopWindow/AnchorT/Top/";
+    const string City = "CityWindow/";
+    const string Achievement = "AchievementWindow/AnchorCenter/SCV_Items/ui_mainscene_achievement/";
+    const string Daily = "DailyTaskWindow/AnchorCenter/";
+    const string DailyItem = Daily + "SCV_Items/DailyTaskItem/";
+    const string Mail = "EmailWindow/AnchorCenter/";
+    const string MailRow = Mail + "SCV_Items/ItemList/ui_mainscene_email_reward";
+    const string Reward = "RewardWindow/AnchorCenter/";
+    const string RewardRow = Reward + "SCV_Items/ItemList/ui_mainscene_reward_item/";
+    const string Sign = "LoginSignWindow/AnchorCenter/BG/";
+
+    /// <summary>An account past the guide that has signed in today, changed further by change.</summary>
+    static GameSession Game(Action<GameServer.Account> change = null)
+    {
+        return new GameSession(account: acc =>
+        {
+            GameSession.GuideDone(acc);
+            acc.User.login_reward_day = 1;
+            acc.User.login_reward_timestamp = GameServer.Now;
+            if (change != null)
+                change(acc);
+        });
+    }
+
+    /// <summary>Logs in and waits until the hub has slid in (its buttons take clicks only then).</summary>
+    static string EnterCity(GameSession game)
+    {
+        game.WaitFor(LoginButton);
+        game.Click(LoginButton);
+        string screen = game.WaitFor(City + "AnchorR/Right/BTN-Email", Top + "LB-Coin");
+        Thread.Sleep(1000);
+        return screen;
+    }
+
+    static GameServer.Account Account(GameSession game)
+    {
+        return game.Server.FindAccount(game.Udid);
+    }
+
+    [Fact]
+    public void TheAchievementListShowsProgressAndAFinishedOneIsClaimed()
+    {
+        using (GameSession game = Game(acc =>
+        {
+            // The first is finished; the others are rewarded, so only the finished one has a button.
+            for (int i = 1; i < acc.Achievements.Count; ++i)
+                acc.Achievements[i].state = 3;
+        }))
+        {
+            Assert.Contains(City + "AnchorR/Right/BTN-Achievement/Tanhao", EnterCity(game));
+            game.Click(City + "AnchorR/Right/BTN-Achievement");
+            string screen = game.WaitFor(Achievement + "title: label \"初次起飞\"", Achievement + "energybg/lb_progress: label \"1000/1000\"",
+                Achievement + "GetBtn: button\n", Achievement + "lb_geted: label \"已领取\"");
+
+            game.Click(Achievement + "GetBtn");
+            // The chain goes on with the count so far; the reward is on the bar and the badge is off.
+            screen = game.WaitFor(Achievement + "title: label \"长途飞行\"", Achievement + "energybg/lb_progress: label \"1000/10000\"",
+                Achievement + "energybg/energy: slider 0.10", Top + "LB-Coin: label \"1500\"");
+            Assert.DoesNotContain(Achievement + "GetBtn: button\n", screen);
+            Assert.DoesNotContain(City + "AnchorR/Right/BTN-Achievement/Tanhao", screen);
+            lock (game.Server.Lock)
+            {
+                pbAchievement a = Account(game).Achievements[0];
+                Assert.Equal(50102, a.base_id);
+                Assert.Equal(1, a.state);
+                Assert.Equal(1500, Account(game).User.gold);
+            }
+        }
+    }
+
+    [Fact]
+    public void TheDailyTaskShowsTheQuestAndClaimsItWhenDone()
+    {
+        using (GameSession game = Game(acc =>
+        {
+            acc.DailyQuest.times = acc.DailyQuest.need_times;
+            acc.DailyQuest.state = 2;
+        }))
+        {
+            Assert.Contains(City + "AnchorBL/BottomLeft/BTN-DailyQuest/Tanhao", EnterCity(game));
+            game.Click(City + "AnchorBL/BottomLeft/BTN-DailyQuest");
+            game.WaitFor(Daily + "BG/LB_TaskNum: label \"(1/3)\"", DailyItem + "BG_Content/LB_Content: label \"完成3次飞行\"",
+                DailyItem + "Bar_bg/LB_Task: label \"3/3\"", DailyItem + "Spr_Icon/Lb_Num: label \"1000\"", Daily + "BG/BTN_Get: sprite BTN-button002-normal, button\n");
+
+            game.Click(Daily + "BG/BTN_Get");
+            string screen = game.WaitFor(Daily + "BG/LB_TaskNum: label \"(2/3)\"", DailyItem + "BG_Content/LB_Content: label \"单局飞行2000米\"",
+                DailyItem + "Bar_bg/LB_Task: label \"0/2000\"", Daily + "BG/BTN_Get: sprite BTN-button002-normal, button disabled", Top + "LB-Coin: label \"2000\"");
+            Assert.DoesNotContain(City + "AnchorBL/BottomLeft/BTN-DailyQuest/Tanhao", screen);
+        }
+    }
+
+    [Fact]
+    public void ClaimingAMailShowsItsRewardsAndUpdatesTheList()
+    {
+        using (GameSession game = Game())
+        {
+            EnterCity(game);
+            game.Click(City + "AnchorR/Right/BTN-Email");
+            game.WaitFor(MailRow + "/title: label \"欢迎来到游戏\"", MailRow + "/title: label \"每日补给\"", MailRow + "/time: label \"1天前\"");
+
+            // A tap on a row (the last one: 300 gold) claims that mail only.
+            game.Click(MailRow);
+            string screen = game.WaitFor(RewardRow + "icon: sprite item_2", RewardRow + "num: label \"X300\"", Top + "LB-Coin: label \"1300\"");
+            Assert.DoesNotContain(MailRow + "/title: label \"每日补给\"", screen);
+            Assert.Contains(MailRow + "/title: label \"欢迎来到游戏\"", screen);
+            game.Click(Reward + "BG/BTN_Get");
+            screen = game.WaitFor(Mail + "BG/BTN_Close");
+            Assert.DoesNotContain("RewardWindow/", screen);
+            Assert.Contains(City + "AnchorR/Right/BTN-Email/Tanhao", screen);
+
+            // The other one: the reward window shows its rewards only.
+            game.Click(MailRow);
+            screen = game.WaitFor(RewardRow + "num: label \"X500\"", RewardRow + "num: label \"X20\"", Top + "LB-Diamond: label \"70\"");
+            Assert.DoesNotContain("X300", screen);
+            Assert.DoesNotContain(MailRow, screen);
+            Assert.Contains(Mail + "BG/BG_Adorn/Label: label", screen);
+            Assert.DoesNotContain(City + "AnchorR/Right/BTN-Email/Tanhao", screen);
+            lock (game.Server.Lock)
+                Assert.Empty(Account(game).Mails);
+        }
+    }
+
+    [Fact]
+    public void ClaimingAllMailsMergesTheirRewardsByItem()
+    {
+        using (GameSession game = Game(acc => acc.AddMail("补偿", "维护补偿", GameServer.Now - 60, GameServer.Account.GoldItemId, 200, GameServer.Account.ReviveItemId, 2)))
+        {
+            EnterCity(game);
+            game.Click(City + "AnchorR/Right/BTN-Email");
+            game.WaitFor(MailRow + "/title: label \"补偿\"");
+            game.Click(Mail + "BG/BTN_Get");
+            // 500 + 300 + 200 gold in one row; diamonds and revives in their own.
+            string screen = game.WaitFor(RewardRow + "icon: sprite item_2", RewardRow + "num: label \"X1000\"", RewardRow + "num: label \"X20\"",
+                RewardRow + "icon: sprite item_25009", RewardRow + "num: label \"X2\"", Top + "LB-Coin: label \"2000\"");
+            Assert.Equal(3, screen.Split(RewardRow + "num:").Length - 1);
+            Assert.DoesNotContain("EmailWindow/", screen);
+            Assert.DoesNotContain(City + "AnchorR/Right/BTN-Email/Tanhao", screen);
+            lock (game.Server.Lock)
+            {
+                Assert.Empty(Account(game).Mails);
+                Assert.Equal(3, Account(game).FindItem(GameServer.Account.ReviveItemId).num);
+            }
+        }
+    }
+
+    [Fact]
+    public void TheSignInOpensOnANewDayAndClaimsTheDaysRewardOnce()
+    {
+        using (GameSession game = Game(acc =>
+        {
+            acc.User.login_reward_day = 3;
+            acc.User.login_reward_timestamp = GameServer.Now - 86400;
+        }))
+        {
+            game.WaitFor(LoginButton);
+            game.Click(LoginButton);
+            string screen = game.WaitFor(Sign + "Day_4/ui_mainscene_day/logined", Sign + "Day_3/ui_mainscene_day/bg_d/lb_finish: label \"已领取\"",
+                Sign + "Day_4/ui_mainscene_day/lb_day: label \"第四天\"", Sign + "Day_4/ui_mainscene_day/bg_s/lb_num: label \"3000\"");
+            Assert.DoesNotContain(Sign + "Day_4/ui_mainscene_day/bg_d", screen);
+
+            // A second tap before the window closes is refused: the day is signed once.
+            game.Click(Sign + "BTN_Get");
+            game.Click(Sign + "BTN_Get");
+            screen = game.WaitFor(Top + "LB-Coin: label \"4000\"", "MessageBox/lab_text: label \"奖励已经领取过了\"");
+            // Then the window closes by itself.
+            Thread.Sleep(1500);
+            screen = game.Screen();
+            Assert.DoesNotContain("LoginSignWindow/", screen);
+            lock (game.Server.Lock)
+                Assert.Equal(4, Account(game).User.login_reward_day);
+
+            // The same day again (the next start logs in by itself): no sign-in.
+            game.Restart();
+            game.WaitFor(City + "AnchorR/Right/BTN-Email");
+            Thread.Sleep(2000);
+            Assert.DoesNotContain("LoginSignWindow/", game.Screen());
+            lock (game.Server.Lock)
+                Assert.Equal(4000, Account(game).User.gold);
+        }
+    }
+}

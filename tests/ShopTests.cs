@@ -1,0 +1,158 @@
+// The hub's shop windows, played from the hub against the server stand-in: the gift packs (the
+// monthly card's daily diamonds, a pack for money), the purchase window's tabs and a diamond buy;
+// plus the rules underneath: the server refuses a buy when short, and a pack the store leaves
+// unpaid changes nothing.
+using System;
+using System.IO;
+using System.Threading;
+using ProtoBuf;
+using Xunit;
+
+public class ShopTests
+{
+    const string LoginButton = "LoginPanel/LoginBySoltetor/btn_soltetor";
+    const string Top = "MainFrameTopWindow/AnchorT/Top/";
+    const string City = "CityWindow/";
+    const string Gift = "GiftWindow/AnchorCenter/";
+    const string Shop = "PurchaseWindow/";
+    const string Card = Shop + "AnchorCenter/SCV_Items/ui_mainscene_purchase_item/";
+    const string Box = "MessageBox/";
+
+    /// <summary>An account past the guide that has signed in today, changed further by change.</summary>
+    static GameSession Game(Action<GameServer.Account> change = null)
+    {
+        return new GameSession(account: acc =>
+        {
+            GameSession.GuideDone(acc);
+            acc.User.login_reward_day = 1;
+            acc.User.login_reward_timestamp = GameServer.Now;
+            if (change != null)
+                change(acc);
+        });
+    }
+
+    static void EnterCity(GameSession game)
+    {
+        game.WaitFor(LoginButton);
+        game.Click(LoginButton);
+        game.WaitFor(City + "AnchorBL/BottomLeft/BTN-Gift", Top + "BTN-AddCoin");
+        Thread.Sleep(1000);
+    }
+
+    static GameServer.Account Account(GameSession game)
+    {
+        return game.Server.FindAccount(game.Udid);
+    }
+
+    /// <summary>The account's user, items and characters, serialized, to compare before and after.</summary>
+    static string Snapshot(GameSession game)
+    {
+        lock (game.Server.Lock)
+        {
+            GameServer.Account acc = Account(game);
+            MemoryStream m = new MemoryStream();
+            Serializer.Serialize(m, acc.User);
+            Serializer.Serialize(m, acc.Items);
+            Serializer.Serialize(m, acc.Players);
+            return Convert.ToBase64String(m.ToArray());
+        }
+    }
+
+    [Fact]
+    public void TheGiftsShowThreePacksTheVipGiftIsClaimedAndAPackForMoneyStaysUnpaid()
+    {
+        using (GameSession game = Game(acc => acc.User.super_vip_times = 30))
+        {
+            EnterCity(game);
+            game.Click(City + "AnchorBL/BottomLeft/BTN-Gift");
+            game.WaitFor(Gift + "Gift1/GiftDes: label \"剩余30天可领取\"", Gift + "Gift1/BTN_Buy/state: sprite LAB-lingque001-normal",
+                Gift + "Gift1/Reward: texture Gift_super", Gift + "Gift2/BTN_Buy/num: label \"6\"", Gift + "Gift2/GiftDes: label \"每日限购一次",
+                Gift + "Gift3/BTN_Buy/num: label \"18\"", Gift + "Gift3/GiftDes: label \"限时角色礼包，剩余时间：");
+
+            game.Click(Gift + "Gift1/BTN_Buy");
+            game.WaitFor(Box + "lab_text: label \"领取超值礼包成功\"", Gift + "Gift1/BTN_Buy/state: sprite LAB-yilingque001-normal", Top + "LB-Diamond: label \"100\"");
+            game.Click(Box + "btn_sure2");
+
+            // The daily pack costs money: an order, then the store, which answers unpaid.
+            game.Click(Gift + "Gift2/BTN_Buy");
+            game.WaitFor(Box + "lab_text: label \"购买失败，请重新购买\"", Gift + "Gift2/BTN_Buy/num: label \"6\"");
+            lock (game.Server.Lock)
+            {
+                Assert.Equal(1, Account(game).User.super_vip_flag);
+                Assert.Equal(0, Account(game).User.daily_gift_flag);
+                Assert.Equal(100, Account(game).User.diamond);
+            }
+        }
+    }
+
+    [Fact]
+    public void TheTopBarOpensTheShopTabsAndADiamondItemIsBought()
+    {
+        using (GameSession game = Game(acc => acc.User.diamond = 150))
+        {
+            EnterCity(game);
+            game.Click(Top + "BTN-AddPower");
+            game.WaitFor(Card + "bg/title: label \"一小瓶体力\"", Card + "bg/title: label \"体力大礼包\"", Shop + "AnchorT/Top/LB-Power: label \"5\"");
+            game.Click(Shop + "AnchorTopLeft/TopLeft/Btn_Back");
+            game.Click(Top + "BTN-AddDiamond");
+            game.WaitFor(Card + "bg/title: label \"60钻石\"", Card + "bg/youhui/Label: label \"送600\"");
+            game.Click(Shop + "AnchorTopLeft/TopLeft/Btn_Back");
+            game.Click(Top + "BTN-AddCoin");
+            string screen = game.WaitFor(Card + "bg/title: label \"一袋金币\"", Card + "bg/title: label \"金币宝库\"", Card + "payBtn/price: label \"100\"",
+                Shop + "AnchorT/Top/LB-Diamond: label \"150\"");
+            Assert.DoesNotContain("60钻石", screen);
+
+            // The last card, 80000 gold for 100 diamonds.
+            game.Click(Card + "payBtn");
+            game.WaitFor(Box + "lab_text: label \"恭喜你成功购买金币宝库！\"", Shop + "AnchorT/Top/LB-Diamond: label \"50\"", Shop + "AnchorT/Top/LB-Coin: label \"81000\"",
+                Top + "LB-Diamond: label \"50\"", Top + "LB-Coin: label \"81000\"");
+            game.Click(Box + "btn_sure2");
+
+            // Again, with 50 diamonds left: the tip box, whose OK goes to the diamond tab.
+            game.Click(Card + "payBtn");
+            game.WaitFor(Box + "lab_text: label \"需要100钻石，钻石不足，是否前往购买？\"");
+            game.Click(Box + "btn_sure");
+            game.WaitFor(Card + "bg/title: label \"60钻石\"");
+            lock (game.Server.Lock)
+                Assert.Equal(81000, Account(game).User.gold);
+        }
+    }
+
+    [Fact]
+    public void TheServerRefusesABuyWhenShort()
+    {
+        using (GameSession game = Game(acc => acc.User.diamond = 150))
+        {
+            EnterCity(game);
+            // Spent elsewhere: the client still shows 150 and asks.
+            lock (game.Server.Lock)
+                Account(game).User.diamond = 60;
+            game.Click(Top + "BTN-AddCoin");
+            game.WaitFor(Card + "bg/title: label \"金币宝库\"");
+            game.Click(Card + "payBtn");
+            game.WaitFor(Box + "lab_text: label \"钻石不足\"");
+            lock (game.Server.Lock)
+            {
+                Assert.Equal(60, Account(game).User.diamond);
+                Assert.Equal(1000, Account(game).User.gold);
+            }
+        }
+    }
+
+    [Fact]
+    public void APackForMoneyGoesThroughTheStoreAndUnpaidLeavesTheAccountUnchanged()
+    {
+        using (GameSession game = Game())
+        {
+            EnterCity(game);
+            string before = Snapshot(game);
+            game.Click(Top + "BTN-AddDiamond");
+            game.WaitFor(Card + "bg/title: label \"7800钻石\"");
+            game.Click(Card + "payBtn");
+            game.WaitFor(Box + "lab_text: label \"购买失败，请重新购买\"");
+            Thread.Sleep(500);
+            Assert.Equal(before, Snapshot(game));
+            Assert.Contains(Shop + "AnchorT/Top/LB-Diamond: label \"50\"", game.Screen());
+        }
+    }
+}
