@@ -115,6 +115,7 @@ public class LevelManager : MonoBehaviour
             tpMapCamera = MapCamera.GetComponent<TweenPosition>();
             tpMapCamera.enabled = false;
             initCharacters();
+            InitSpecialLevelObj();
 
             SetSelectedLevel(Singleton<User>.Instance.user.dungeon_last_id);
 
@@ -314,26 +315,6 @@ public class LevelManager : MonoBehaviour
             // The drag limit extends further when a special stage is open, and
             // ScrollToSpecialLevel tweens the camera to this bottom.
             LevelDragMap.BottomPosition = -75f;
-            Transform child = _tsGuanqia.GetChild(0);
-            child.name = data.id.ToString();
-            child.tag = "tsGuanqia";
-
-            LevelItem module = _tsGuanqia.GetChild(0).gameObject.AddComponent<LevelItem>();
-            module.id = data.id;
-            module.type = data.type;
-            // A locked special stage (-1) is still shown as open with zero stars.
-            if (Singleton<User>.Instance.GetStarById(data.id) == -1)
-            {
-                module.state = 0;
-            }
-            else
-            {
-                module.state = Singleton<User>.Instance.GetStarById(data.id);
-            }
-            module.open = data.open;
-            module.dunzi_type = data.block;
-
-
         }
         else
         {
@@ -632,7 +613,7 @@ public class LevelManager : MonoBehaviour
         }
         else if (configData.type == 2)
         {
-            Transform child = _ycGuanqia.Find(id.ToString());
+            Transform child = this.transform.Find(string.Format("Level_{0}/Guanqia_dunzi_pt/{1}", configData.category_id % 100, id));
             child.GetComponent<LevelItem>().SetState(starcount);
         }
     }

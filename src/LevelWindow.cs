@@ -371,7 +371,7 @@ public class LevelWindow : SingletonWindow<LevelWindow>
                         // Tip 25003 is used when the purchase was triggered from Start, and 25004
                         // when it came from the level-up button.
                         var td = isClickBTNStart ? ConfigTipsDataMgr.Get(25003) : ConfigTipsDataMgr.Get(25004);
-                        string content = string.Format(td.content, ConfigPlayerDataMgr.Get(SelectedCharacterID).GetDiamondCost(), TextPicture_UILabel.ReplaceItemName("金币"));
+                        string content = string.Format(td.content, ConfigPlayerDataMgr.Get(SelectedCharacterID).GetGoldCost(), TextPicture_UILabel.ReplaceItemName("金币"));
 
                         MessageBox.Open(td.caption, content
                         , MessageBox.Mode.OkCancel
@@ -465,7 +465,7 @@ public class LevelWindow : SingletonWindow<LevelWindow>
                         else
                         {
                             var td = isClickBTNStart ? ConfigTipsDataMgr.Get(25003) : ConfigTipsDataMgr.Get(25004);
-                            string content = string.Format(td.content, ConfigPlayerDataMgr.Get(SelectedCharacterID).GetFragmentCost(), TextPicture_UILabel.ReplaceItemName("碎片"));
+                            string content = string.Format(td.content, ConfigPlayerDataMgr.Get(SelectedCharacterID).GetFragmentCost().Value, TextPicture_UILabel.ReplaceItemName("碎片"));
                             MessageBox.Open(td.caption, content
                             , MessageBox.Mode.OkCancel
                                    , SendUnlockCmd_fragment

@@ -50,6 +50,7 @@ public partial class GameServer
         acc.SessionExpiration = now + SessionSeconds;
         Bind(s, acc);
         acc.RecoverVigor(now);
+        OpenSpecialDungeons(acc, now);
 
         LoginRespUserCmd login = new LoginRespUserCmd();
         login.data.session = acc.SessionId;

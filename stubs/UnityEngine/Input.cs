@@ -1,6 +1,6 @@
 // Unity engine stand-in: Input, fed by the player stand-in's typed input. Each queued action takes
 // one frame: a mouse press, move or release at a screen point, or a key press (down, then up on the
-// next frame). Touches are reported as the mouse, as Unity's touch emulation does.
+// next frame). The finger is reported both as the mouse and as touch 0, as on a device.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -96,8 +96,20 @@ namespace UnityEngine
             return 0f;
         }
 
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
+        /// <summary>The finger is also touch 0 while it is down, and on the frame it lifts.</summary>
+        public static int touchCount { get { return s_mouseHeld || s_mouseUp ? 1 : 0; } }
+
+        public static Touch[] touches
+        {
+            get
+            {
+                if (touchCount == 0) return new Touch[0];
+                Vector2 delta = s_mousePosition - s_lastMousePosition;
+                TouchPhase phase = s_mouseDown ? TouchPhase.Began : s_mouseUp ? TouchPhase.Ended : delta == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+                return new[] { new Touch { fingerId = 0, position = s_mousePosition, deltaPosition = delta, deltaTime = Time.deltaTime, tapCount = 1, phase = phase } };
+            }
+        }
+
         public static Touch GetTouch(int index) { return touches[index]; }
     }
 }
