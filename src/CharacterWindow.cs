@@ -1054,6 +1054,7 @@ public class CharacterWindow : SingletonWindow<CharacterWindow>
         private TeamCharacter[] _team;
         private Avatar[] mAvatarSlots = new Avatar[NumAvatarSlot];
         private int mCurrCharIdx; // 当前主角队列下标
+        private int mLastSwipeFrame = -1;
         private UISprite[] mPageCirclePoints;
 
         //-------------------
@@ -1275,6 +1276,11 @@ public class CharacterWindow : SingletonWindow<CharacterWindow>
             if(!SingletonWindow<CharacterWindow>.Instance.IsOpened ||
                 SingletonWindow<CharacterWindow>.Instance.IsScrolling)
                 return;
+            // One swipe arrives twice in the same frame (InputMgr and TeamSwipeController); the wrap
+            // and page-turn paths set no IsScrolling, so the second call is dropped here.
+            if(mLastSwipeFrame == Time.frameCount)
+                return;
+            mLastSwipeFrame = Time.frameCount;
             if(!CharacterWindow.CharacterInfo.Instance.opened ||
                 CharacterWindow.TeamEdit.Instance.opened)
                 return;

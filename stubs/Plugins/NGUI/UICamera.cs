@@ -71,6 +71,8 @@ public class UICamera : MonoBehaviour
     void Update()
     {
         if (currentCamera == null) currentCamera = cachedCamera;
+        // As NGUI's touch processing: a touch counts as begun only on the frame it goes down.
+        foreach (Touch t in Input.touches) GetTouch(t.fingerId).touchBegan = t.phase == TouchPhase.Began;
     }
 
     /// <summary>Screen input never hits the UI here: typed clicks reach objects through Click.</summary>
