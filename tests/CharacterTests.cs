@@ -143,6 +143,30 @@ public class CharacterTests
     }
 
     [Fact]
+    public void ShortOfFragmentsTheRestOfTheUnlockIsPaidInDiamonds()
+    {
+        using (GameSession game = Game(acc => { acc.User.diamond = 500; acc.AddItem(22002, 10); }))
+        {
+            EnterHub(game);
+            OpenCharacters(game);
+            game.Click(Page + "Avatar_5");
+            game.WaitFor(Info + "Name: label \"麦克斯\"");
+            game.Click(Info + "BTN-Buy");
+            game.WaitFor(Up + "BTN-Buy");
+            game.Click(Up + "BTN-Buy");
+            game.WaitFor("PromptBox/Message: label \"需要30个角色碎片才能解锁，\\n是否花费200钻石直接解锁？\"");
+            game.Click("PromptBox/BtnOk");
+            game.WaitFor("PromptBox/Caption: label \"购买成功\"");
+            lock (game.Server.Lock)
+            {
+                Assert.Equal(300, Account(game).User.diamond);
+                Assert.Equal(0, Account(game).FindItem(22002).num);
+                Assert.Equal(2, Account(game).FindPlayer(10005).state);
+            }
+        }
+    }
+
+    [Fact]
     public void WithTooLittleGoldTheTipOffersThePurchaseWindow()
     {
         using (GameSession game = Game())

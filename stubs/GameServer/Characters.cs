@@ -12,8 +12,9 @@ public partial class GameServer
 
     /// <summary>
     /// Unlocks a character at the price its unlock_cost names for the cost type: 1 {"diamond":n},
-    /// 2 {"gold":n}, 3 {"fragment":[item, n]}. Refused when it is owned, has no such price, or the
-    /// account has too little. Answers the balance, then the character (owned, level 1).
+    /// 2 {"gold":n}, 3 {"fragment":[item, n]} (fragments short are made up in diamonds). Refused when
+    /// it is owned, has no such price, or the account has too little. Answers the balance, then the
+    /// character (owned, level 1).
     /// </summary>
     void On(Session s, UnlockPlayerUserCmd c)
     {
@@ -34,7 +35,20 @@ public partial class GameServer
         }
         JsonData price = cost[key];
         int itemId = key == "diamond" ? Account.DiamondItemId : key == "gold" ? Account.GoldItemId : AsInt(price[0], 0);
-        int code = Spend(acc, itemId, AsInt(key == "fragment" ? price[1] : price, 0));
+        int need = AsInt(key == "fragment" ? price[1] : price, 0);
+        // Short of fragments, the rest is paid in diamonds: the missing share of the diamond price,
+        // rounded up, as the client's box says (CharacterWindow).
+        pbItem owned = key == "fragment" ? acc.FindItem(itemId) : null;
+        int have = owned == null ? 0 : owned.num;
+        int topUp = key == "fragment" && have < need && cost.Keys.Contains("diamond") ? (int)System.Math.Ceiling((need - have) * (double)AsInt(cost["diamond"], 0) / need) : 0;
+        if (topUp > 0 && acc.User.diamond < topUp)
+        {
+            s.Send(Error(DiamondShort));
+            return;
+        }
+        int code = topUp == 0 ? Spend(acc, itemId, need) : have > 0 ? Spend(acc, itemId, have) : 0;
+        if (code == 0 && topUp > 0)
+            code = Spend(acc, Account.DiamondItemId, topUp);
         if (code != 0)
         {
             s.Send(Error(code));
