@@ -6,7 +6,7 @@ using UnityEngine;
 /// Lays the children out in rows (Horizontal) or columns (Vertical) of at most maxPerLine cells, at
 /// start, on Reposition, or on the Update after repositionNow is set.
 /// </summary>
-public class UIGrid : MonoBehaviour
+public class UIGrid : UIWidgetContainer
 {
     public enum Arrangement { Horizontal, Vertical }
 
@@ -18,37 +18,7 @@ public class UIGrid : MonoBehaviour
     public float cellWidth = 200f;
     public float cellHeight = 200f;
 
-    /// <summary>Orders the children by name before laying them out.</summary>
-    public bool sorted;
-
-    /// <summary>Leaves inactive children out.</summary>
-    public bool hideInactive = true;
-
-    /// <summary>Set it to lay the children out on the next Update.</summary>
-    public bool repositionNow;
-
-    void Start() { Reposition(); }
-
-    void Update()
-    {
-        if (!repositionNow) return;
-        repositionNow = false;
-        Reposition();
-    }
-
-    public List<Transform> GetChildList()
-    {
-        List<Transform> children = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Transform t = transform.GetChild(i);
-            if (!hideInactive || t.gameObject.activeSelf) children.Add(t);
-        }
-        if (sorted) children.Sort((a, b) => string.CompareOrdinal(a.gameObject.name, b.gameObject.name));
-        return children;
-    }
-
-    public void Reposition()
+    public override void Reposition()
     {
         repositionNow = false;
         List<Transform> children = GetChildList();

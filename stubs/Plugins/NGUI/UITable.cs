@@ -6,7 +6,7 @@ using UnityEngine;
 /// Lays the children out in rows of `columns` cells; a column is as wide and a row as high as its
 /// largest child (the rectangle its widgets cover). At start, on Reposition, or after repositionNow.
 /// </summary>
-public class UITable : MonoBehaviour
+public class UITable : UIWidgetContainer
 {
     public enum Direction { Down, Up }
 
@@ -15,36 +15,6 @@ public class UITable : MonoBehaviour
 
     public Direction direction = Direction.Down;
     public Vector2 padding = Vector2.zero;
-
-    /// <summary>Orders the children by name before laying them out.</summary>
-    public bool sorted;
-
-    /// <summary>Leaves inactive children out.</summary>
-    public bool hideInactive = true;
-
-    /// <summary>Set it to lay the children out on the next Update.</summary>
-    public bool repositionNow;
-
-    void Start() { Reposition(); }
-
-    void Update()
-    {
-        if (!repositionNow) return;
-        repositionNow = false;
-        Reposition();
-    }
-
-    public List<Transform> GetChildList()
-    {
-        List<Transform> children = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Transform t = transform.GetChild(i);
-            if (!hideInactive || t.gameObject.activeSelf) children.Add(t);
-        }
-        if (sorted) children.Sort((a, b) => string.CompareOrdinal(a.gameObject.name, b.gameObject.name));
-        return children;
-    }
 
     /// <summary>The rectangle (min x, min y, max x, max y) the child's active widgets cover, in its own space.</summary>
     static Vector4 CellBounds(Transform child)
@@ -65,7 +35,7 @@ public class UITable : MonoBehaviour
         return r;
     }
 
-    public void Reposition()
+    public override void Reposition()
     {
         repositionNow = false;
         List<Transform> children = GetChildList();
