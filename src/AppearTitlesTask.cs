@@ -55,9 +55,9 @@ public class AppearTitlesTask : MonoBehaviour
                 p.Init();
                 p.PlayAnim("Base Layer.game_idle", 0f);
 
-                // This fires when the last-indexed member loads, not when all have loaded. Loads
-                // can finish out of order, so OnInit waits only on slot 0.
-                if (idx == teamCount - 1) // wait all players loaded.
+                // This fires when the last member loads, whatever order the loads finish in, so no
+                // later Player.Awake takes Player.Instance from slot 0.
+                if (System.Array.FindAll(m_playerObject, o => o != null).Length == teamCount) // wait all players loaded.
                 {
                     CoroutineProvider.Instance.StartCoroutine(OnInit());
                 }

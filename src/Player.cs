@@ -1340,7 +1340,7 @@ public class Player : MonoBehaviour
             {
                 CameraController.Instance.ChangeState("R_PlaneTransform", true);
             }
-            else if (_srcTransformAnimType == TransformAnimTypes.Run)
+            else if (_srcTransformAnimType == TransformAnimTypes.Robot)
             {
                 CameraController.Instance.ChangeState("R_RunTransform", true);
             }

@@ -376,7 +376,7 @@ public class ResultWindow : SingletonWindow<ResultWindow> {
 
         Register("LevelPanel").onClick += _OnLevelPanelClick;
         SetUILabel("LevelPanel/AnchorCenter/BG_Score2/LB_Score", StartLevel.ToString());
-        SetUILabel("LevelPanel/AnchorCenter/BG_Score2/RewardIcon/RewardGold", ConfigUserLvDataMgr.Get(StartLevel).gold.ToString());
+        SetUILabel("LevelPanel/AnchorCenter/BG_Score2/RewardIcon/RewardGold", ConfigUserLvDataMgr.Get(StartLevel - 1).gold.ToString());
     }
 
     void _OnBackClick(GameObject go) {

@@ -48,12 +48,16 @@ public static class Utils
     }
 
     /// <summary>
-    /// Searches the whole subtree by object name, depth first.
+    /// A path below root (e.g. "Status/Tips"), else an object of that name anywhere in the subtree,
+    /// depth first.
     /// </summary>
     public static Transform Find(Transform root, string name)
     {
         if (root == null)
             return null;
+        Transform path = root.Find(name);
+        if (path != null)
+            return path;
         foreach (Transform child in root)
         {
             if (child.name == name)

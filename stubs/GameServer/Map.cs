@@ -111,6 +111,7 @@ public partial class GameServer
         EnterKuPaoRespUserCmd resp = new EnterKuPaoRespUserCmd();
         resp.data.type = c.data.type;
         resp.data.timestamp = now;
+        BeginRun(acc, c.data);
         s.Send(user, resp);
     }
 

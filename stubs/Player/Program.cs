@@ -56,7 +56,7 @@ public static class Program
         while (!Runtime.QuitRequested)
         {
             string line;
-            while (clock.Elapsed.TotalSeconds >= waitUntil && !Input.Busy && s_lines.TryDequeue(out line))
+            while (clock.Elapsed.TotalSeconds >= waitUntil && !Input.Busy && !UICamera.Busy && s_lines.TryDequeue(out line))
             {
                 double wait = Command(line.Trim());
                 if (wait < 0) Application.Quit();

@@ -1,7 +1,7 @@
 // Unity engine stand-in: colliders, the character controller and ray casts. Colliders are boxes
 // (spheres and capsules by their bounds); Physics.Raycast hits the nearest enabled collider of an
-// active object on the layers asked for. CharacterController.Move moves the object and sends
-// OnTriggerEnter/OnTriggerExit for the trigger colliders it comes to overlap or leaves.
+// active object on the layers asked for. A character controller, moved by Move or by its transform,
+// sends OnTriggerEnter/OnTriggerExit for the trigger colliders it comes to overlap or leaves.
 using System;
 using System.Collections.Generic;
 
@@ -143,7 +143,7 @@ namespace UnityEngine
         public float height = 2f;
         public float slopeLimit = 45f;
         public float stepOffset = 0.3f;
-        readonly HashSet<Collider> m_touching = new HashSet<Collider>();
+        internal readonly HashSet<Collider> m_touching = new HashSet<Collider>();
 
         internal override Bounds LocalBox { get { return new Bounds(center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f)); } }
 
@@ -220,6 +220,13 @@ namespace UnityEngine
         {
             RaycastHit hit;
             return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
+        }
+
+        /// <summary>The physics step of a frame: triggers entered or left by controllers moved through their transform.</summary>
+        internal static void Step()
+        {
+            foreach (Collider c in Colliders(~0))
+                if (c is CharacterController cc) UpdateTriggers(cc, cc.m_touching);
         }
 
         /// <summary>Sends trigger messages to both objects when a moving controller enters or leaves a trigger.</summary>

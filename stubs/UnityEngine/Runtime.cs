@@ -80,6 +80,7 @@ namespace UnityEngine
                 }
             }
 
+            Physics.Step();
             RunBehaviours("Update");
             foreach (Animator a in s_animators.ToArray())
             {

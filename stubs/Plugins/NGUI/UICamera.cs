@@ -73,6 +73,7 @@ public class UICamera : MonoBehaviour
         if (currentCamera == null) currentCamera = cachedCamera;
         // As NGUI's touch processing: a touch counts as begun only on the frame it goes down.
         foreach (Touch t in Input.touches) GetTouch(t.fingerId).touchBegan = t.phase == TouchPhase.Began;
+        if (s_held != null && Time.frameCount > s_heldFrame + 1) Release();
     }
 
     /// <summary>Screen input never hits the UI here: typed clicks reach objects through Click.</summary>
@@ -110,8 +111,15 @@ public class UICamera : MonoBehaviour
         return list.size > 0 ? list[0] : null;
     }
 
+    static GameObject s_held;
+    static int s_heldFrame;
+
+    /// <summary>True while a click's press waits for its release.</summary>
+    public static bool Busy { get { return s_held != null; } }
+
     /// <summary>
-    /// A click on an object, as a tap on it would give: OnPress(true), OnPress(false), OnClick.
+    /// A click on an object, as a tap on it would give: OnPress(true) now, then OnPress(false) and
+    /// OnClick once a whole frame has seen it held (buttons that act while held get that frame).
     /// Returns false, sending nothing, when the object is not active in the hierarchy, when its
     /// UIButton is not enabled, or when its collider is disabled.
     /// </summary>
@@ -151,6 +159,21 @@ public class UICamera : MonoBehaviour
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         selectedObject = go;
         touch.touchBegan = false;
+        currentTouch = null;
+        current = null;
+        s_held = go;
+        s_heldFrame = Time.frameCount;
+        return true;
+    }
+
+    /// <summary>The release of a click: OnPress(false), then OnClick if the object is still there.</summary>
+    static void Release()
+    {
+        GameObject go = s_held;
+        s_held = null;
+        MouseOrTouch touch = GetTouch(-1);
+        currentTouchID = -1;
+        currentTouch = touch;
         if (go != null)
         {
             go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -160,11 +183,8 @@ public class UICamera : MonoBehaviour
                 go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
             }
         }
-
         touch.pressed = null;
         touch.pressStarted = false;
         currentTouch = null;
-        current = null;
-        return true;
     }
 }
