@@ -32,8 +32,19 @@ public class GuideTests
             GameServer.Account account = game.Server.FindAccount(game.Udid);
             Assert.Contains(account.Items, i => i.base_id == 20001 && i.num == 3);
 
+            // 1005 flies; the run starts paused on the training ground until the player is ready.
             game.Click(Trigger);
-            game.WaitFor(" KupaoModeChallengeState");
+            game.WaitFor(" KupaoModeChallengeState", "准备好了吗？点击开始飞行！");
+            game.Click(Trigger);
+
+            // The flying steps stop the run where their GuideStep stands on the track.
+            foreach (string step in new[] { "按住左边的按钮向左飞", "按住右边的按钮向右飞！", "点击跳跃按钮，越过低矮的障碍物！", "技能准备好了！点击释放技能。" })
+            {
+                game.WaitFor(step, Trigger);
+                game.Click(Trigger);
+            }
+            // The flying guide is over: the skill button shows its tip.
+            game.WaitFor("HUDWindow/Panel_BottomLeft/btn_skill/tip");
         }
     }
 
