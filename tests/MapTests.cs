@@ -108,6 +108,23 @@ public class MapTests
     }
 
     [Fact]
+    public void DraggingMovesTheMapToItsUnopenedEndAndBack()
+    {
+        using (MapGame map = new MapGame((server, a) => { }))
+        {
+            GameSession game = map.Game;
+            EnterMap(game);
+            Assert.DoesNotContain("MapWindow/UnOpenTip", game.Screen());
+            for (int i = 0; i < 40 && !game.Screen().Contains("MapWindow/UnOpenTip"); i++)
+                Assert.Equal("swiped down", game.Do("swipe down"));
+            game.WaitFor("MapWindow/UnOpenTip: label \"更多关卡即将开放\"");
+            for (int i = 0; i < 40 && game.Screen().Contains("MapWindow/UnOpenTip"); i++)
+                Assert.Equal("swiped up", game.Do("swipe up"));
+            Assert.DoesNotContain("MapWindow/UnOpenTip", game.Screen());
+        }
+    }
+
+    [Fact]
     public void ALevelsWindowShowsItsTargetsRewardsAndCharacterAndLeftRightStepThroughTheCharacters()
     {
         using (MapGame map = new MapGame())
