@@ -55,8 +55,7 @@ public class LoginSignWindow : SingletonWindow<LoginSignWindow>
 
     public void RefreshLoginDay()
     {
-        // Nothing to mark before the day tiles are built (they are built in OnStart, which calls this).
-        if (m_day_list.Count == 0)
+        if (!LoginSignWindow.Instance.Done)
         {
             return;
         }

@@ -28,7 +28,7 @@ public class Window
     public GameObject Wnd { get { return m_wnd; } }
 
     /// <summary>
-    /// True once the window's object is loaded and OnStart has run.
+    /// True once the window's object is loaded; OnStart runs right after.
     /// </summary>
     public bool Done { get { return m_done; } }
 
@@ -42,8 +42,8 @@ public class Window
     internal void Start(GameObject wnd)
     {
         m_wnd = wnd;
-        OnStart();
         m_done = true;
+        OnStart();
     }
 
     internal void Activate(bool active)
