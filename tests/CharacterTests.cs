@@ -20,18 +20,6 @@ public class CharacterTests
     const string Page = Wnd + "AnchorB/Bottom/AvatarPage/";
     const string Picker = "SetPlayerWindow/AnchorB/Bottom/";
 
-    /// <summary>A device past the guide that has signed in today, its account changed by seed.</summary>
-    static GameSession Game(Action<GameServer.Account> seed = null)
-    {
-        return new GameSession(account: acc =>
-        {
-            GameSession.GuideDone(acc);
-            acc.User.login_reward_day = 1;
-            acc.User.login_reward_timestamp = GameServer.Now;
-            if (seed != null) seed(acc);
-        });
-    }
-
     static void Own(GameServer.Account acc, int id, int lv)
     {
         pbPlayer p = new pbPlayer();
@@ -40,11 +28,6 @@ public class CharacterTests
         p.state = 2;
         p.timeout_timestamp = 0;
         acc.Players.Add(p);
-    }
-
-    static GameServer.Account Account(GameSession game)
-    {
-        return game.Server.FindAccount(game.Udid);
     }
 
     /// <summary>Logs in, closes the announcements the hub pops up, and waits for the hub to take clicks.</summary>
@@ -66,22 +49,10 @@ public class CharacterTests
         Thread.Sleep(1000);
     }
 
-    /// <summary>Polls the screen until it no longer shows text.</summary>
-    static string WaitGone(GameSession game, string text)
-    {
-        for (int i = 0; i < 100; i++)
-        {
-            string screen = game.Screen();
-            if (!screen.Contains(text)) return screen;
-            Thread.Sleep(200);
-        }
-        throw new TimeoutException("the screen still shows " + text + "\n" + game.Log);
-    }
-
     [Fact]
     public void TheCharacterScreenShowsTheSelectionAndArrowsAvatarsAndSwipesChangeIt()
     {
-        using (GameSession game = Game())
+        using (GameSession game = GameSession.Veteran())
         {
             EnterHub(game);
             OpenCharacters(game);
@@ -119,7 +90,7 @@ public class CharacterTests
     [Fact]
     public void ALockedCharacterIsBoughtForItsPriceAndThenShowsAsOwned()
     {
-        using (GameSession game = Game(acc => acc.User.gold = 25000))
+        using (GameSession game = GameSession.Veteran(acc => acc.User.gold = 25000))
         {
             EnterHub(game);
             OpenCharacters(game);
@@ -136,8 +107,8 @@ public class CharacterTests
             Assert.DoesNotContain(Info + "BTN-Buy", screen);
             lock (game.Server.Lock)
             {
-                Assert.Equal(5000, Account(game).User.gold);
-                Assert.Equal(2, Account(game).FindPlayer(10003).state);
+                Assert.Equal(5000, game.Account.User.gold);
+                Assert.Equal(2, game.Account.FindPlayer(10003).state);
             }
         }
     }
@@ -145,7 +116,7 @@ public class CharacterTests
     [Fact]
     public void ShortOfFragmentsTheRestOfTheUnlockIsPaidInDiamonds()
     {
-        using (GameSession game = Game(acc => { acc.User.diamond = 500; acc.AddItem(22002, 10); }))
+        using (GameSession game = GameSession.Veteran(acc => { acc.User.diamond = 500; acc.AddItem(22002, 10); }))
         {
             EnterHub(game);
             OpenCharacters(game);
@@ -159,9 +130,9 @@ public class CharacterTests
             game.WaitFor("PromptBox/Caption: label \"购买成功\"");
             lock (game.Server.Lock)
             {
-                Assert.Equal(300, Account(game).User.diamond);
-                Assert.Equal(0, Account(game).FindItem(22002).num);
-                Assert.Equal(2, Account(game).FindPlayer(10005).state);
+                Assert.Equal(300, game.Account.User.diamond);
+                Assert.Equal(0, game.Account.FindItem(22002).num);
+                Assert.Equal(2, game.Account.FindPlayer(10005).state);
             }
         }
     }
@@ -169,7 +140,7 @@ public class CharacterTests
     [Fact]
     public void WithTooLittleGoldTheTipOffersThePurchaseWindow()
     {
-        using (GameSession game = Game())
+        using (GameSession game = GameSession.Veteran())
         {
             EnterHub(game);
             OpenCharacters(game);
@@ -183,8 +154,8 @@ public class CharacterTests
             game.WaitFor("PurchaseWindow/");
             lock (game.Server.Lock)
             {
-                Assert.Null(Account(game).FindPlayer(10003));
-                Assert.Equal(1000, Account(game).User.gold);
+                Assert.Null(game.Account.FindPlayer(10003));
+                Assert.Equal(1000, game.Account.User.gold);
             }
         }
     }
@@ -192,7 +163,7 @@ public class CharacterTests
     [Fact]
     public void ACharacterGoesUpOneLevelOrToTheBreakForTheLevelTablesPrice()
     {
-        using (GameSession game = Game(acc =>
+        using (GameSession game = GameSession.Veteran(acc =>
         {
             acc.User.gold = 3000;
             acc.User.diamond = 200;
@@ -213,9 +184,9 @@ public class CharacterTests
             Assert.DoesNotContain(Up + "BTN-Upgrade/", screen);
             lock (game.Server.Lock)
             {
-                Assert.Equal(5, Account(game).FindPlayer(10001).lv);
-                Assert.Equal(1000, Account(game).User.gold);
-                Assert.Equal(110, Account(game).User.diamond);
+                Assert.Equal(5, game.Account.FindPlayer(10001).lv);
+                Assert.Equal(1000, game.Account.User.gold);
+                Assert.Equal(110, game.Account.User.diamond);
             }
             // The break is a purchase the store leaves unpaid.
             game.Click("PromptBox/BtnOk");
@@ -223,7 +194,7 @@ public class CharacterTests
             game.WaitFor("MessageBox/lab_text: label \"购买失败，请重新购买\"");
             game.Click("MessageBox/btn_cancel");
             lock (game.Server.Lock)
-                Assert.Equal(5, Account(game).FindPlayer(10001).lv);
+                Assert.Equal(5, game.Account.FindPlayer(10001).lv);
             // At the top level the upgrade shows full.
             game.Click(Wnd + "AnchorTL/TopLeft/BTN-Return");
             game.Click(Page + "Avatar_2");
@@ -238,7 +209,7 @@ public class CharacterTests
     [Fact]
     public void TheServerRefusesAnUpgradeWhenShortOrAtTheBreakLevel()
     {
-        using (GameSession game = Game(acc => acc.User.gold = 3000))
+        using (GameSession game = GameSession.Veteran(acc => acc.User.gold = 3000))
         {
             EnterHub(game);
             OpenCharacters(game);
@@ -246,24 +217,24 @@ public class CharacterTests
             game.WaitFor(Up + "BTN-Upgrade/Price: label \"2000\"");
             // Spent elsewhere: the client still shows 3000 and asks.
             lock (game.Server.Lock)
-                Account(game).User.gold = 1500;
+                game.Account.User.gold = 1500;
             game.Click(Up + "BTN-Upgrade");
             game.WaitFor("MessageBox/lab_text: label \"金币不足\"");
             game.Click("MessageBox/btn_sure2");
             lock (game.Server.Lock)
             {
-                Assert.Equal(1, Account(game).FindPlayer(10001).lv);
-                Assert.Equal(1500, Account(game).User.gold);
+                Assert.Equal(1, game.Account.FindPlayer(10001).lv);
+                Assert.Equal(1500, game.Account.User.gold);
                 // Upgraded elsewhere to the break level: only the purchase goes on from there.
-                Account(game).User.gold = 3000;
-                Account(game).FindPlayer(10001).lv = 5;
+                game.Account.User.gold = 3000;
+                game.Account.FindPlayer(10001).lv = 5;
             }
             game.Click(Up + "BTN-Upgrade");
             game.WaitFor("MessageBox/lab_text: label \"角色已达到最高等级\"");
             lock (game.Server.Lock)
             {
-                Assert.Equal(5, Account(game).FindPlayer(10001).lv);
-                Assert.Equal(3000, Account(game).User.gold);
+                Assert.Equal(5, game.Account.FindPlayer(10001).lv);
+                Assert.Equal(3000, game.Account.User.gold);
             }
         }
     }
@@ -271,7 +242,7 @@ public class CharacterTests
     [Fact]
     public void ACharacterJoinsTheTeamFromTheSlotPickerOrTheTeamEditAndTheCitysModelsShowIt()
     {
-        using (GameSession game = Game(acc =>
+        using (GameSession game = GameSession.Veteran(acc =>
         {
             acc.User.lv = 4;
             acc.User.open_team_pos = 3;
@@ -285,7 +256,7 @@ public class CharacterTests
             game.WaitFor(Picker + "Title/num: sprite LAB-shezhifeixia003-normal", Picker + "AvatarPage/Avatar_0/TeamPos: sprite LAB-feixia001-normal",
                 Picker + "AvatarPage/Avatar_1/Background: sprite BG-touxiang006-dissabled", Picker + "AvatarPage/Avatar_3/Background: sprite LAB-gengduofeixia001-normal");
             game.Click(Picker + "AvatarPage/Avatar_1");
-            string screen = WaitGone(game, Center + "BTN-Pos2");
+            string screen = game.WaitWithout(Center + "BTN-Pos2");
             Assert.Contains(Center + "BTN-Pos3", screen);
             Assert.DoesNotContain("SetPlayerWindow/", screen);
             // The city's model in slot 2 opens the picker for that slot, with the unload button.
@@ -294,7 +265,7 @@ public class CharacterTests
             game.WaitFor(Picker + "Title/num: sprite LAB-shezhifeixia003-normal", Picker + "AvatarPage/Avatar_0/Background: sprite LAB-xiexia001-normal",
                 Picker + "AvatarPage/Avatar_2/TeamPos: sprite LAB-feixia002-normal");
             game.Click(Picker + "Background/Transparent");
-            WaitGone(game, "SetPlayerWindow/");
+            game.WaitWithout("SetPlayerWindow/");
             Thread.Sleep(1000);
             // Slot 3 from the team edit panel; return sends the team and goes back to the city.
             OpenCharacters(game);
@@ -305,7 +276,7 @@ public class CharacterTests
             game.Click(Edit + "BTN-TeamThree");
             game.WaitFor(Info + "BTN-Enqueue/TeamPos/1: sprite LAB-feixia006-normal", Page + "Avatar_4/TeamPos: sprite LAB-feixia003-normal");
             game.Click(Wnd + "AnchorTL/TopLeft/BTN-Return");
-            screen = WaitGone(game, Wnd);
+            screen = game.WaitWithout(Wnd);
             Assert.Contains("CityWindow/AnchorBL/BottomLeft/BTN-Team", screen);
             Assert.DoesNotContain(Center + "BTN-Pos3", screen);
             Thread.Sleep(1000);
@@ -313,7 +284,7 @@ public class CharacterTests
             game.WaitFor(Picker + "Title/num: sprite LAB-shezhifeixia004-normal");
             lock (game.Server.Lock)
             {
-                pbTeamPosList team = Account(game).User.team;
+                pbTeamPosList team = game.Account.User.team;
                 Assert.Equal(3, team.pos_list.Count);
                 Assert.Equal(10002, team.pos_list.Find(p => p.pos == 2).base_id);
                 Assert.Equal(10004, team.pos_list.Find(p => p.pos == 3).base_id);
@@ -324,7 +295,7 @@ public class CharacterTests
     [Fact]
     public void TheServerRefusesATeamWithASlotNotOpen()
     {
-        using (GameSession game = Game(acc =>
+        using (GameSession game = GameSession.Veteran(acc =>
         {
             acc.User.lv = 4;
             acc.User.open_team_pos = 2;
@@ -341,12 +312,12 @@ public class CharacterTests
             game.WaitFor(Info + "BTN-Enqueue/TeamPos/1: sprite LAB-feixia005-normal");
             // Closed elsewhere: the client still offers slot 2.
             lock (game.Server.Lock)
-                Account(game).User.open_team_pos = 1;
+                game.Account.User.open_team_pos = 1;
             game.Click(Wnd + "AnchorTL/TopLeft/BTN-Return");
             string screen = game.WaitFor("MessageBox/lab_text: label \"该队伍位置尚未开启\"");
             Assert.Contains(Info + "Name: label \"包警长\"", screen);
             lock (game.Server.Lock)
-                Assert.Single(Account(game).User.team.pos_list);
+                Assert.Single(game.Account.User.team.pos_list);
         }
     }
 }

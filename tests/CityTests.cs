@@ -29,23 +29,6 @@ public class CityTests
         return game.WaitFor(City + "AnchorTL/TopLeft/BTN-Setting", Top + "LB-Coin", TopRight + "LB-Level");
     }
 
-    /// <summary>An account past the guide that has signed in today: the announcements pop up as the hub comes in.</summary>
-    static void PastGuideSignedToday(GameServer.Account acc)
-    {
-        GameSession.GuideDone(acc);
-        acc.User.login_reward_day = 1;
-        acc.User.login_reward_timestamp = GameServer.Now;
-    }
-
-    static GameSession HubGame(Action<GameServer.Account> change = null)
-    {
-        return new GameSession(account: acc =>
-        {
-            PastGuideSignedToday(acc);
-            if (change != null) change(acc);
-        });
-    }
-
     /// <summary>Enters the hub and closes the announcements that pop up there.</summary>
     static string EnterHub(GameSession game)
     {
@@ -62,19 +45,6 @@ public class CityTests
         return screen;
     }
 
-    static GameServer.Account Account(GameSession game)
-    {
-        lock (game.Server.Lock)
-            return game.Server.FindAccount(game.Udid);
-    }
-
-    static string Line(string screen, string path)
-    {
-        Match m = Regex.Match(screen, "(^|/)" + Regex.Escape(path) + ": (.*)$", RegexOptions.Multiline);
-        Assert.True(m.Success, path + " is not on the screen\n" + screen);
-        return m.Groups[2].Value;
-    }
-
 
     [Fact]
     public void ANewAccountEntersTheHubWithItsBarsAndBadges()
@@ -84,30 +54,30 @@ public class CityTests
             EnterCity(game);
             Thread.Sleep(1500);   // the panels slide in
             string screen = game.Screen();
-            Assert.Equal("label \"1000\"", Line(screen, Top + "LB-Coin"));
-            Assert.Equal("label \"50\"", Line(screen, Top + "LB-Diamond"));
-            Assert.Equal("label \"5\"", Line(screen, Top + "LB-Power"));
+            Assert.Equal("label \"1000\"", GameSession.Line(screen, Top + "LB-Coin"));
+            Assert.Equal("label \"50\"", GameSession.Line(screen, Top + "LB-Diamond"));
+            Assert.Equal("label \"5\"", GameSession.Line(screen, Top + "LB-Power"));
             Assert.DoesNotContain(Top + "PowerRecover", screen);   // full vigor: nothing to recover
             Assert.DoesNotContain(Top + "Max", screen);            // no infinite vigor
-            Assert.Equal("label \"\"", Line(screen, TopRight + "LB-Nickname"));
-            Assert.Equal("label \"1\"", Line(screen, TopRight + "LB-Level"));
-            Assert.Equal("label \"0/100\"", Line(screen, TopRight + "LB-Experience"));
-            Assert.Equal("slider 0.00", Line(screen, TopRight + "BAR-Player"));
+            Assert.Equal("label \"\"", GameSession.Line(screen, TopRight + "LB-Nickname"));
+            Assert.Equal("label \"1\"", GameSession.Line(screen, TopRight + "LB-Level"));
+            Assert.Equal("label \"0/100\"", GameSession.Line(screen, TopRight + "LB-Experience"));
+            Assert.Equal("slider 0.00", GameSession.Line(screen, TopRight + "BAR-Player"));
             // Mail and a finished achievement wait; no quest done, no monthly card.
             Assert.Contains(City + "AnchorR/Right/BTN-Email/Tanhao", screen);
             Assert.Contains(City + "AnchorR/Right/BTN-Achievement/Tanhao", screen);
             Assert.DoesNotContain(City + "AnchorBL/BottomLeft/BTN-DailyQuest/Tanhao", screen);
             Assert.DoesNotContain(City + "AnchorBL/BottomLeft/BTN-Gift/Tanhao", screen);
-            Assert.Equal("label \"1\"", Line(screen, City + "AnchorBL/BottomLeft/BTN-Treasure/Count/Label"));
+            Assert.Equal("label \"1\"", GameSession.Line(screen, City + "AnchorBL/BottomLeft/BTN-Treasure/Count/Label"));
             // In no race: only the invitation shows.
             Assert.Contains(City + "AnchorTL/TopLeft/Match/Label: label", screen);
             Assert.DoesNotContain(City + "AnchorTL/TopLeft/Match/GoldMatch", screen);
             // Level 1: the challenge and team slots 2 and 3 are locked.
-            Assert.Equal("sprite BTN-anniu003-normal, button disabled", Line(screen, City + "AnchorBR/BottomRight/BTN-Challenge"));
-            Assert.Equal("sprite BTN-Worldmission-pressed", Line(screen, City + "AnchorBR/BottomRight/BTN-Challenge/Background"));
+            Assert.Equal("sprite BTN-anniu003-normal, button disabled", GameSession.Line(screen, City + "AnchorBR/BottomRight/BTN-Challenge"));
+            Assert.Equal("sprite BTN-Worldmission-pressed", GameSession.Line(screen, City + "AnchorBR/BottomRight/BTN-Challenge/Background"));
             Assert.Contains(City + "AnchorC/Center/BTN-Pos2/Locked", screen);
             // The side box is in, with its arrow, which slides it out and back.
-            Assert.Equal("sprite BTN-jiantou001-normal, button", Line(screen, City + "AnchorR/Right/Arrow"));
+            Assert.Equal("sprite BTN-jiantou001-normal, button", GameSession.Line(screen, City + "AnchorR/Right/Arrow"));
             game.Click(City + "AnchorR/Right/Arrow");
             Thread.Sleep(1000);
             game.Click(City + "AnchorR/Right/Arrow");
@@ -119,7 +89,7 @@ public class CityTests
     [Fact]
     public void TheHubShowsTheAccountsStateVigorCountdownBadgesAndRaceRank()
     {
-        using (GameSession game = HubGame(acc =>
+        using (GameSession game = GameSession.Veteran(acc =>
         {
             int now = GameServer.Now;
             acc.User.gold = 1234;
@@ -142,25 +112,25 @@ public class CityTests
         }))
         {
             string screen = EnterHub(game);
-            Assert.Equal("label \"1234\"", Line(screen, Top + "LB-Coin"));
-            Assert.Equal("label \"56\"", Line(screen, Top + "LB-Diamond"));
-            Assert.Equal("label \"3\"", Line(screen, Top + "LB-Power"));
-            Assert.Equal("label \"小飞侠\"", Line(screen, TopRight + "LB-Nickname"));
-            Assert.Equal("label \"5\"", Line(screen, TopRight + "LB-Level"));
-            Assert.Equal("label \"129/516\"", Line(screen, TopRight + "LB-Experience"));
-            Assert.Equal("slider 0.25", Line(screen, TopRight + "BAR-Player"));
+            Assert.Equal("label \"1234\"", GameSession.Line(screen, Top + "LB-Coin"));
+            Assert.Equal("label \"56\"", GameSession.Line(screen, Top + "LB-Diamond"));
+            Assert.Equal("label \"3\"", GameSession.Line(screen, Top + "LB-Power"));
+            Assert.Equal("label \"小飞侠\"", GameSession.Line(screen, TopRight + "LB-Nickname"));
+            Assert.Equal("label \"5\"", GameSession.Line(screen, TopRight + "LB-Level"));
+            Assert.Equal("label \"129/516\"", GameSession.Line(screen, TopRight + "LB-Experience"));
+            Assert.Equal("slider 0.25", GameSession.Line(screen, TopRight + "BAR-Player"));
             foreach (string button in new[] { "AnchorR/Right/BTN-Email", "AnchorR/Right/BTN-Achievement", "AnchorBL/BottomLeft/BTN-DailyQuest", "AnchorBL/BottomLeft/BTN-Gift" })
-                Assert.Equal("sprite ICO-tanhao001-normal", Line(screen, City + button + "/Tanhao"));
-            Assert.Equal("sprite BTN-anniu003-normal, button", Line(screen, City + "AnchorBR/BottomRight/BTN-Challenge"));
+                Assert.Equal("sprite ICO-tanhao001-normal", GameSession.Line(screen, City + button + "/Tanhao"));
+            Assert.Equal("sprite BTN-anniu003-normal, button", GameSession.Line(screen, City + "AnchorBR/BottomRight/BTN-Challenge"));
             // First in the gold race, not entered in the two others.
-            Assert.Equal("label \"1\"", Line(screen, City + "AnchorTL/TopLeft/Match/GoldMatch"));
-            Assert.Equal("label \"未参赛\"", Line(screen, City + "AnchorTL/TopLeft/Match/DiamondMatch"));
-            Assert.Equal("label \"未参赛\"", Line(screen, City + "AnchorTL/TopLeft/Match/ToyMatch"));
+            Assert.Equal("label \"1\"", GameSession.Line(screen, City + "AnchorTL/TopLeft/Match/GoldMatch"));
+            Assert.Equal("label \"未参赛\"", GameSession.Line(screen, City + "AnchorTL/TopLeft/Match/DiamondMatch"));
+            Assert.Equal("label \"未参赛\"", GameSession.Line(screen, City + "AnchorTL/TopLeft/Match/ToyMatch"));
             // The vigor recovery counts down as mm:ss.
-            string first = Line(screen, Top + "PowerRecover/Label");
+            string first = GameSession.Line(screen, Top + "PowerRecover/Label");
             Assert.Matches("^label \"0[45]:[0-5][0-9]\"$", first);
             Thread.Sleep(2500);
-            string later = Line(game.Screen(), Top + "PowerRecover/Label");
+            string later = GameSession.Line(game.Screen(), Top + "PowerRecover/Label");
             Assert.Matches("^label \"0[45]:[0-5][0-9]\"$", later);
             Assert.True(string.CompareOrdinal(later, first) < 0, first + " then " + later);
         }
@@ -174,7 +144,7 @@ public class CityTests
     [Fact]
     public void EscapeAsksThePlatformToExitUnlessAChildWindowIsOpen()
     {
-        using (GameSession game = HubGame())
+        using (GameSession game = GameSession.Veteran())
         {
             EnterCity(game);
             game.WaitFor(Announce + "BTN-Close");
@@ -196,7 +166,7 @@ public class CityTests
     [Fact]
     public void SettingsSwitchSoundKeepItAcrossARestartAndShowHelpAndAbout()
     {
-        using (GameSession game = HubGame())
+        using (GameSession game = GameSession.Veteran())
         {
             EnterHub(game);
             game.Click(City + "AnchorTL/TopLeft/BTN-Setting");
@@ -212,10 +182,10 @@ public class CityTests
             Assert.Contains("\"AudioEnable\":0", prefs);
 
             game.Click(Set + "Setting/BTN_About");
-            int uid = Account(game).User.id;
+            int uid = game.Account.User.id;
             screen = game.WaitFor(Set + "About/LB_Uid");
-            Assert.Equal("label \"用户ID:" + uid + "    版本号:1.0.1.10615(r1)\"", Line(screen, Set + "About/LB_Uid"));
-            Assert.Contains("飞行小镇", Line(screen, Set + "About/Label"));
+            Assert.Equal("label \"用户ID:" + uid + "    版本号:1.0.1.10615(r1)\"", GameSession.Line(screen, Set + "About/LB_Uid"));
+            Assert.Contains("飞行小镇", GameSession.Line(screen, Set + "About/Label"));
             Assert.DoesNotContain(Set + "Setting/", screen);
             game.Click(Set + "About/BG/BTN_Close");
             game.Click(Set + "Setting/BTN_Help");
@@ -241,12 +211,12 @@ public class CityTests
     [Fact]
     public void ANicknameIsAskedForRefusedWithItsTipAndSetOnTheTopBar()
     {
-        using (GameSession game = HubGame())
+        using (GameSession game = GameSession.Veteran())
         {
             EnterHub(game);
             game.Click(City + "AnchorTL/TopLeft/Match/BTN-Match");
             string screen = game.WaitFor(SetName + "BtnOk");
-            Assert.Matches("^sprite [^,]+, input \"\\w{4,6}\"$", Line(screen, SetName + "Input"));
+            Assert.Matches("^sprite [^,]+, input \"\\w{4,6}\"$", GameSession.Line(screen, SetName + "Input"));
 
             // Empty: nothing is sent and the window stays.
             game.Type(SetName + "Input", "");
@@ -259,15 +229,15 @@ public class CityTests
             game.Type(SetName + "Input", "管理员小王");
             game.Click(SetName + "BtnOk");
             screen = game.WaitFor("MessageBox/lab_text");
-            Assert.Equal("label \"请输入合法的昵称！\"", Line(screen, "MessageBox/lab_text"));
+            Assert.Equal("label \"请输入合法的昵称！\"", GameSession.Line(screen, "MessageBox/lab_text"));
             game.Click("MessageBox/btn_sure2");
 
             game.Type(SetName + "Input", "一二三四五六七八九");
             game.Click(SetName + "BtnOk");
             screen = game.WaitFor("MessageBox/lab_text");
-            Assert.Equal("label \"请输入合适长度的昵称！\"", Line(screen, "MessageBox/lab_text"));
+            Assert.Equal("label \"请输入合适长度的昵称！\"", GameSession.Line(screen, "MessageBox/lab_text"));
             game.Click("MessageBox/btn_sure2");
-            Assert.Equal("", Account(game).User.nickname);
+            Assert.Equal("", game.Account.User.nickname);
 
             // Six characters fit the 16 bytes; the server's answer names the player on the top bar.
             game.Type(SetName + "Input", "快乐的飞行员");
@@ -276,8 +246,8 @@ public class CityTests
             Assert.DoesNotContain("SetNameWindow/", screen);
             lock (game.Server.Lock)
             {
-                Assert.Equal("快乐的飞行员", Account(game).User.nickname);
-                Assert.Equal(1, Account(game).User.nickname_flag);
+                Assert.Equal("快乐的飞行员", game.Account.User.nickname);
+                Assert.Equal(1, game.Account.User.nickname_flag);
             }
         }
     }

@@ -6,6 +6,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -41,6 +42,50 @@ public sealed class GameSession : IDisposable
     public static void GuideDone(GameServer.Account account)
     {
         account.User.guide_id = 31;
+    }
+
+    /// <summary>A game whose account is past the guide and has signed in today, changed further by change.</summary>
+    public static GameSession Veteran(Action<GameServer.Account> change = null)
+    {
+        return new GameSession(account: acc =>
+        {
+            GuideDone(acc);
+            acc.User.login_reward_day = 1;
+            acc.User.login_reward_timestamp = GameServer.Now;
+            if (change != null) change(acc);
+        });
+    }
+
+    /// <summary>The device's account on the server.</summary>
+    public GameServer.Account Account
+    {
+        get
+        {
+            lock (Server.Lock)
+                return Server.FindAccount(Udid);
+        }
+    }
+
+    /// <summary>What the screen shows for an object (the text after its path), or a failed test.</summary>
+    public static string Line(string screen, string path)
+    {
+        Match m = Regex.Match(screen, "(^|/)" + Regex.Escape(path) + ": (.*)$", RegexOptions.Multiline);
+        Assert.True(m.Success, path + " is not on the screen\n" + screen);
+        return m.Groups[2].Value;
+    }
+
+    /// <summary>Polls the screen until it no longer shows text.</summary>
+    public string WaitWithout(string text, double seconds = 30)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        string screen;
+        while ((screen = Screen()).Contains(text))
+        {
+            if (clock.Elapsed.TotalSeconds > seconds)
+                throw new TimeoutException("the screen still shows " + text + "\n" + screen + "\n" + Log);
+            Thread.Sleep(200);
+        }
+        return screen;
     }
 
     public static GameServer StartServer(string bundleDir = null)

@@ -72,13 +72,6 @@ public class MapTests
         Assert.Equal("tapped " + Level1 + level, game.Do("tap " + Level1 + level));
     }
 
-    static string Line(string screen, string path)
-    {
-        Match m = Regex.Match(screen, "(^|/)" + Regex.Escape(path) + ": (.*)$", RegexOptions.Multiline);
-        Assert.True(m.Success, path + " is not on the screen\n" + screen);
-        return m.Groups[2].Value;
-    }
-
     [Fact]
     public void TheMapCountsTheBestStarsOfTheOpenedLevelsAndReturnsToTheCity()
     {
@@ -90,16 +83,16 @@ public class MapTests
         }))
         {
             GameSession game = map.Game;
-            Assert.Equal("label \"5\"", Line(EnterMap(game), Map + "Star/Count"));
+            Assert.Equal("label \"5\"", GameSession.Line(EnterMap(game), Map + "Star/Count"));
             Tap(game, "1001001");
             string screen = game.WaitFor(Left + "Title/LB-Name: label \"1-1\"");
-            Assert.Equal("sprite ICO-Yellow-Star", Line(screen, Left + "Stars/star2"));
+            Assert.Equal("sprite ICO-Yellow-Star", GameSession.Line(screen, Left + "Stars/star2"));
             game.Click("LevelWindow/AnchorTL/TopLeft/BTN-Return");
             game.WaitFor(Map + "Star/Count");
             Tap(game, "1001002");
             screen = game.WaitFor(Left + "Title/LB-Name: label \"1-2\"");
-            Assert.Equal("sprite ICO-Yellow-Star", Line(screen, Left + "Stars/star1"));
-            Assert.Equal("sprite ICO-Grey-Star1", Line(screen, Left + "Stars/star2"));
+            Assert.Equal("sprite ICO-Yellow-Star", GameSession.Line(screen, Left + "Stars/star1"));
+            Assert.Equal("sprite ICO-Grey-Star1", GameSession.Line(screen, Left + "Stars/star2"));
             game.Click("LevelWindow/AnchorTL/TopLeft/BTN-Return");
             game.WaitFor(Map + "Star/Count");
             game.Click("MapWindow/AnchorTL/TopLeft/BTN_Return");
@@ -133,16 +126,16 @@ public class MapTests
             EnterMap(game);
             Tap(game, "1001001");
             string screen = game.WaitFor(Left + "Title/LB-Name: label \"1-1\"");
-            Assert.Equal("label \"向着远方全力飞行！\"", Line(screen, Left + "LB-Description"));
-            Assert.Equal("label \"飞行300米\"", Line(screen, Left + "StarReward/Reward0/target_des"));
-            Assert.Equal("label \"飞行1000米\"", Line(screen, Left + "StarReward/Reward2/target_des"));
-            Assert.Equal("label \"300\"", Line(screen, Left + "StarReward/Reward1/num0"));
-            Assert.Equal("label \"推荐吉宝：技能能把障碍物变成金币\"", Line(screen, Right + "tuijian/Label"));
-            Assert.Equal("sprite LAB-fanye002-normal", Line(screen, Right + "Dots/Dot1"));
+            Assert.Equal("label \"向着远方全力飞行！\"", GameSession.Line(screen, Left + "LB-Description"));
+            Assert.Equal("label \"飞行300米\"", GameSession.Line(screen, Left + "StarReward/Reward0/target_des"));
+            Assert.Equal("label \"飞行1000米\"", GameSession.Line(screen, Left + "StarReward/Reward2/target_des"));
+            Assert.Equal("label \"300\"", GameSession.Line(screen, Left + "StarReward/Reward1/num0"));
+            Assert.Equal("label \"推荐吉宝：技能能把障碍物变成金币\"", GameSession.Line(screen, Right + "tuijian/Label"));
+            Assert.Equal("sprite LAB-fanye002-normal", GameSession.Line(screen, Right + "Dots/Dot1"));
             Assert.DoesNotContain("TopRight/BTN-List", screen);   // no board for a normal level
             game.Click(Right + "BTN-Right");
             screen = game.WaitFor(Right + "Dots/Dot2: sprite LAB-fanye002-normal");
-            Assert.Equal("label \"领取\"", Line(screen, Right + "BTN-LevelUp/Label"));
+            Assert.Equal("label \"领取\"", GameSession.Line(screen, Right + "BTN-LevelUp/Label"));
             Assert.DoesNotContain(Right + "tuijian", screen);
             game.Click(Right + "BTN-Left");
             game.Click(Right + "BTN-Left");
@@ -216,7 +209,7 @@ public class MapTests
             game.Click(Map + "BTN-SpecialLevel");
             Tap(game, "1001021");
             string screen = game.WaitFor(Left + "Title/LB-Name: label \"限时挑战\"");
-            Assert.Equal("sprite ICO-Grey-Diamond", Line(screen, Left + "Stars/star0"));
+            Assert.Equal("sprite ICO-Grey-Diamond", GameSession.Line(screen, Left + "Stars/star0"));
             game.Click("LevelWindow/AnchorTL/TopLeft/BTN-Return");
             game.WaitFor(Map + "Star/Count");
             Tap(game, "1001011");
@@ -228,9 +221,9 @@ public class MapTests
             game.WaitFor(Left + "Title/LB-Name: label \"1-隐藏\"");
             game.Click("LevelWindow/AnchorTR/TopRight/BTN-List");
             screen = game.WaitFor("Items/RankItem/Name: label \"对手\"");
-            Assert.Equal("label \"8000\"", Line(screen, "Items/RankItem/Score"));
-            Assert.Equal("sprite BG-touxiang007-dissabled", Line(screen, "Items/RankItem/Head"));
-            Assert.Equal("label \"2\"", Line(screen, "Items/RankItem0/Rank"));
+            Assert.Equal("label \"8000\"", GameSession.Line(screen, "Items/RankItem/Score"));
+            Assert.Equal("sprite BG-touxiang007-dissabled", GameSession.Line(screen, "Items/RankItem/Head"));
+            Assert.Equal("label \"2\"", GameSession.Line(screen, "Items/RankItem0/Rank"));
         }
     }
 

@@ -19,19 +19,6 @@ public class RewardTests
     const string RewardRow = Reward + "SCV_Items/ItemList/ui_mainscene_reward_item/";
     const string Sign = "LoginSignWindow/AnchorCenter/BG/";
 
-    /// <summary>An account past the guide that has signed in today, changed further by change.</summary>
-    static GameSession Game(Action<GameServer.Account> change = null)
-    {
-        return new GameSession(account: acc =>
-        {
-            GameSession.GuideDone(acc);
-            acc.User.login_reward_day = 1;
-            acc.User.login_reward_timestamp = GameServer.Now;
-            if (change != null)
-                change(acc);
-        });
-    }
-
     /// <summary>Logs in and waits until the hub has slid in (its buttons take clicks only then).</summary>
     static string EnterCity(GameSession game)
     {
@@ -42,15 +29,10 @@ public class RewardTests
         return screen;
     }
 
-    static GameServer.Account Account(GameSession game)
-    {
-        return game.Server.FindAccount(game.Udid);
-    }
-
     [Fact]
     public void TheAchievementListShowsProgressAndAFinishedOneIsClaimed()
     {
-        using (GameSession game = Game(acc =>
+        using (GameSession game = GameSession.Veteran(acc =>
         {
             // The first is finished; the others are rewarded, so only the finished one has a button.
             for (int i = 1; i < acc.Achievements.Count; ++i)
@@ -70,10 +52,10 @@ public class RewardTests
             Assert.DoesNotContain(City + "AnchorR/Right/BTN-Achievement/Tanhao", screen);
             lock (game.Server.Lock)
             {
-                pbAchievement a = Account(game).Achievements[0];
+                pbAchievement a = game.Account.Achievements[0];
                 Assert.Equal(50102, a.base_id);
                 Assert.Equal(1, a.state);
-                Assert.Equal(1500, Account(game).User.gold);
+                Assert.Equal(1500, game.Account.User.gold);
             }
         }
     }
@@ -81,7 +63,7 @@ public class RewardTests
     [Fact]
     public void TheDailyTaskShowsTheQuestAndClaimsItWhenDone()
     {
-        using (GameSession game = Game(acc =>
+        using (GameSession game = GameSession.Veteran(acc =>
         {
             acc.DailyQuest.times = acc.DailyQuest.need_times;
             acc.DailyQuest.state = 2;
@@ -102,7 +84,7 @@ public class RewardTests
     [Fact]
     public void ClaimingAMailShowsItsRewardsAndUpdatesTheList()
     {
-        using (GameSession game = Game())
+        using (GameSession game = GameSession.Veteran())
         {
             EnterCity(game);
             game.Click(City + "AnchorR/Right/BTN-Email");
@@ -126,14 +108,14 @@ public class RewardTests
             Assert.Contains(Mail + "BG/BG_Adorn/Label: label", screen);
             Assert.DoesNotContain(City + "AnchorR/Right/BTN-Email/Tanhao", screen);
             lock (game.Server.Lock)
-                Assert.Empty(Account(game).Mails);
+                Assert.Empty(game.Account.Mails);
         }
     }
 
     [Fact]
     public void ClaimingAllMailsMergesTheirRewardsByItem()
     {
-        using (GameSession game = Game(acc => acc.AddMail("补偿", "维护补偿", GameServer.Now - 60, GameServer.Account.GoldItemId, 200, GameServer.Account.ReviveItemId, 2)))
+        using (GameSession game = GameSession.Veteran(acc => acc.AddMail("补偿", "维护补偿", GameServer.Now - 60, GameServer.Account.GoldItemId, 200, GameServer.Account.ReviveItemId, 2)))
         {
             EnterCity(game);
             game.Click(City + "AnchorR/Right/BTN-Email");
@@ -147,8 +129,8 @@ public class RewardTests
             Assert.DoesNotContain(City + "AnchorR/Right/BTN-Email/Tanhao", screen);
             lock (game.Server.Lock)
             {
-                Assert.Empty(Account(game).Mails);
-                Assert.Equal(3, Account(game).FindItem(GameServer.Account.ReviveItemId).num);
+                Assert.Empty(game.Account.Mails);
+                Assert.Equal(3, game.Account.FindItem(GameServer.Account.ReviveItemId).num);
             }
         }
     }
@@ -156,7 +138,7 @@ public class RewardTests
     [Fact]
     public void TheSignInOpensOnANewDayAndClaimsTheDaysRewardOnce()
     {
-        using (GameSession game = Game(acc =>
+        using (GameSession game = GameSession.Veteran(acc =>
         {
             acc.User.login_reward_day = 3;
             acc.User.login_reward_timestamp = GameServer.Now - 86400;
@@ -177,7 +159,7 @@ public class RewardTests
             screen = game.Screen();
             Assert.DoesNotContain("LoginSignWindow/", screen);
             lock (game.Server.Lock)
-                Assert.Equal(4, Account(game).User.login_reward_day);
+                Assert.Equal(4, game.Account.User.login_reward_day);
 
             // The same day again (the next start logs in by itself): no sign-in.
             game.Restart();
@@ -185,7 +167,7 @@ public class RewardTests
             Thread.Sleep(2000);
             Assert.DoesNotContain("LoginSignWindow/", game.Screen());
             lock (game.Server.Lock)
-                Assert.Equal(4000, Account(game).User.gold);
+                Assert.Equal(4000, game.Account.User.gold);
         }
     }
 }

@@ -28,11 +28,8 @@ public class RunTests
     /// </summary>
     static GameSession Game(Action<GameServer.Account> change = null)
     {
-        return new GameSession(account: acc =>
+        return GameSession.Veteran(acc =>
         {
-            GameSession.GuideDone(acc);
-            acc.User.login_reward_day = 1;
-            acc.User.login_reward_timestamp = GameServer.Now;
             acc.User.nickname = "飞行员";
             acc.User.nickname_flag = 1;
             acc.User.lv = 4;
@@ -42,22 +39,10 @@ public class RunTests
         });
     }
 
-    static GameServer.Account Account(GameSession game)
-    {
-        return game.Server.FindAccount(game.Udid);
-    }
-
-    static string Line(string screen, string path)
-    {
-        Match m = Regex.Match(screen, "(^|/)" + Regex.Escape(path) + ": (.*)$", RegexOptions.Multiline);
-        Assert.True(m.Success, path + " is not on the screen\n" + screen);
-        return m.Groups[2].Value;
-    }
-
     /// <summary>The number a label shows.</summary>
     static int Number(string screen, string path)
     {
-        return int.Parse(Regex.Match(Line(screen, path), "-?[0-9]+").Value);
+        return int.Parse(Regex.Match(GameSession.Line(screen, path), "-?[0-9]+").Value);
     }
 
     /// <summary>Logs in, closes the announcements and opens the fly-away view from the hub.</summary>
@@ -84,20 +69,6 @@ public class RunTests
         }
     }
 
-    /// <summary>Polls the screen until it no longer shows text.</summary>
-    static string WaitWithout(GameSession game, string text, double seconds = 30)
-    {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        string screen;
-        while ((screen = game.Screen()).Contains(text))
-        {
-            if (DateTime.Now > end)
-                throw new TimeoutException("the screen still shows " + text + "\n" + screen);
-            Thread.Sleep(200);
-        }
-        return screen;
-    }
-
     /// <summary>Starts the run from the fly-away view and waits for its HUD.</summary>
     static string StartRun(GameSession game)
     {
@@ -117,13 +88,13 @@ public class RunTests
         }))
         {
             string screen = OpenFlyAway(game);
-            Assert.Equal("label \"开局加速\"", Line(screen, Fly + "Item_30101/LB-Name"));
-            Assert.Equal("label \"500\"", Line(screen, Fly + "Item_30101/LB-Cost"));
-            Assert.Equal("sprite ICO_gold_normal", Line(screen, Fly + "Item_30101/ICO-Cost"));
-            Assert.Equal("label \"2\"", Line(screen, Fly + "Item_30101/ICO-Valid/LB-Count"));
-            Assert.Equal("label \"10\"", Line(screen, Fly + "Item_30102/LB-Cost"));
-            Assert.Equal("sprite ICO_diamond_normal", Line(screen, Fly + "Item_30102/ICO-Cost"));
-            Assert.Equal("label \"12元\"", Line(screen, Fly + "Item_30105/LB-Cost"));
+            Assert.Equal("label \"开局加速\"", GameSession.Line(screen, Fly + "Item_30101/LB-Name"));
+            Assert.Equal("label \"500\"", GameSession.Line(screen, Fly + "Item_30101/LB-Cost"));
+            Assert.Equal("sprite ICO_gold_normal", GameSession.Line(screen, Fly + "Item_30101/ICO-Cost"));
+            Assert.Equal("label \"2\"", GameSession.Line(screen, Fly + "Item_30101/ICO-Valid/LB-Count"));
+            Assert.Equal("label \"10\"", GameSession.Line(screen, Fly + "Item_30102/LB-Cost"));
+            Assert.Equal("sprite ICO_diamond_normal", GameSession.Line(screen, Fly + "Item_30102/ICO-Cost"));
+            Assert.Equal("label \"12元\"", GameSession.Line(screen, Fly + "Item_30105/LB-Cost"));
 
             // Bought with gold: the price is taken and the count goes up.
             game.Click(Fly + "Item_30101");
@@ -137,8 +108,8 @@ public class RunTests
             game.Click(Box + "btn_cancel");
             lock (game.Server.Lock)
             {
-                Assert.Equal(200, Account(game).User.gold);
-                Assert.Equal(3, Account(game).FindItem(20001).num);
+                Assert.Equal(200, game.Account.User.gold);
+                Assert.Equal(3, game.Account.FindItem(20001).num);
             }
 
             // No vigor: stamina is offered, and nothing is sent.
@@ -151,12 +122,12 @@ public class RunTests
             // With vigor (a point recovered), fly takes one and the run starts.
             UpdateUserRespUserCmd vigor = new UpdateUserRespUserCmd();
             lock (game.Server.Lock)
-                vigor.data.vigor = Account(game).User.vigor = 1;
+                vigor.data.vigor = game.Account.User.vigor = 1;
             Assert.True(game.Server.SendTo(game.Udid, vigor));
             game.WaitFor(Top + "LB-Power: label \"1\"");
             StartRun(game);
             lock (game.Server.Lock)
-                Assert.Equal(0, Account(game).User.vigor);
+                Assert.Equal(0, game.Account.User.vigor);
         }
     }
 
@@ -188,31 +159,31 @@ public class RunTests
 
             // The first shot at the runner's lane: the next member takes over.
             screen = game.WaitFor(60, Hud + "Panel_TopLeft/Avatar1/spr_avatar: sprite ICO-avatar002-normal", Hud + "Panel_TopLeft/Avatar2/Background: sprite BG-player002-disabled");
-            Assert.Equal("sprite ICO-avatar001-normal", Line(screen, Hud + "Panel_TopLeft/Avatar2/spr_avatar"));
+            Assert.Equal("sprite ICO-avatar001-normal", GameSession.Line(screen, Hud + "Panel_TopLeft/Avatar2/spr_avatar"));
             Assert.DoesNotContain(Revive, screen);
             // The second: nobody is left, so the revive dialog offers the revive item.
             screen = game.WaitFor(60, Revive + "btn_revive_team/revive_banshou/Num: label \"x1\"");
-            Assert.Equal("label \"1\"", Line(screen, Revive + "btn_revive_team/lab_cost"));
+            Assert.Equal("label \"1\"", GameSession.Line(screen, Revive + "btn_revive_team/lab_cost"));
             game.Click(Revive + "btn_revive_team");
             screen = game.WaitFor(Hud + "Panel_TopLeft/Avatar1/spr_avatar: sprite ICO-avatar001-normal", Hud + "Panel_TopLeft/Avatar2/Background: sprite BG-player001-normal");
             Assert.DoesNotContain(Revive, screen);
             lock (game.Server.Lock)
-                Assert.Equal(0, Account(game).FindItem(GameServer.Account.ReviveItemId).num);
+                Assert.Equal(0, game.Account.FindItem(GameServer.Account.ReviveItemId).num);
 
             // Out of the storm the buttons come back; the score and the speed count on.
             screen = game.WaitFor(90, Hud + "Panel_BottomLeft/btn_skill: button", Hud + "Panel_TopRight/ItemButtons/btn_magnet/lab_count: label \"0\"");
             int score = Number(screen, Hud + "Panel_TopRight/lab_score");
-            Assert.Matches("label \"[1-9][0-9]*km/h\"", Line(screen, Hud + "Panel_Bottom/lab_speed"));
+            Assert.Matches("label \"[1-9][0-9]*km/h\"", GameSession.Line(screen, Hud + "Panel_Bottom/lab_speed"));
 
             // The skill plays in slow motion with the HUD away, then its buff shows.
             game.Click(Hud + "Panel_BottomLeft/btn_skill");
-            WaitWithout(game, Hud + "Panel_TopRight/btn_pause");
+            game.WaitWithout(Hud + "Panel_TopRight/btn_pause");
             game.WaitFor(Hud + "Panel_TopRight/btn_pause", "texture buff_goldstar");
 
             // No magnet: the in-run shop sells one for diamonds; two used add up to one longer magnet.
             game.Click(Hud + "Panel_TopRight/ItemButtons/btn_magnet");
             screen = game.WaitFor(Hud + "Panel_Center/PurchaseDialog/lab_name: label \"磁铁\"");
-            Assert.Equal("label \"5\"", Line(screen, Hud + "Panel_Center/PurchaseDialog/btn_purchase/lab_cost"));
+            Assert.Equal("label \"5\"", GameSession.Line(screen, Hud + "Panel_Center/PurchaseDialog/btn_purchase/lab_cost"));
             game.Click(Hud + "Panel_Center/PurchaseDialog/btn_purchase");
             game.WaitFor(Hud + "Panel_TopRight/ItemButtons/btn_magnet/lab_count: label \"1\"");
             game.Click(Hud + "Panel_Center/PurchaseDialog/btn_purchase");
@@ -231,7 +202,7 @@ public class RunTests
             game.WaitFor(Hud + "Panel_Center/PauseDialog/btn_resume");
             game.Click(Hud + "Panel_Center/PauseDialog/btn_resume");
             game.WaitFor(Hud + "Panel_Center/ReadyDialog/lab_num");
-            WaitWithout(game, Hud + "Panel_Center/ReadyDialog");
+            game.WaitWithout(Hud + "Panel_Center/ReadyDialog");
 
             // Quit: back to the hub, where the magnets used are taken on the server too.
             game.Click(Hud + "Panel_TopRight/btn_pause");
@@ -242,8 +213,8 @@ public class RunTests
             Thread.Sleep(2000);
             lock (game.Server.Lock)
             {
-                Assert.Equal(0, Account(game).FindItem(21007).num);
-                Assert.Equal(40, Account(game).User.diamond);
+                Assert.Equal(0, game.Account.FindItem(21007).num);
+                Assert.Equal(40, game.Account.User.diamond);
             }
         }
     }
@@ -271,7 +242,7 @@ public class RunTests
             game.Click(Revive + "btn_close");
             // The experience passes level 4: the level panel holds the count with the level's gold.
             string screen = game.WaitFor("ResultWindow/LevelPanel/AnchorCenter/BG_Score2/LB_Score: label \"5\"");
-            Assert.Equal("label \"2000\"", Line(screen, "ResultWindow/LevelPanel/AnchorCenter/BG_Score2/RewardIcon/RewardGold"));
+            Assert.Equal("label \"2000\"", GameSession.Line(screen, "ResultWindow/LevelPanel/AnchorCenter/BG_Score2/RewardIcon/RewardGold"));
             game.Click("ResultWindow/LevelPanel");
             // Past level 4 the gifts show once, instead of the buttons; closed, the buttons show.
             game.WaitFor("GiftWindow/AnchorTopLeft/TopLeft/Btn_Back");
@@ -280,8 +251,8 @@ public class RunTests
             int gold = Number(screen, Result + "AnchorCenter/BG_Score2/WG_CellInfo/LB_GoldNum");
             if (screen.Contains("LB_AddGoldNum"))
                 gold += Number(screen, Result + "AnchorCenter/BG_Score2/WG_CellInfo/LB_AddGoldNum");
-            Assert.Equal("label \"L.5\"", Line(screen, Result + "AnchorCenter/BG_Score2/WG_CellInfo/BG_Level/LB_LevelNum"));
-            Match exp = Regex.Match(Line(screen, Result + "AnchorCenter/BG_Score2/WG_CellInfo/BG_Level/LB_Exp"), "([0-9]+)/516");
+            Assert.Equal("label \"L.5\"", GameSession.Line(screen, Result + "AnchorCenter/BG_Score2/WG_CellInfo/BG_Level/LB_LevelNum"));
+            Match exp = Regex.Match(GameSession.Line(screen, Result + "AnchorCenter/BG_Score2/WG_CellInfo/BG_Level/LB_Exp"), "([0-9]+)/516");
             Assert.True(exp.Success, screen);
             int score = Number(screen, Result + "AnchorCenter/BG_Score2/LB_Score");
             Assert.True(score > 0, screen);
@@ -289,7 +260,7 @@ public class RunTests
             Assert.Contains(Result + "AnchorCenter/xinjilu", screen);
             lock (game.Server.Lock)
             {
-                GameServer.Account acc = Account(game);
+                GameServer.Account acc = game.Account;
                 Assert.Equal(5, acc.User.lv);
                 Assert.Equal(int.Parse(exp.Groups[1].Value), acc.User.exp);
                 Assert.Equal(1000 + gold + 2000, acc.User.gold);
@@ -380,23 +351,23 @@ public class RunTests
                 game.Click(Revive + "btn_revive_team");
                 game.WaitFor(Quest + "Quests/Quest1/lab_content: label \"躲避Boss攻击10次\"");
                 screen = game.WaitFor(60, Revive + "btn_revive_team/spr_money: sprite ICO_diamond_normal");
-                Assert.Equal("label \"20\"", Line(screen, Revive + "btn_revive_team/lab_cost"));
+                Assert.Equal("label \"20\"", GameSession.Line(screen, Revive + "btn_revive_team/lab_cost"));
                 game.Click(Revive + "btn_revive_team");
 
                 // The third star wins the level: three stars and their rewards, whose experience
                 // passes level 1 (the level panel holds the count).
                 screen = game.WaitFor(90, "LevelResultWindow/LevelPanel/AnchorCenter/BG_Score2/LB_Score: label \"2\"");
-                Assert.Equal("label \"500\"", Line(screen, "LevelResultWindow/LevelPanel/AnchorCenter/BG_Score2/RewardIcon/RewardGold"));
+                Assert.Equal("label \"500\"", GameSession.Line(screen, "LevelResultWindow/LevelPanel/AnchorCenter/BG_Score2/RewardIcon/RewardGold"));
                 game.Click("LevelResultWindow/LevelPanel");
                 screen = game.WaitFor(LevelResult + "BTN_Back");
                 int gold = Number(screen, LevelResult + "AnchorCenter/Gold/LB_GoldNum");
-                if (Line(screen, LevelResult + "AnchorCenter/Gold/LB_AddGoldNum") != "label \"\"")
+                if (GameSession.Line(screen, LevelResult + "AnchorCenter/Gold/LB_AddGoldNum") != "label \"\"")
                     gold += Number(screen, LevelResult + "AnchorCenter/Gold/LB_AddGoldNum");
                 for (int i = 0; i < 3; ++i)
-                    Assert.Equal("sprite ICO-Yellow-Star", Line(screen, LevelResult + "AnchorCenter/Stars/Star" + i));
-                Assert.Equal("sprite ICO_diamond_normal", Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount2/Item0"));
-                Assert.Equal("label \"5\"", Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount2/Item0/num"));
-                Assert.Equal("label \"500\"", Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount2/Item1/num"));
+                    Assert.Equal("sprite ICO-Yellow-Star", GameSession.Line(screen, LevelResult + "AnchorCenter/Stars/Star" + i));
+                Assert.Equal("sprite ICO_diamond_normal", GameSession.Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount2/Item0"));
+                Assert.Equal("label \"5\"", GameSession.Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount2/Item0/num"));
+                Assert.Equal("label \"500\"", GameSession.Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount2/Item1/num"));
                 lock (server.Lock)
                 {
                     GameServer.Account acc = server.FindAccount(game.Udid);
@@ -425,16 +396,16 @@ public class RunTests
             OpenFlyAway(game);
             StartRun(game);
             string screen = game.WaitFor(60, Revive + "btn_revive_team/revive_diamond/Label: label \"已复活：0/5次\"");
-            Assert.Equal("sprite ICO_diamond_normal", Line(screen, Revive + "btn_revive_team/spr_money"));
-            Assert.Equal("label \"20\"", Line(screen, Revive + "btn_revive_team/lab_cost"));
+            Assert.Equal("sprite ICO_diamond_normal", GameSession.Line(screen, Revive + "btn_revive_team/spr_money"));
+            Assert.Equal("label \"20\"", GameSession.Line(screen, Revive + "btn_revive_team/lab_cost"));
             game.Click(Revive + "btn_revive_team");
-            WaitWithout(game, Revive);
+            game.WaitWithout(Revive);
             lock (game.Server.Lock)
-                Assert.Equal(30, Account(game).User.diamond);
+                Assert.Equal(30, game.Account.User.diamond);
 
             // The second offer costs twice as much: more than is left, so the diamond shop is offered.
             screen = game.WaitFor(60, Revive + "btn_revive_team/revive_diamond/Label: label \"已复活：1/5次\"");
-            Assert.Equal("label \"40\"", Line(screen, Revive + "btn_revive_team/lab_cost"));
+            Assert.Equal("label \"40\"", GameSession.Line(screen, Revive + "btn_revive_team/lab_cost"));
             game.Click(Revive + "btn_revive_team");
             game.WaitFor(Box + "lab_text: label \"需要40钻石，钻石不足，是否前往购买？\"");
             game.Click(Box + "btn_cancel");
@@ -443,7 +414,7 @@ public class RunTests
             game.Click(Result + "BTN_Back");
             game.WaitFor(" CityState", Challenge);
             lock (game.Server.Lock)
-                Assert.Equal(30, Account(game).User.diamond);
+                Assert.Equal(30, game.Account.User.diamond);
         }
     }
 
@@ -468,12 +439,12 @@ public class RunTests
                 game.WaitFor(60, Revive + "btn_close");
                 game.Click(Revive + "btn_close");
                 screen = game.WaitFor(LevelResult + "BTN_Back");
-                Assert.Equal("sprite LAB-chuangguan001-normal", Line(screen, LevelResult + "AnchorCenter/Title"));
-                Assert.Equal("sprite ICO-Yellow-Star", Line(screen, LevelResult + "AnchorCenter/Stars/Star0"));
-                Assert.Equal("sprite ICO-Grey-Star1", Line(screen, LevelResult + "AnchorCenter/Stars/Star1"));
-                Assert.Equal("sprite ICO-Grey-Star1", Line(screen, LevelResult + "AnchorCenter/Stars/Star2"));
-                Assert.Equal("sprite ICO_gold_normal", Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount1/Item0"));
-                Assert.Equal("label \"200\"", Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount1/Item0/num"));
+                Assert.Equal("sprite LAB-chuangguan001-normal", GameSession.Line(screen, LevelResult + "AnchorCenter/Title"));
+                Assert.Equal("sprite ICO-Yellow-Star", GameSession.Line(screen, LevelResult + "AnchorCenter/Stars/Star0"));
+                Assert.Equal("sprite ICO-Grey-Star1", GameSession.Line(screen, LevelResult + "AnchorCenter/Stars/Star1"));
+                Assert.Equal("sprite ICO-Grey-Star1", GameSession.Line(screen, LevelResult + "AnchorCenter/Stars/Star2"));
+                Assert.Equal("sprite ICO_gold_normal", GameSession.Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount1/Item0"));
+                Assert.Equal("label \"200\"", GameSession.Line(screen, LevelResult + "AnchorCenter/Reward/RewardCount1/Item0/num"));
                 lock (server.Lock)
                 {
                     GameServer.Account acc = server.FindAccount(game.Udid);
@@ -505,9 +476,9 @@ public class RunTests
             StartRun(game);
             string screen = game.WaitFor(90, Hud + "Panel_BottomLeft/btn_skill: button");
             Assert.DoesNotContain(Revive, screen);
-            Assert.Equal("sprite BG-player002-normal", Line(screen, Hud + "Panel_TopLeft/Avatar1/Background"));
+            Assert.Equal("sprite BG-player002-normal", GameSession.Line(screen, Hud + "Panel_TopLeft/Avatar1/Background"));
             lock (game.Server.Lock)
-                Assert.Equal(1, Account(game).FindItem(20003).num);   // used in the run, taken at its result
+                Assert.Equal(1, game.Account.FindItem(20003).num);   // used in the run, taken at its result
         }
     }
 }

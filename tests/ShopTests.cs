@@ -18,19 +18,6 @@ public class ShopTests
     const string Card = Shop + "AnchorCenter/SCV_Items/ui_mainscene_purchase_item/";
     const string Box = "MessageBox/";
 
-    /// <summary>An account past the guide that has signed in today, changed further by change.</summary>
-    static GameSession Game(Action<GameServer.Account> change = null)
-    {
-        return new GameSession(account: acc =>
-        {
-            GameSession.GuideDone(acc);
-            acc.User.login_reward_day = 1;
-            acc.User.login_reward_timestamp = GameServer.Now;
-            if (change != null)
-                change(acc);
-        });
-    }
-
     static void EnterCity(GameSession game)
     {
         game.WaitFor(LoginButton);
@@ -39,17 +26,12 @@ public class ShopTests
         Thread.Sleep(1000);
     }
 
-    static GameServer.Account Account(GameSession game)
-    {
-        return game.Server.FindAccount(game.Udid);
-    }
-
     /// <summary>The account's user, items and characters, serialized, to compare before and after.</summary>
     static string Snapshot(GameSession game)
     {
         lock (game.Server.Lock)
         {
-            GameServer.Account acc = Account(game);
+            GameServer.Account acc = game.Account;
             MemoryStream m = new MemoryStream();
             Serializer.Serialize(m, acc.User);
             Serializer.Serialize(m, acc.Items);
@@ -61,7 +43,7 @@ public class ShopTests
     [Fact]
     public void TheGiftsShowThreePacksTheVipGiftIsClaimedAndAPackForMoneyStaysUnpaid()
     {
-        using (GameSession game = Game(acc => acc.User.super_vip_times = 30))
+        using (GameSession game = GameSession.Veteran(acc => acc.User.super_vip_times = 30))
         {
             EnterCity(game);
             game.Click(City + "AnchorBL/BottomLeft/BTN-Gift");
@@ -78,9 +60,9 @@ public class ShopTests
             game.WaitFor(Box + "lab_text: label \"购买失败，请重新购买\"", Gift + "Gift2/BTN_Buy/num: label \"6\"");
             lock (game.Server.Lock)
             {
-                Assert.Equal(1, Account(game).User.super_vip_flag);
-                Assert.Equal(0, Account(game).User.daily_gift_flag);
-                Assert.Equal(100, Account(game).User.diamond);
+                Assert.Equal(1, game.Account.User.super_vip_flag);
+                Assert.Equal(0, game.Account.User.daily_gift_flag);
+                Assert.Equal(100, game.Account.User.diamond);
             }
         }
     }
@@ -88,7 +70,7 @@ public class ShopTests
     [Fact]
     public void TheTopBarOpensTheShopTabsAndADiamondItemIsBought()
     {
-        using (GameSession game = Game(acc => acc.User.diamond = 150))
+        using (GameSession game = GameSession.Veteran(acc => acc.User.diamond = 150))
         {
             EnterCity(game);
             game.Click(Top + "BTN-AddPower");
@@ -114,27 +96,27 @@ public class ShopTests
             game.Click(Box + "btn_sure");
             game.WaitFor(Card + "bg/title: label \"60钻石\"");
             lock (game.Server.Lock)
-                Assert.Equal(81000, Account(game).User.gold);
+                Assert.Equal(81000, game.Account.User.gold);
         }
     }
 
     [Fact]
     public void TheServerRefusesABuyWhenShort()
     {
-        using (GameSession game = Game(acc => acc.User.diamond = 150))
+        using (GameSession game = GameSession.Veteran(acc => acc.User.diamond = 150))
         {
             EnterCity(game);
             // Spent elsewhere: the client still shows 150 and asks.
             lock (game.Server.Lock)
-                Account(game).User.diamond = 60;
+                game.Account.User.diamond = 60;
             game.Click(Top + "BTN-AddCoin");
             game.WaitFor(Card + "bg/title: label \"金币宝库\"");
             game.Click(Card + "payBtn");
             game.WaitFor(Box + "lab_text: label \"钻石不足\"");
             lock (game.Server.Lock)
             {
-                Assert.Equal(60, Account(game).User.diamond);
-                Assert.Equal(1000, Account(game).User.gold);
+                Assert.Equal(60, game.Account.User.diamond);
+                Assert.Equal(1000, game.Account.User.gold);
             }
         }
     }
@@ -142,7 +124,7 @@ public class ShopTests
     [Fact]
     public void APackForMoneyGoesThroughTheStoreAndUnpaidLeavesTheAccountUnchanged()
     {
-        using (GameSession game = Game())
+        using (GameSession game = GameSession.Veteran())
         {
             EnterCity(game);
             string before = Snapshot(game);

@@ -24,19 +24,6 @@ public class TreasureTests
         return game;
     }
 
-    static GameServer.Account Account(GameSession game)
-    {
-        lock (game.Server.Lock)
-            return game.Server.FindAccount(game.Udid);
-    }
-
-    static string Line(string screen, string path)
-    {
-        Match m = Regex.Match(screen, "(^|/)" + Regex.Escape(path) + ": (.*)$", RegexOptions.Multiline);
-        Assert.True(m.Success, path + " is not on the screen\n" + screen);
-        return m.Groups[2].Value;
-    }
-
     static string OpenTreasureWindow(GameSession game)
     {
         game.WaitFor(LoginButton);
@@ -73,7 +60,7 @@ public class TreasureTests
         using (GameSession game = NewGame())
         {
             string screen = OpenTreasureWindow(game);
-            Assert.Equal("label \"当前拥有: 3\"", Line(screen, Window + "BG/CurrentNumSpr/CurrentNum"));
+            Assert.Equal("label \"当前拥有: 3\"", GameSession.Line(screen, Window + "BG/CurrentNumSpr/CurrentNum"));
             // The first four awards of each map (TreasureMap.awards, TreasureAward.icon) and its cost.
             string[][] icons =
             {
@@ -84,8 +71,8 @@ public class TreasureTests
             for (int map = 1; map <= 3; map++)
             {
                 for (int i = 1; i <= 4; i++)
-                    Assert.Equal("sprite " + icons[map - 1][i - 1], Line(screen, Window + "Treasure" + map + "/Item" + i));
-                Assert.Equal("label \"" + map * 3 + "\"", Line(screen, Window + "Treasure" + map + "/Last/num"));
+                    Assert.Equal("sprite " + icons[map - 1][i - 1], GameSession.Line(screen, Window + "Treasure" + map + "/Item" + i));
+                Assert.Equal("label \"" + map * 3 + "\"", GameSession.Line(screen, Window + "Treasure" + map + "/Last/num"));
             }
             game.Click(Window + "BG/BTN_Close");
             Assert.DoesNotContain("TreasureWindow", game.WaitFor("CityWindow/AnchorBL/BottomLeft/BTN-Treasure"));
@@ -102,7 +89,7 @@ public class TreasureTests
             game.WaitFor("血玉不足，是否花费60钻石购买3个血玉？", "MessageBox/btn_sure");
             game.Click("MessageBox/btn_sure");
             game.WaitFor("恭喜你成功购买", Window + "BG/CurrentNumSpr/CurrentNum: label \"当前拥有: 3\"");
-            GameServer.Account acc = Account(game);
+            GameServer.Account acc = game.Account;
             Assert.Equal(40, acc.User.diamond);
             Assert.Equal(3, acc.FindItem(GameServer.Account.TreasureItemId).num);
             game.Click("MessageBox/btn_sure2");
@@ -112,7 +99,7 @@ public class TreasureTests
             game.WaitFor("需要60钻石，钻石不足，是否前往购买？");
             game.Click("MessageBox/btn_sure");
             game.WaitFor("PurchaseWindow/");
-            Assert.Equal(40, Account(game).User.diamond);
+            Assert.Equal(40, game.Account.User.diamond);
         }
     }
 
@@ -123,11 +110,11 @@ public class TreasureTests
         using (GameSession game = NewGame(null, 6, 6, 6, 6, 6))
         {
             EnterMap1(game);
-            Assert.Equal(0, Account(game).FindItem(GameServer.Account.TreasureItemId).num);
-            int boosts = Account(game).FindItem(20001).num;
+            Assert.Equal(0, game.Account.FindItem(GameServer.Account.TreasureItemId).num);
+            int boosts = game.Account.FindItem(20001).num;
             Roll(game, "金币 X500", 4);
             game.WaitFor(Scene + "TL/LB-Coin: label \"500\"");
-            Assert.Equal(1500, Account(game).User.gold);
+            Assert.Equal(1500, game.Account.User.gold);
             Roll(game, "金币 X1000", 3);
             Roll(game, "开局加速 X1", 2);
             Roll(game, "金币 X500", 1);
@@ -135,7 +122,7 @@ public class TreasureTests
             Roll(game, "磁铁 X1", 0);
             string screen = game.WaitFor(Scene + "C/Over/BTN-TreasureAgain", Scene + "C/Over/BTN-Return", Scene + "TL/LB-Coin: label \"2000\"");
             Assert.Contains(Scene + "C/Item1: sprite ICO-item_citie-normal", screen);
-            GameServer.Account acc = Account(game);
+            GameServer.Account acc = game.Account;
             Assert.Equal(3000, acc.User.gold);
             Assert.Equal(boosts + 1, acc.FindItem(20001).num);
             Assert.Equal(1, acc.FindItem(21007).num);
@@ -162,9 +149,9 @@ public class TreasureTests
             EnterMap1(game);
             Roll(game, "钻石 X5", 4);
             game.WaitFor(Scene + "TL/LB-Diamond: label \"5\"");
-            Assert.Equal(55, Account(game).User.diamond);
+            Assert.Equal(55, game.Account.User.diamond);
             Roll(game, "骰子 X1", 4);
-            GameServer.Account acc = Account(game);
+            GameServer.Account acc = game.Account;
             Assert.Equal(4, game.Server.TreasureHunts[acc].RestDice);
             Assert.Null(acc.FindItem(0));
             Assert.Equal(55, acc.User.diamond);
