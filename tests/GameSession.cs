@@ -45,9 +45,9 @@ public sealed class GameSession : IDisposable
     }
 
     /// <summary>A game whose account is past the guide and has signed in today, changed further by change.</summary>
-    public static GameSession Veteran(Action<GameServer.Account> change = null)
+    public static GameSession Veteran(Action<GameServer.Account> change = null, GameServer server = null)
     {
-        return new GameSession(account: acc =>
+        return new GameSession(server, account: acc =>
         {
             GuideDone(acc);
             acc.User.login_reward_day = 1;

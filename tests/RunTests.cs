@@ -330,13 +330,7 @@ public class RunTests
         GameServer server = GameSession.StartServer();
         try
         {
-            using (GameSession game = new GameSession(server, null, acc =>
-            {
-                GameSession.GuideDone(acc);
-                acc.User.login_reward_day = 1;
-                acc.User.login_reward_timestamp = GameServer.Now;
-                BossLevelOpen(server, acc);
-            }))
+            using (GameSession game = GameSession.Veteran(acc => BossLevelOpen(server, acc), server))
             {
                 StartBossLevel(game);
                 string screen = game.WaitFor(Quest + "Quests/Quest1/lab_content: label \"躲避Boss攻击3次\"");
@@ -424,13 +418,7 @@ public class RunTests
         GameServer server = GameSession.StartServer();
         try
         {
-            using (GameSession game = new GameSession(server, null, acc =>
-            {
-                GameSession.GuideDone(acc);
-                acc.User.login_reward_day = 1;
-                acc.User.login_reward_timestamp = GameServer.Now;
-                BossLevelOpen(server, acc);
-            }))
+            using (GameSession game = GameSession.Veteran(acc => BossLevelOpen(server, acc), server))
             {
                 StartBossLevel(game);
                 // Three dodges make the first star; the goal moves on to the second.
