@@ -274,7 +274,7 @@ public class CityTests
             game.WaitFor("LoginSignWindow/AnchorCenter/BG/BTN_Close");
             Assert.DoesNotContain(Announce, game.Screen());
             game.Click("LoginSignWindow/AnchorCenter/BG/BTN_Close");
-            string screen = game.WaitFor(Announce + "SCV_Items/ui_Announce_item/SCV/Grid/ui_announce_image_item/ui_texture: texture Announce_gold02");
+            string screen = game.WaitFor(Announce + "SCV_Items/ui_Announce_item#2/SCV/Grid/ui_announce_image_item#2/ui_texture: texture Announce_gold02");
             Assert.Contains("label \"新角色露娜来到小镇！\\n", screen);
             Assert.Contains("label \"周末双倍金币\\n", screen);
             Assert.Contains("texture Announce_luna", screen);
@@ -288,7 +288,7 @@ public class CityTests
 
             game.Click(City + "AnchorR/Right/BTN-Duihuan");
             screen = game.WaitFor(Announce + "BTN-Close", "texture Announce_gold01");
-            Assert.Equal(2, Regex.Matches(screen, "ui_Announce_item/lb_content").Count);
+            Assert.Equal(2, Regex.Matches(screen, "ui_Announce_item(#2)?/lb_content").Count);
             screen = CloseAnnouncements(game);
             Assert.Contains(Top + "LB-Coin", screen);
         }

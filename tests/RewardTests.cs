@@ -10,13 +10,14 @@ public class RewardTests
     const string LoginButton = "LoginPanel/LoginBySoltetor/btn_soltetor";
     const string Top = "MainFrameTopWindow/AnchorT/Top/";
     const string City = "CityWindow/";
-    const string Achievement = "AchievementWindow/AnchorCenter/SCV_Items/ui_mainscene_achievement/";
+    const string AchievementRow = "AchievementWindow/AnchorCenter/SCV_Items/ui_mainscene_achievement";
+    const string Achievement = AchievementRow + "/";
     const string Daily = "DailyTaskWindow/AnchorCenter/";
     const string DailyItem = Daily + "SCV_Items/DailyTaskItem/";
     const string Mail = "EmailWindow/AnchorCenter/";
     const string MailRow = Mail + "SCV_Items/ItemList/ui_mainscene_email_reward";
     const string Reward = "RewardWindow/AnchorCenter/";
-    const string RewardRow = Reward + "SCV_Items/ItemList/ui_mainscene_reward_item/";
+    const string RewardRow = Reward + "SCV_Items/ItemList/ui_mainscene_reward_item";
     const string Sign = "LoginSignWindow/AnchorCenter/BG/";
 
     /// <summary>Logs in and waits until the hub has slid in (its buttons take clicks only then).</summary>
@@ -32,23 +33,20 @@ public class RewardTests
     [Fact]
     public void TheAchievementListShowsProgressAndAFinishedOneIsClaimed()
     {
-        using (GameSession game = GameSession.Veteran(acc =>
-        {
-            // The first is finished; the others are rewarded, so only the finished one has a button.
-            for (int i = 1; i < acc.Achievements.Count; ++i)
-                acc.Achievements[i].state = 3;
-        }))
+        using (GameSession game = GameSession.Veteran())
         {
             Assert.Contains(City + "AnchorR/Right/BTN-Achievement/Tanhao", EnterCity(game));
             game.Click(City + "AnchorR/Right/BTN-Achievement");
+            // The finished one sorts first, above the ones in progress, whose buttons are off.
             string screen = game.WaitFor(Achievement + "title: label \"初次起飞\"", Achievement + "energybg/lb_progress: label \"1000/1000\"",
-                Achievement + "GetBtn: button\n", Achievement + "lb_geted: label \"已领取\"");
+                Achievement + "GetBtn: button\n", AchievementRow + "#2/title: label \"小有积蓄\"", AchievementRow + "#2/energybg/lb_progress: label \"500/1000\"",
+                AchievementRow + "#2/GetBtn: button disabled", AchievementRow + "#5/GetBtn: button disabled");
 
             game.Click(Achievement + "GetBtn");
             // The chain goes on with the count so far; the reward is on the bar and the badge is off.
             screen = game.WaitFor(Achievement + "title: label \"长途飞行\"", Achievement + "energybg/lb_progress: label \"1000/10000\"",
                 Achievement + "energybg/energy: slider 0.10", Top + "LB-Coin: label \"1500\"");
-            Assert.DoesNotContain(Achievement + "GetBtn: button\n", screen);
+            Assert.DoesNotContain("GetBtn: button\n", screen);
             Assert.DoesNotContain(City + "AnchorR/Right/BTN-Achievement/Tanhao", screen);
             lock (game.Server.Lock)
             {
@@ -88,12 +86,12 @@ public class RewardTests
         {
             EnterCity(game);
             game.Click(City + "AnchorR/Right/BTN-Email");
-            game.WaitFor(MailRow + "/title: label \"欢迎来到游戏\"", MailRow + "/title: label \"每日补给\"", MailRow + "/time: label \"1天前\"");
+            game.WaitFor(MailRow + "/title: label \"欢迎来到游戏\"", MailRow + "#2/title: label \"每日补给\"", MailRow + "#2/time: label \"1天前\"");
 
-            // A tap on a row (the last one: 300 gold) claims that mail only.
-            game.Click(MailRow);
-            string screen = game.WaitFor(RewardRow + "icon: sprite item_2", RewardRow + "num: label \"X300\"", Top + "LB-Coin: label \"1300\"");
-            Assert.DoesNotContain(MailRow + "/title: label \"每日补给\"", screen);
+            // A tap on a row (the second: 300 gold) claims that mail only.
+            game.Click(MailRow + "#2");
+            string screen = game.WaitFor(RewardRow + "/icon: sprite item_2", RewardRow + "/num: label \"X300\"", Top + "LB-Coin: label \"1300\"");
+            Assert.DoesNotContain("label \"每日补给\"", screen);
             Assert.Contains(MailRow + "/title: label \"欢迎来到游戏\"", screen);
             game.Click(Reward + "BG/BTN_Get");
             screen = game.WaitFor(Mail + "BG/BTN_Close");
@@ -102,7 +100,7 @@ public class RewardTests
 
             // The other one: the reward window shows its rewards only.
             game.Click(MailRow);
-            screen = game.WaitFor(RewardRow + "num: label \"X500\"", RewardRow + "num: label \"X20\"", Top + "LB-Diamond: label \"70\"");
+            screen = game.WaitFor(RewardRow + "/num: label \"X500\"", RewardRow + "#2/num: label \"X20\"", Top + "LB-Diamond: label \"70\"");
             Assert.DoesNotContain("X300", screen);
             Assert.DoesNotContain(MailRow, screen);
             Assert.Contains(Mail + "BG/BG_Adorn/Label: label", screen);
@@ -119,12 +117,12 @@ public class RewardTests
         {
             EnterCity(game);
             game.Click(City + "AnchorR/Right/BTN-Email");
-            game.WaitFor(MailRow + "/title: label \"补偿\"");
+            game.WaitFor(MailRow + "#3/title: label \"补偿\"");
             game.Click(Mail + "BG/BTN_Get");
             // 500 + 300 + 200 gold in one row; diamonds and revives in their own.
-            string screen = game.WaitFor(RewardRow + "icon: sprite item_2", RewardRow + "num: label \"X1000\"", RewardRow + "num: label \"X20\"",
-                RewardRow + "icon: sprite item_25009", RewardRow + "num: label \"X2\"", Top + "LB-Coin: label \"2000\"");
-            Assert.Equal(3, screen.Split(RewardRow + "num:").Length - 1);
+            string screen = game.WaitFor(RewardRow + "/icon: sprite item_2", RewardRow + "/num: label \"X1000\"", RewardRow + "#2/num: label \"X20\"",
+                RewardRow + "#3/icon: sprite item_25009", RewardRow + "#3/num: label \"X2\"", Top + "LB-Coin: label \"2000\"");
+            Assert.DoesNotContain(RewardRow + "#4/", screen);
             Assert.DoesNotContain("EmailWindow/", screen);
             Assert.DoesNotContain(City + "AnchorR/Right/BTN-Email/Tanhao", screen);
             lock (game.Server.Lock)

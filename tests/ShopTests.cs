@@ -15,7 +15,8 @@ public class ShopTests
     const string City = "CityWindow/";
     const string Gift = "GiftWindow/AnchorCenter/";
     const string Shop = "PurchaseWindow/";
-    const string Card = Shop + "AnchorCenter/SCV_Items/ui_mainscene_purchase_item/";
+    const string CardRow = Shop + "AnchorCenter/SCV_Items/ui_mainscene_purchase_item";
+    const string Card = CardRow + "/";
     const string Box = "MessageBox/";
 
     static void EnterCity(GameSession game)
@@ -74,29 +75,36 @@ public class ShopTests
         {
             EnterCity(game);
             game.Click(Top + "BTN-AddPower");
-            game.WaitFor(Card + "bg/title: label \"一小瓶体力\"", Card + "bg/title: label \"体力大礼包\"", Shop + "AnchorT/Top/LB-Power: label \"5\"");
+            game.WaitFor(Card + "bg/title: label \"一小瓶体力\"", CardRow + "#4/bg/title: label \"体力大礼包\"", Shop + "AnchorT/Top/LB-Power: label \"5\"");
+            // The first card, 5 vigor for 10 diamonds (the card for money is the last).
+            game.Click(Card + "payBtn");
+            game.WaitFor(Box + "lab_text: label \"恭喜你成功购买一小瓶体力！\"", Shop + "AnchorT/Top/LB-Power: label \"10\"", Shop + "AnchorT/Top/LB-Diamond: label \"140\"");
+            game.Click(Box + "btn_sure2");
             game.Click(Shop + "AnchorTopLeft/TopLeft/Btn_Back");
             game.Click(Top + "BTN-AddDiamond");
-            game.WaitFor(Card + "bg/title: label \"60钻石\"", Card + "bg/youhui/Label: label \"送600\"");
+            game.WaitFor(Card + "bg/title: label \"60钻石\"", CardRow + "#6/bg/youhui/Label: label \"送600\"");
             game.Click(Shop + "AnchorTopLeft/TopLeft/Btn_Back");
             game.Click(Top + "BTN-AddCoin");
-            string screen = game.WaitFor(Card + "bg/title: label \"一袋金币\"", Card + "bg/title: label \"金币宝库\"", Card + "payBtn/price: label \"100\"",
-                Shop + "AnchorT/Top/LB-Diamond: label \"150\"");
+            string screen = game.WaitFor(Card + "bg/title: label \"一袋金币\"", CardRow + "#4/bg/title: label \"金币宝库\"", CardRow + "#4/payBtn/price: label \"100\"",
+                Shop + "AnchorT/Top/LB-Diamond: label \"140\"");
             Assert.DoesNotContain("60钻石", screen);
 
             // The last card, 80000 gold for 100 diamonds.
-            game.Click(Card + "payBtn");
-            game.WaitFor(Box + "lab_text: label \"恭喜你成功购买金币宝库！\"", Shop + "AnchorT/Top/LB-Diamond: label \"50\"", Shop + "AnchorT/Top/LB-Coin: label \"81000\"",
-                Top + "LB-Diamond: label \"50\"", Top + "LB-Coin: label \"81000\"");
+            game.Click(CardRow + "#4/payBtn");
+            game.WaitFor(Box + "lab_text: label \"恭喜你成功购买金币宝库！\"", Shop + "AnchorT/Top/LB-Diamond: label \"40\"", Shop + "AnchorT/Top/LB-Coin: label \"81000\"",
+                Top + "LB-Diamond: label \"40\"", Top + "LB-Coin: label \"81000\"");
             game.Click(Box + "btn_sure2");
 
-            // Again, with 50 diamonds left: the tip box, whose OK goes to the diamond tab.
-            game.Click(Card + "payBtn");
+            // Again, with 40 diamonds left: the tip box, whose OK goes to the diamond tab.
+            game.Click(CardRow + "#4/payBtn");
             game.WaitFor(Box + "lab_text: label \"需要100钻石，钻石不足，是否前往购买？\"");
             game.Click(Box + "btn_sure");
             game.WaitFor(Card + "bg/title: label \"60钻石\"");
             lock (game.Server.Lock)
+            {
                 Assert.Equal(81000, game.Account.User.gold);
+                Assert.Equal(10, game.Account.User.vigor);
+            }
         }
     }
 
@@ -110,8 +118,8 @@ public class ShopTests
             lock (game.Server.Lock)
                 game.Account.User.diamond = 60;
             game.Click(Top + "BTN-AddCoin");
-            game.WaitFor(Card + "bg/title: label \"金币宝库\"");
-            game.Click(Card + "payBtn");
+            game.WaitFor(CardRow + "#4/bg/title: label \"金币宝库\"");
+            game.Click(CardRow + "#4/payBtn");
             game.WaitFor(Box + "lab_text: label \"钻石不足\"");
             lock (game.Server.Lock)
             {
@@ -129,8 +137,8 @@ public class ShopTests
             EnterCity(game);
             string before = Snapshot(game);
             game.Click(Top + "BTN-AddDiamond");
-            game.WaitFor(Card + "bg/title: label \"7800钻石\"");
-            game.Click(Card + "payBtn");
+            game.WaitFor(CardRow + "#6/bg/title: label \"7800钻石\"");
+            game.Click(CardRow + "#6/payBtn");
             game.WaitFor(Box + "lab_text: label \"购买失败，请重新购买\"");
             Thread.Sleep(500);
             Assert.Equal(before, Snapshot(game));

@@ -1,6 +1,7 @@
 // Player stand-in: what the screen shows, as text. Every active object under a UI root (UIRoot) that
 // carries a widget, an input, a slider or a button, with its path, label text, sprite name, input
-// value, slider value or button state.
+// value, slider value or button state. Objects of one name under one parent are told apart as Name#2, Name#3.
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -10,12 +11,26 @@ public static class ScreenDump
 {
     static string PathOf(Transform t)
     {
-        string path = t.name;
-        for (Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+        string path = NameOf(t);
+        for (Transform p = t.parent; p != null; p = p.parent) path = NameOf(p) + "/" + path;
         return path;
     }
 
-    /// <summary>The newest active scene object whose path is, or ends with, the given path.</summary>
+    /// <summary>The object's name; the second and later active objects of one name under one parent add #2, #3, ...</summary>
+    static string NameOf(Transform t)
+    {
+        int n = 1;
+        IEnumerable siblings = t.parent != null ? (IEnumerable)t.parent : Runtime.SceneRoots;
+        foreach (object o in siblings)
+        {
+            Transform s = o is GameObject go ? go.transform : (Transform)o;
+            if (s == t) break;
+            if (s.gameObject.activeSelf && s.name == t.name) n++;
+        }
+        return n == 1 ? t.name : t.name + "#" + n;
+    }
+
+    /// <summary>The newest active scene object whose path (as the screen prints it) is, or ends with, the given path.</summary>
     public static GameObject FindActive(string path)
     {
         GameObject found = null;
