@@ -612,8 +612,8 @@ public class Item : MonoBehaviour
 		{
 			var convPos = transform.position + convPosList[i];
 			
-			// The callback runs once per conversion position, so this item's Remove can be called
-			// several times when there is more than one.
+			// The callback runs once per conversion position; this item is removed once, after
+			// the loop, so every position is taken from it while it is still in place.
 			Create(convData.item_id, transform.parent, convPos, transform.rotation, convScale, (item)=>{
 				if(item.m_oai != null && m_oai != null)
 				{
@@ -621,10 +621,10 @@ public class Item : MonoBehaviour
 				}
 
 				SoundManager.PlayChangeToGoldCoinSnd();
-
-				Remove(this);
 			});
 		}
+
+		Remove(this);
 	}
 
 	public bool CheckDodgeBossTimes()

@@ -78,8 +78,8 @@ public class LevelTouch : MonoBehaviour
                                     Framework.Send (cmd);
                                     Framework.Instance.SetTimeout ();
                                     // Target is cleared and input re-enabled on success and on
-                                    // cancel; on the not-enough-diamonds path this callback does
-                                    // neither.
+                                    // cancel; on the not-enough-diamonds path the tip box's cancel
+                                    // does it.
                                     Target = null;
                                     LevelManager.Instance.SetTouchAndDragActive(true);
                                 } else {
@@ -87,6 +87,9 @@ public class LevelTouch : MonoBehaviour
                                     string msg = string.Format (tips.content, cs.num);
                                     MessageBox.Open (tips.caption, msg, MessageBox.Mode.OkCancel, tmpargs => {
                                         SingletonWindow<PurchaseWindow>.Instance.OpenDiamond ();
+                                    }, null, () => {
+                                        Target = null;
+                                        LevelManager.Instance.SetTouchAndDragActive(true);
                                     });
                                 }
                             }, null, () => {

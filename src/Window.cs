@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,7 @@ public class Window
     public GameObject m_wnd;
     GuiDefine.LayerType m_layer;
     bool m_done;
+    readonly Dictionary<IEnumerator, IEnumerator> m_coroutines = new Dictionary<IEnumerator, IEnumerator>();
 
     public Window(GuiDefine.LayerType layer)
     {
@@ -117,14 +119,30 @@ public class Window
             slider.value = value;
     }
 
+    /// <summary>
+    /// Runs the routine on the coroutine host while the window's object lives: it ends with the
+    /// object, as a component's coroutines do. The routine itself is the handle for StopCoroutine.
+    /// </summary>
     protected IEnumerator StartCoroutine(IEnumerator routine)
     {
-        CoroutineProvider.Instance.StartCoroutine(routine);
+        IEnumerator run = WhileLoaded(m_wnd, routine);
+        m_coroutines[routine] = run;
+        CoroutineProvider.Instance.StartCoroutine(run);
         return routine;
     }
 
     protected void StopCoroutine(IEnumerator routine)
     {
-        CoroutineProvider.Instance.StopCoroutine(routine);
+        IEnumerator run;
+        if (m_coroutines.TryGetValue(routine, out run))
+            CoroutineProvider.Instance.StopCoroutine(run);
+        m_coroutines.Remove(routine);
+    }
+
+    IEnumerator WhileLoaded(GameObject wnd, IEnumerator routine)
+    {
+        while (wnd != null && routine.MoveNext())
+            yield return routine.Current;
+        m_coroutines.Remove(routine);
     }
 }

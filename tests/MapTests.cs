@@ -166,6 +166,10 @@ public class MapTests
             game.WaitFor("需要50钻石，钻石不足，是否前往购买？");
             Assert.Null(map.Account.FindDungeon(1001011));
             Assert.Equal(36, map.Account.User.diamond);
+            // Cancel leaves the map taking taps as before.
+            game.Click("MessageBox/btn_cancel");
+            Tap(game, "1001002");
+            game.WaitFor(Left + "Title/LB-Name: label \"1-2\"");
         }
     }
 

@@ -371,6 +371,7 @@ public class RunTests
                     Assert.Equal(1000 + gold + 500 + 500, acc.User.gold);
                     Assert.Equal(2, acc.User.lv);
                     Assert.Equal(0, acc.FindItem(GameServer.Account.ReviveItemId).num);
+                    Assert.Equal(0, acc.User.best_score);   // a level's score is not the challenge's best
                 }
                 game.Click(LevelResult + "BTN_Back");
                 game.WaitFor(" MapState", "MapWindow/AnchorTR/TopRight/Star/Count");

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the server side of a run, from the account's state and the run
 // that EnterKuPaoUserCmd began (Map.cs): the revive (RevivePlayerUserCmd), the result
-// (KuPaoResultCmd: gold, experience and level, scores, treasure boxes, a race's score, a level's
+// (KuPaoResultCmd: gold, experience and level, scores (a challenge's bests), treasure boxes, a race's score, a level's
 // stars and rewards) and the start items used in a run left early (KuPaoCloseDeductCmd).
 using System;
 using System.Collections.Generic;
@@ -73,10 +73,11 @@ public partial class GameServer
 
     /// <summary>
     /// The run's result: the start items it used are taken, its gold given, its experience added
-    /// (each level completed gives its gold), its score kept as last, best and weekly best, each
-    /// treasure box opened into a treasure award, other items got given; a race run enters its score
-    /// in the race, a level run its stars (counted from what the run reports) with their rewards, whose
-    /// experience stands for the run's. The user, item, level and rank changes go first, the answer last.
+    /// (each level completed gives its gold), its score kept as last (a challenge run's also as best
+    /// and weekly best), each treasure box opened into a treasure award, other items got given; a race
+    /// run enters its score in the race, a level run its stars (counted from what the run reports) with
+    /// their rewards, whose experience stands for the run's. The user, item, level and rank changes go
+    /// first, the answer last.
     /// </summary>
     void On(Session s, KuPaoResultCmd c)
     {
@@ -131,11 +132,14 @@ public partial class GameServer
 
         pbUser u = acc.User;
         u.last_score = r.score;
-        u.best_score = Math.Max(u.best_score, r.score);
-        u.weekly_best_score = Math.Max(u.weekly_best_score, r.score);
         changes.UserUpdate.last_score = u.last_score;
-        changes.UserUpdate.best_score = u.best_score;
-        changes.UserUpdate.weekly_best_score = u.weekly_best_score;
+        if (r.type == 1)
+        {
+            u.best_score = Math.Max(u.best_score, r.score);
+            u.weekly_best_score = Math.Max(u.weekly_best_score, r.score);
+            changes.UserUpdate.best_score = u.best_score;
+            changes.UserUpdate.weekly_best_score = u.weekly_best_score;
+        }
 
         if (r.type == 2)
         {
