@@ -150,6 +150,11 @@ public class Framework
         m_owner.StopCoroutine(routine);
     }
 
+    public void StopAllCoroutine()
+    {
+        m_owner.StopAllCoroutines();
+    }
+
     public void Invoke(string methodName, float time)
     {
         m_owner.Invoke(methodName, time);

@@ -88,7 +88,7 @@ public class LiveUpdateMgr : Singleton<LiveUpdateMgr>
 					fs.Write(bytes, 0, bytes.Length);
 					fs.Close();
 				}
-				LoadingWindow.LoginPanel.Instance.ShowUnpackResProgress(true);
+				LoadingWindow.LoginPanel.Instance.ShowProgressBar(true);
 				yield return new WaitForEndOfFrame();
 				string dir = Application.persistentDataPath + "/";
 				
@@ -137,7 +137,7 @@ public class LiveUpdateMgr : Singleton<LiveUpdateMgr>
 						
 						streamWriter.Close();
 						unpackSize += entrySize;
-						LoadingWindow.LoginPanel.Instance.SetUnpackResProgress(0.8f * unpackSize / fileSize);
+						LoadingWindow.LoginPanel.Instance.SetProgressBar(0.8f * unpackSize / fileSize);
 						yield return new WaitForEndOfFrame();
 					}
 				}
@@ -240,7 +240,7 @@ public class LiveUpdateMgr : Singleton<LiveUpdateMgr>
 					}
 				}
 				
-				LoadingWindow.LoginPanel.Instance.ShowUnpackResProgress(true);
+				LoadingWindow.LoginPanel.Instance.ShowProgressBar(true);
 				
 				yield return new WaitForEndOfFrame();
 				
