@@ -291,12 +291,6 @@ public partial class GameServer
         }
     }
 
-    /// <summary>The command types that have a handler.</summary>
-    public ICollection<Type> HandledCommands
-    {
-        get { return m_handlers.Keys; }
-    }
-
     /// <summary>One client frame: [u32 ts][u16 id][data], at offset of buffer, len bytes.</summary>
     void OnFrame(Session s, byte[] buffer, int offset, int len)
     {

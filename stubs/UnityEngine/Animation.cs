@@ -4,12 +4,11 @@
 // clip would. An undeclared state lasts one second and does not loop. The first declared state is
 // the default one, played when the Animator is enabled.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum AnimatorCullingMode { AlwaysAnimate, BasedOnRenderers, CullCompletely }
+    public enum AnimatorUpdateMode { Normal, UnscaledTime = 2 }
+    public enum AnimatorCullingMode { AlwaysAnimate }
 
     public class AnimationClip : Object
     {
@@ -42,7 +41,6 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public bool loop { get; internal set; }
-        public int nameHash { get { return m_name == null ? 0 : m_name.GetHashCode(); } }
 
         public bool IsName(string name) { return m_name != null && Animator.StripLayer(name) == m_name; }
     }
@@ -53,13 +51,11 @@ namespace UnityEngine
         public AnimatorUpdateMode updateMode;
         public AnimatorCullingMode cullingMode;
         public float speed = 1f;
-        public bool applyRootMotion;
         /// <summary>The states of the controller, as a layout declares them (clip name, length, loop, events).</summary>
         public AnimationClip[] states = new AnimationClip[0];
 
         string m_state;
         float m_time;
-        readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
         internal static string StripLayer(string name)
         {
@@ -75,11 +71,7 @@ namespace UnityEngine
 
         float Length(string state) { AnimationClip c = Clip(state); return c == null ? 1f : Mathf.Max(c.length, 0.0001f); }
 
-        /// <summary>The state last played; empty before any.</summary>
-        public string currentState { get { return m_state ?? string.Empty; } }
-
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 
         public void Play(string stateName, int layer, float normalizedTime)
         {
@@ -89,8 +81,6 @@ namespace UnityEngine
         }
 
         public void CrossFade(string stateName, float transitionDuration) { Play(stateName, -1, 0f); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer, 0f); }
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -117,13 +107,6 @@ namespace UnityEngine
             m_time = 0f;
             OnEnable();
         }
-
-        public void SetFloat(string name, float value) { m_floats[name] = value; }
-        public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetBool(string name, bool value) { m_floats[name] = value ? 1f : 0f; }
-        public bool GetBool(string name) { return GetFloat(name) != 0f; }
-        public void SetInteger(string name, int value) { m_floats[name] = value; }
-        public void SetTrigger(string name) { m_floats[name] = 1f; }
 
         /// <summary>Advances the current state and fires the events whose time has passed.</summary>
         internal void Tick()
@@ -155,20 +138,5 @@ namespace UnityEngine
             object arg = e.stringParameter != null ? (object)e.stringParameter : e.floatParameter != 0f ? (object)e.floatParameter : e.intParameter;
             gameObject.SendMessage(e.functionName, arg, SendMessageOptions.DontRequireReceiver);
         }
-    }
-
-    /// <summary>Legacy animation component: remembers the clip it plays.</summary>
-    public class Animation : Behaviour
-    {
-        public AnimationClip clip;
-        public bool playAutomatically = true;
-        string m_playing;
-
-        public bool Play() { m_playing = clip != null ? clip.name : null; return m_playing != null; }
-        public bool Play(string animation) { m_playing = animation; return true; }
-        public void CrossFade(string animation) { m_playing = animation; }
-        public void Stop() { m_playing = null; }
-        public bool IsPlaying(string name) { return m_playing == name; }
-        public bool isPlaying { get { return m_playing != null; } }
     }
 }

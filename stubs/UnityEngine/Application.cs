@@ -8,8 +8,7 @@ using LitJson;
 namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+    public enum ScreenOrientation { LandscapeLeft = 3 }
 
     public static class Application
     {
@@ -19,13 +18,6 @@ namespace UnityEngine
 
         public static string dataPath { get { return s_dataPath; } }
         public static string persistentDataPath { get { return s_persistentDataPath; } }
-        public static string streamingAssetsPath { get { return "jar:file://" + s_dataPath + "!/assets"; } }
-        public static string temporaryCachePath { get { return s_persistentDataPath; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static string loadedLevelName { get { return s_loadedLevelName; } }
         public static bool isLoadingLevel { get { return Runtime.IsLoadingLevel; } }
@@ -33,12 +25,9 @@ namespace UnityEngine
         /// <summary>The player stand-in may set it; a device with Wi-Fi by default.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        public static void LoadLevel(string name) { Runtime.LoadLevel(name); }
         public static AsyncOperation LoadLevelAsync(string name) { return Runtime.LoadLevel(name); }
 
         public static void Quit() { Runtime.QuitRequested = true; }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class Time
@@ -51,10 +40,8 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float realtimeSinceStartup { get { return (float)(s_clock.Elapsed.TotalSeconds + s_away); } }
 
@@ -63,9 +50,6 @@ namespace UnityEngine
         {
             s_away += seconds;
         }
-
-        /// <summary>When above 0, each frame advances the game clock by 1/captureFramerate, whatever the real time.</summary>
-        public static int captureFramerate { get; set; }
 
         internal static void Reset()
         {
@@ -77,7 +61,7 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             double now = s_clock.Elapsed.TotalSeconds;
-            float dt = captureFramerate > 0 ? 1f / captureFramerate : (float)Math.Min(now - s_lastReal, maximumDeltaTime);
+            float dt = (float)Math.Min(now - s_lastReal, maximumDeltaTime);
             s_lastReal = now;
             frameCount++;
             unscaledDeltaTime = dt;
@@ -91,13 +75,11 @@ namespace UnityEngine
     {
         public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
-        public static float dpi { get { return 320f; } }
         public static ScreenOrientation orientation { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; }
         public static bool autorotateToLandscapeRight { get; set; }
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static int sleepTimeout { get; set; }
     }
 
     public static class SystemInfo
@@ -115,7 +97,6 @@ namespace UnityEngine
 
         public static string deviceModel { get { return "Headless Player"; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static string deviceName { get { return Environment.MachineName; } }
     }
 
     public static class QualitySettings
@@ -127,10 +108,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
     }
 
@@ -170,19 +149,12 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
             object v;
             return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
@@ -196,12 +168,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             if (Values.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
 
         public static void Save()

@@ -19,20 +19,6 @@ namespace UnityEngine
             return new AssetBundle { mainAsset = Layout.ReadAsset(Encoding.UTF8.GetString(binary), "bundle") };
         }
 
-        public static AssetBundle CreateFromFile(string path)
-        {
-            if (!File.Exists(path)) return null;
-            return new AssetBundle { name = Path.GetFileName(path), mainAsset = Layout.ReadAsset(File.ReadAllText(path), Path.GetFileName(path)) };
-        }
-
-        public bool Contains(string name) { return mainAsset != null && mainAsset.name == name; }
-
-        public Object Load(string name) { return Contains(name) ? mainAsset : null; }
-
-        public Object Load(string name, Type type) { Object o = Load(name); return type.IsInstanceOfType(o) ? o : null; }
-
-        public Object[] LoadAll() { return mainAsset == null ? new Object[0] : new[] { mainAsset }; }
-
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (unloadAllLoadedObjects && mainAsset != null) mainAsset.m_destroyed = true;
@@ -47,17 +33,7 @@ namespace UnityEngine
             return File.Exists(file) ? Layout.ReadAsset(File.ReadAllText(file), path) : null;
         }
 
-        public static Object Load(string path, Type type)
-        {
-            Object o = Load(path);
-            return type.IsInstanceOfType(o) ? o : null;
-        }
-
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
-
-        public static void UnloadAsset(Object asset) { }
     }
 
     public sealed class WWW : IDisposable
@@ -75,8 +51,6 @@ namespace UnityEngine
         public string url { get; private set; }
 
         public bool isDone { get { return m_task.IsCompleted; } }
-
-        public float progress { get { return isDone ? 1f : 0f; } }
 
         public string error
         {

@@ -45,7 +45,6 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled { get; set; }
         public static Vector3 acceleration { get { return Vector3.zero; } }
-        public static bool anyKeyDown { get { return s_down.Count > 0 || s_mouseDown; } }
 
         public static void QueueMouseDown(Vector3 position) { s_queue.Enqueue(new Action { kind = Kind.Down, position = position }); }
         public static void QueueMouseMove(Vector3 position) { s_queue.Enqueue(new Action { kind = Kind.Move, position = position }); }

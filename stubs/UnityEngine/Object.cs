@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { None = 0, HideInHierarchy = 1 }
 
     public class Object
     {
@@ -22,8 +22,6 @@ namespace UnityEngine
         }
 
         public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID() { return m_id; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
 
@@ -56,43 +54,13 @@ namespace UnityEngine
             Runtime.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Runtime.DestroyNow(obj); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.m_dontDestroyOnLoad = true;
         }
 
-        internal virtual void OnDestroyInternal() { m_destroyed = true; }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Cloner.Instantiate(original);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
-
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (GameObject go in Runtime.AllSceneObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                Component c = go.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
 
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -106,17 +74,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Unity's ScriptableObject: a data asset; Awake/OnEnable run on creation.</summary>
-    public class ScriptableObject : Object
-    {
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Runtime.CallMessage(so, "Awake");
-            Runtime.CallMessage(so, "OnEnable");
-            return so;
-        }
-
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-    }
+    /// <summary>Unity's ScriptableObject: a data asset.</summary>
+    public class ScriptableObject : Object { }
 }

@@ -1,36 +1,17 @@
-// Unity engine stand-in: colliders, the character controller and ray casts. Colliders are boxes
-// (spheres and capsules by their bounds); Physics.Raycast hits the nearest enabled collider of an
-// active object on the layers asked for. A character controller, moved by Move or by its transform,
-// sends OnTriggerEnter/OnTriggerExit for the trigger colliders it comes to overlap or leaves.
+// Unity engine stand-in: colliders, the character controller and ray casts. Colliders are boxes;
+// Physics.Raycast hits the nearest enabled collider of an active object on the layers asked for. A
+// character controller, moved by its transform, sends OnTriggerEnter/OnTriggerExit for the trigger
+// colliders it comes to overlap or leaves.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public struct LayerMask
     {
         static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Floor", "DungeonCharacter", "NGUI", "Role", "Item" };
 
-        public int value;
-
         public static int NameToLayer(string layerName) { return Array.IndexOf(s_names, layerName); }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_names.Length ? s_names[layer] : string.Empty; }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
     }
 
     public struct RaycastHit
@@ -40,7 +21,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.GetComponent<Rigidbody>(); } }
     }
 
     public class Collider : Component
@@ -66,8 +46,6 @@ namespace UnityEngine
                 return b;
             }
         }
-
-        public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 
         internal bool Live { get { return enabled && !m_destroyed && gameObject.activeInHierarchy; } }
 
@@ -107,76 +85,19 @@ namespace UnityEngine
         internal override Bounds LocalBox { get { return new Bounds(center, size); } }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        internal override Bounds LocalBox { get { return new Bounds(center, Vector3.one * radius * 2f); } }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        public float height = 2f;
-        public int direction = 1;
-        internal override Bounds LocalBox
-        {
-            get
-            {
-                Vector3 size = Vector3.one * radius * 2f;
-                size[direction] = Mathf.Max(height, radius * 2f);
-                return new Bounds(center, size);
-            }
-        }
-    }
-
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh;
-    }
-
     public class CharacterController : Collider
     {
         public Vector3 center = Vector3.zero;
         public float radius = 0.5f;
         public float height = 2f;
-        public float slopeLimit = 45f;
-        public float stepOffset = 0.3f;
         internal readonly HashSet<Collider> m_touching = new HashSet<Collider>();
 
         internal override Bounds LocalBox { get { return new Bounds(center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f)); } }
-
-        public bool isGrounded { get; private set; }
-        public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
-
-        public CollisionFlags Move(Vector3 motion)
-        {
-            transform.position += motion;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-            isGrounded = motion.y <= 0f;
-            collisionFlags = isGrounded ? CollisionFlags.Below : CollisionFlags.None;
-            Physics.UpdateTriggers(this, m_touching);
-            return collisionFlags;
-        }
-
-        public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return isGrounded; }
-    }
-
-    public class Rigidbody : Component
-    {
-        public bool isKinematic;
-        public bool useGravity = true;
-        public Vector3 velocity;
-        public float mass = 1f;
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += force / mass * Time.deltaTime; }
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         static IEnumerable<Collider> Colliders(int layerMask)
         {
@@ -205,21 +126,9 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, distance, layerMask);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
         }
 
         /// <summary>The physics step of a frame: triggers entered or left by controllers moved through their transform.</summary>

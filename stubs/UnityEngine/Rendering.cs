@@ -11,16 +11,7 @@ namespace UnityEngine
         public int height { get; set; } = 4;
     }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Texture2D : Texture { }
 
     public class Material : Object
     {
@@ -28,9 +19,7 @@ namespace UnityEngine
 
         public Material() { }
         public Material(Material source) { name = source.name; mainTexture = source.mainTexture; m_colors = new Dictionary<string, Color>(source.m_colors); }
-        public Material(Shader shader) { this.shader = shader; }
 
-        public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
@@ -41,24 +30,12 @@ namespace UnityEngine
         }
 
         public void SetColor(string propertyName, Color color) { m_colors[propertyName] = color; }
-        public bool HasProperty(string propertyName) { return true; }
-        public void SetFloat(string propertyName, float value) { }
-        public void SetTexture(string propertyName, Texture texture) { if (propertyName == "_MainTex") mainTexture = texture; }
     }
-
-    public class Mesh : Object { }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material[] sharedMaterials = new Material[0];
         Material[] m_instances;
-
-        public Material sharedMaterial
-        {
-            get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-            set { sharedMaterials = new[] { value }; m_instances = null; }
-        }
 
         /// <summary>Instanced materials, made on first access as Unity does ("name (Instance)").</summary>
         public Material[] materials
@@ -79,38 +56,19 @@ namespace UnityEngine
             get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
             set { materials = new[] { value }; }
         }
-
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
-    public class MeshRenderer : Renderer { }
-
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh;
-    }
-
-    public class MeshFilter : Component
-    {
-        public Mesh mesh;
-        public Mesh sharedMesh;
-    }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public class SkinnedMeshRenderer : Renderer { }
 
     /// <summary>A camera: perspective projection onto a Screen.width x Screen.height screen.</summary>
     public class Camera : Behaviour
     {
         public float depth;
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public bool orthographic;
         public float orthographicSize = 5f;
         public int cullingMask = -1;
         public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
         /// <summary>The enabled camera tagged MainCamera, as in Unity.</summary>
         public static Camera main
@@ -124,11 +82,6 @@ namespace UnityEngine
                 }
                 return null;
             }
-        }
-
-        public static Camera[] allCameras
-        {
-            get { return Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o); }
         }
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
@@ -173,30 +126,5 @@ namespace UnityEngine
             Vector3 direction = orthographic ? transform.forward : near - transform.position;
             return new Ray(origin, direction);
         }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 s = WorldToScreenPoint(position);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        }
-    }
-
-    public class Light : Behaviour
-    {
-        public Color color = Color.white;
-        public float intensity = 1f;
-    }
-
-    public class Skybox : Behaviour
-    {
-        public Material material;
-    }
-
-    public static class RenderSettings
-    {
-        public static Material skybox { get; set; }
-        public static bool fog { get; set; }
-        public static Color fogColor { get; set; }
-        public static Color ambientLight { get; set; }
     }
 }

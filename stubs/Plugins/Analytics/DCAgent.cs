@@ -1,11 +1,10 @@
 // DataEye analytics SDK stand-in: DCAgent, DCAccount and DCReportMode. Records the calls; sends nothing.
 using System.Collections.Generic;
 
-/// <summary>When the SDK reports: at once, or only after an account has logged in.</summary>
+/// <summary>When the SDK reports: only after an account has logged in.</summary>
 public enum DCReportMode
 {
-    DC_DEFAULT,
-    DC_AFTER_LOGIN,
+    DC_AFTER_LOGIN = 1,
 }
 
 /// <summary>The SDK's entry point. Every call is only appended to <see cref="Calls"/>.</summary>

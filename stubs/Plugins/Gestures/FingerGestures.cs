@@ -8,14 +8,10 @@ public static class FingerGestures
     [System.Flags]
     public enum SwipeDirection
     {
-        None = 0,
         Right = 1,
         Left = 2,
         Up = 4,
         Down = 8,
-        Horizontal = Right | Left,
-        Vertical = Up | Down,
-        All = Horizontal | Vertical,
     }
 
     /// <summary>One finger on the screen (here: the mouse).</summary>

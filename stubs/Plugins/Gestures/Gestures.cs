@@ -5,8 +5,7 @@ using UnityEngine;
 /// <summary>The phase of a gesture that lasts over several frames.</summary>
 public enum ContinuousGesturePhase
 {
-    None,
-    Started,
+    Started = 1,
     Updated,
     Ended,
 }

@@ -120,22 +120,11 @@ namespace Holoville.HOTween
             }
         }
 
-        /// <summary>The object whose properties this tween moves.</summary>
-        public object target { get { return m_target; } }
-
-        public float duration { get { return m_duration; } }
-
-        /// <summary>Seconds of game time this tween has run, delay included.</summary>
-        public float elapsed { get { return (float)m_elapsed; } }
-
         /// <summary>True once the tween has reached its end.</summary>
         public bool isComplete { get; private set; }
 
-        /// <summary>True once the tween has ended, by completing or by being killed.</summary>
+        /// <summary>True once the tween has ended, by completing or by stopping early.</summary>
         public bool destroyed { get; private set; }
-
-        /// <summary>Stops the tween where it is; OnComplete is not called.</summary>
-        public void Kill() { destroyed = true; }
 
         static Channel Bind(object target, TweenParms.PropSpec spec)
         {

@@ -53,19 +53,6 @@ public class BetterList<T> : IEnumerable<T>
         buffer[size] = default(T);
     }
 
-    public void Clear()
-    {
-        if (buffer != null) Array.Clear(buffer, 0, size);
-        size = 0;
-    }
-
-    public T[] ToArray()
-    {
-        T[] copy = new T[size];
-        if (size > 0) Array.Copy(buffer, copy, size);
-        return copy;
-    }
-
     public IEnumerator<T> GetEnumerator()
     {
         for (int i = 0; i < size; i++) yield return buffer[i];

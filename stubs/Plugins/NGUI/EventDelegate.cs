@@ -24,27 +24,6 @@ public class EventDelegate
 
     public EventDelegate(Callback call) { m_callback = call; }
 
-    public EventDelegate(MonoBehaviour target, string methodName)
-    {
-        this.target = target;
-        this.methodName = methodName;
-    }
-
-    public bool isValid
-    {
-        get { return m_callback != null || (target != null && !string.IsNullOrEmpty(methodName)); }
-    }
-
-    /// <summary>True when the delegate's target still lives (a code callback always does).</summary>
-    public bool isEnabled
-    {
-        get
-        {
-            if (m_callback != null) return true;
-            return target != null && target.enabled;
-        }
-    }
-
     bool Matches(Callback call) { return m_callback != null && m_callback.Equals(call); }
 
     public bool Execute()
@@ -85,27 +64,6 @@ public class EventDelegate
         }
     }
 
-    public static bool IsValid(List<EventDelegate> list)
-    {
-        if (list == null) return false;
-        foreach (EventDelegate del in list) if (del != null && del.isValid) return true;
-        return false;
-    }
-
-    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return null;
-        list.Clear();
-        return Add(list, callback);
-    }
-
-    public static void Set(List<EventDelegate> list, EventDelegate del)
-    {
-        if (list == null) return;
-        list.Clear();
-        if (del != null) list.Add(del);
-    }
-
     public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
 
     /// <summary>Adds a callback unless the list holds it already; returns its delegate.</summary>
@@ -117,29 +75,6 @@ public class EventDelegate
         EventDelegate del = new EventDelegate(callback) { oneShot = oneShot };
         list.Add(del);
         return del;
-    }
-
-    public static void Add(List<EventDelegate> list, EventDelegate del) { Add(list, del, del != null && del.oneShot); }
-
-    public static void Add(List<EventDelegate> list, EventDelegate del, bool oneShot)
-    {
-        if (list == null || del == null || list.Contains(del)) return;
-        del.oneShot = oneShot;
-        list.Add(del);
-    }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return false;
-        int i = list.FindIndex(d => d != null && d.Matches(callback));
-        if (i < 0) return false;
-        list.RemoveAt(i);
-        return true;
-    }
-
-    public static bool Remove(List<EventDelegate> list, EventDelegate del)
-    {
-        return list != null && list.Remove(del);
     }
 
     public override string ToString()

@@ -96,8 +96,6 @@ public class UICamera : MonoBehaviour
         return touch;
     }
 
-    public static void RemoveTouch(int id) { s_touches.Remove(id); }
-
     /// <summary>The UICamera that sees the object's layer, or the first one.</summary>
     public static UICamera FindCameraForLayer(int layer)
     {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>A text field: its label shows the value (the default text when empty); a new value runs onChange.</summary>
 public class UIInput : MonoBehaviour
 {
-    /// <summary>The input whose onChange or onSubmit delegates are running.</summary>
+    /// <summary>The input whose onChange delegates are running.</summary>
     public static UIInput current;
 
     [SerializeField] UILabel mLabel;
@@ -18,7 +18,6 @@ public class UIInput : MonoBehaviour
     public int characterLimit;
 
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
     /// <summary>The label that shows the text: the one set, else the first below this object.</summary>
     public UILabel label
@@ -51,21 +50,6 @@ public class UIInput : MonoBehaviour
             {
                 current = previous;
             }
-        }
-    }
-
-    /// <summary>Runs the onSubmit delegates, as the Return key does on a selected input.</summary>
-    public void Submit()
-    {
-        UIInput previous = current;
-        current = this;
-        try
-        {
-            EventDelegate.Execute(onSubmit);
-        }
-        finally
-        {
-            current = previous;
         }
     }
 

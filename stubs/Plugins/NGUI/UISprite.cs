@@ -7,14 +7,8 @@ using UnityEngine;
 public class UISpriteData
 {
     public string name = "Sprite";
-    public int x;
-    public int y;
     public int width;
     public int height;
-    public int borderLeft;
-    public int borderRight;
-    public int borderTop;
-    public int borderBottom;
     public int paddingLeft;
     public int paddingRight;
     public int paddingTop;
@@ -39,12 +33,6 @@ public class UISprite : UIWidget
     [SerializeField] UIAtlas mAtlas;
     [SerializeField] string mSpriteName = string.Empty;
     [SerializeField] float mFillAmount = 1f;
-
-    public UIAtlas atlas
-    {
-        get { return mAtlas; }
-        set { mAtlas = value; }
-    }
 
     public string spriteName
     {

@@ -20,7 +20,6 @@ public abstract class UITweener : MonoBehaviour
     public float delay;
     public float duration = 1f;
     public bool steeperCurves;
-    public int tweenGroup;
 
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -34,16 +33,6 @@ public abstract class UITweener : MonoBehaviour
     {
         get { return (duration > 0f ? 1f / duration : 1000f) * m_direction; }
     }
-
-    /// <summary>How far the tween is, 0..1.</summary>
-    public float tweenFactor
-    {
-        get { return m_factor; }
-        set { m_factor = Mathf.Clamp01(value); }
-    }
-
-    /// <summary>True while playing forward.</summary>
-    public bool isForward { get { return m_direction > 0f; } }
 
     void Update()
     {
@@ -164,12 +153,6 @@ public abstract class UITweener : MonoBehaviour
         enabled = true;
     }
 
-    /// <summary>Turns the play direction round and plays on.</summary>
-    public void Toggle()
-    {
-        Play(m_direction < 0f);
-    }
-
     /// <summary>Goes back to the start of the current direction, applies that value and waits the delay again.</summary>
     public void ResetToBeginning()
     {
@@ -182,28 +165,5 @@ public abstract class UITweener : MonoBehaviour
     {
         onFinished = new List<EventDelegate>();
         EventDelegate.Add(onFinished, del);
-    }
-
-    public void SetOnFinished(EventDelegate del)
-    {
-        onFinished = new List<EventDelegate>();
-        EventDelegate.Add(onFinished, del);
-    }
-
-    public void AddOnFinished(EventDelegate.Callback del)
-    {
-        if (onFinished == null) onFinished = new List<EventDelegate>();
-        EventDelegate.Add(onFinished, del);
-    }
-
-    public void AddOnFinished(EventDelegate del)
-    {
-        if (onFinished == null) onFinished = new List<EventDelegate>();
-        EventDelegate.Add(onFinished, del);
-    }
-
-    public void RemoveOnFinished(EventDelegate del)
-    {
-        if (onFinished != null) onFinished.Remove(del);
     }
 }

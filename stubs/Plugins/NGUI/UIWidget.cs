@@ -6,7 +6,6 @@ public class UIWidget : MonoBehaviour
     [SerializeField] protected Color mColor = Color.white;
     [SerializeField] protected int mWidth = 100;
     [SerializeField] protected int mHeight = 100;
-    [SerializeField] protected int mDepth;
 
     public Color color
     {
@@ -30,12 +29,6 @@ public class UIWidget : MonoBehaviour
     {
         get { return mHeight; }
         set { mHeight = value < 0 ? 0 : value; }
-    }
-
-    public int depth
-    {
-        get { return mDepth; }
-        set { mDepth = value; }
     }
 
     /// <summary>The widget's size in its own space.</summary>

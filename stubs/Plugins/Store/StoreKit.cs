@@ -16,27 +16,16 @@ namespace Store
     }
 
     /// <summary>A product as the store describes it.</summary>
-    public class StoreProduct
-    {
-        public string identifier;
-        public string title;
-        public string price;
-    }
+    public class StoreProduct { }
 
     /// <summary>
-    /// The store component. Purchase answers on a later frame through Delegate: unpaid
-    /// (OnStoreTransactionFailed) unless a test has set AnswerPaidForTests.
+    /// The store component. Purchase answers on a later frame through Delegate, always unpaid
+    /// (OnStoreTransactionFailed).
     /// </summary>
     public class StoreKit : MonoBehaviour
     {
         /// <summary>The last StoreKit awoken in the scene.</summary>
         public static StoreKit Instance { get; private set; }
-
-        /// <summary>
-        /// For tests only: when true, purchases answer paid (OnStoreTransactionSuccess). False by
-        /// default; nothing in the product sets it.
-        /// </summary>
-        public static bool AnswerPaidForTests;
 
         /// <summary>Receives the answers.</summary>
         public IStoreDelegate Delegate { get; set; }
@@ -74,8 +63,7 @@ namespace Store
             }
             try
             {
-                if (AnswerPaidForTests) Delegate.OnStoreTransactionSuccess(productId);
-                else Delegate.OnStoreTransactionFailed(productId);
+                Delegate.OnStoreTransactionFailed(productId);
             }
             catch (Exception e)
             {
