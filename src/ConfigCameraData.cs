@@ -27,7 +27,7 @@ public class ConfigCameraData : ConfigBase {
 				CameraController.RootConfig rConfig = new CameraController.RootConfig();
 				JsonReader reader = new JsonReader(data);
 				JsonData jd = JsonMapper.ToObject(reader);
-				// A missing transitionMode falls back to NONE; any other value is cast straight to
+				// A missing transitionMode falls back to DEFAULT; any other value is cast straight to
 				// the enum without a range check.
 				rConfig.transitionMode = jd.Keys.Contains("transitionMode") == false ? CameraController.TransitionMode.DEFAULT : (CameraController.TransitionMode)((int)jd["transitionMode"]);
 				if(jd.Keys.Contains("lookAt")) {

@@ -7,6 +7,5 @@ public static class GameDef
     {
         Easy,
         Normal,
-        Hard,
     }
 }

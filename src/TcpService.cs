@@ -7,10 +7,6 @@ using System.Threading;
 /// </summary>
 public class TcpService : Service
 {
-    public TcpService()
-    {
-    }
-
     protected override Connection Apply()
     {
         return new TcpConnection(OnRecvParse);
