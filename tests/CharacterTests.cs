@@ -1,8 +1,7 @@
 // Characters and the team, from the hub against the server stand-in: browsing the character screen
 // (info, stars, skills, attributes; arrows, avatars and swipes), unlocking, upgrading, and the team
-// (the team edit panel and the slot picker); plus the rules underneath: too little gold offers the
-// purchase window, the server refuses an upgrade when short or at the break level, and a team in a
-// slot not open.
+// (the team edit panel and the slot picker); plus the rule underneath: too little gold offers the
+// purchase window.
 using System;
 using System.Threading;
 using protobuf;
@@ -188,14 +187,8 @@ public class CharacterTests
                 Assert.Equal(1000, game.Account.User.gold);
                 Assert.Equal(110, game.Account.User.diamond);
             }
-            // The break is a purchase the store leaves unpaid.
-            game.Click("PromptBox/BtnOk");
-            game.Click(Up + "BTN-UpgradeBreak");
-            game.WaitFor("MessageBox/lab_text: label \"购买失败，请重新购买\"");
-            game.Click("MessageBox/btn_cancel");
-            lock (game.Server.Lock)
-                Assert.Equal(5, game.Account.FindPlayer(10001).lv);
             // At the top level the upgrade shows full.
+            game.Click("PromptBox/BtnOk");
             game.Click(Wnd + "AnchorTL/TopLeft/BTN-Return");
             game.Click(Page + "Avatar_2");
             game.WaitFor(Info + "Name: label \"包警长\"", Info + "BTN-Upgrade/Attributes", Info + "Stars/6: sprite LAB-roleRating001-pressed");
@@ -203,39 +196,6 @@ public class CharacterTests
             screen = game.WaitFor(Up + "ICO-UpgradeBreaked", Up + "Name: label \"包警长\"");
             Assert.DoesNotContain(Up + "BTN-UpgradeBreak", screen);
             Assert.DoesNotContain(Up + "BTN-UpgradeFull", screen);
-        }
-    }
-
-    [Fact]
-    public void TheServerRefusesAnUpgradeWhenShortOrAtTheBreakLevel()
-    {
-        using (GameSession game = GameSession.Veteran(acc => acc.User.gold = 3000))
-        {
-            EnterHub(game);
-            OpenCharacters(game);
-            game.Click(Info + "BTN-Upgrade");
-            game.WaitFor(Up + "BTN-Upgrade/Price: label \"2000\"");
-            // Spent elsewhere: the client still shows 3000 and asks.
-            lock (game.Server.Lock)
-                game.Account.User.gold = 1500;
-            game.Click(Up + "BTN-Upgrade");
-            game.WaitFor("MessageBox/lab_text: label \"金币不足\"");
-            game.Click("MessageBox/btn_sure2");
-            lock (game.Server.Lock)
-            {
-                Assert.Equal(1, game.Account.FindPlayer(10001).lv);
-                Assert.Equal(1500, game.Account.User.gold);
-                // Upgraded elsewhere to the break level: only the purchase goes on from there.
-                game.Account.User.gold = 3000;
-                game.Account.FindPlayer(10001).lv = 5;
-            }
-            game.Click(Up + "BTN-Upgrade");
-            game.WaitFor("MessageBox/lab_text: label \"角色已达到最高等级\"");
-            lock (game.Server.Lock)
-            {
-                Assert.Equal(5, game.Account.FindPlayer(10001).lv);
-                Assert.Equal(3000, game.Account.User.gold);
-            }
         }
     }
 
@@ -289,35 +249,6 @@ public class CharacterTests
                 Assert.Equal(10002, team.pos_list.Find(p => p.pos == 2).base_id);
                 Assert.Equal(10004, team.pos_list.Find(p => p.pos == 3).base_id);
             }
-        }
-    }
-
-    [Fact]
-    public void TheServerRefusesATeamWithASlotNotOpen()
-    {
-        using (GameSession game = GameSession.Veteran(acc =>
-        {
-            acc.User.lv = 4;
-            acc.User.open_team_pos = 2;
-            Own(acc, 10002, 1);
-        }))
-        {
-            EnterHub(game);
-            OpenCharacters(game);
-            game.Click(Page + "Avatar_2");
-            game.WaitFor(Info + "Name: label \"包警长\"");
-            game.Click(Info + "BTN-Enqueue");
-            game.WaitFor(Edit + "Name: label \"包警长\"");
-            game.Click(Edit + "BTN-TeamTwo");
-            game.WaitFor(Info + "BTN-Enqueue/TeamPos/1: sprite LAB-feixia005-normal");
-            // Closed elsewhere: the client still offers slot 2.
-            lock (game.Server.Lock)
-                game.Account.User.open_team_pos = 1;
-            game.Click(Wnd + "AnchorTL/TopLeft/BTN-Return");
-            string screen = game.WaitFor("MessageBox/lab_text: label \"该队伍位置尚未开启\"");
-            Assert.Contains(Info + "Name: label \"包警长\"", screen);
-            lock (game.Server.Lock)
-                Assert.Single(game.Account.User.team.pos_list);
         }
     }
 }

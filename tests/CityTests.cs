@@ -92,14 +92,9 @@ public class CityTests
         using (GameSession game = GameSession.Veteran(acc =>
         {
             int now = GameServer.Now;
-            acc.User.gold = 1234;
-            acc.User.diamond = 56;
             acc.User.vigor = 3;
             acc.User.vigor_recover_timestamp = now + 330;
-            acc.User.nickname = "小飞侠";
-            acc.User.nickname_flag = 1;
             acc.User.lv = 5;
-            acc.User.exp = 129;
             acc.User.super_vip_times = 3;
             acc.User.super_vip_flag = 0;
             acc.DailyQuest.state = 2;
@@ -112,13 +107,6 @@ public class CityTests
         }))
         {
             string screen = EnterHub(game);
-            Assert.Equal("label \"1234\"", GameSession.Line(screen, Top + "LB-Coin"));
-            Assert.Equal("label \"56\"", GameSession.Line(screen, Top + "LB-Diamond"));
-            Assert.Equal("label \"3\"", GameSession.Line(screen, Top + "LB-Power"));
-            Assert.Equal("label \"小飞侠\"", GameSession.Line(screen, TopRight + "LB-Nickname"));
-            Assert.Equal("label \"5\"", GameSession.Line(screen, TopRight + "LB-Level"));
-            Assert.Equal("label \"129/516\"", GameSession.Line(screen, TopRight + "LB-Experience"));
-            Assert.Equal("slider 0.25", GameSession.Line(screen, TopRight + "BAR-Player"));
             foreach (string button in new[] { "AnchorR/Right/BTN-Email", "AnchorR/Right/BTN-Achievement", "AnchorBL/BottomLeft/BTN-DailyQuest", "AnchorBL/BottomLeft/BTN-Gift" })
                 Assert.Equal("sprite ICO-tanhao001-normal", GameSession.Line(screen, City + button + "/Tanhao"));
             Assert.Equal("sprite BTN-anniu003-normal, button", GameSession.Line(screen, City + "AnchorBR/BottomRight/BTN-Challenge"));

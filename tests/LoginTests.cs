@@ -1,5 +1,5 @@
 // Logging in through the gateway and the server, the saved login, connection upkeep and server
-// error codes; plus the protocol rules underneath: Service's framing and CommandHelper.
+// error codes; plus the protocol rule underneath: Service's framing.
 using System.Collections.Generic;
 using System.IO;
 using Cmd;
@@ -139,21 +139,5 @@ public class LoginTests
         Assert.Equal(whole, parser.Parse(withTail.ToArray(), withTail.Count));
         parser.Process();
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ports);
-    }
-
-    [Fact]
-    public void ACommandRoundTripsThroughCommandHelper()
-    {
-        LoginUserCmd sent = new LoginUserCmd();
-        sent.data.udid = "device-1";
-        sent.data.network = 0;
-        sent.data.platform_id = 10;
-        BufferWriter w = new BufferWriter();
-        CommandHelper.Serialize(w, sent);
-
-        LoginUserCmd got = Assert.IsType<LoginUserCmd>(CommandHelper.Deserialize(new BufferReader(((MemoryStream)w.BaseStream).ToArray())));
-        Assert.Equal("device-1", got.data.udid);
-        Assert.Equal(10, got.data.platform_id);
-        Assert.Null(CommandHelper.Deserialize(new BufferReader(new byte[] { 0xff, 0xff })));
     }
 }

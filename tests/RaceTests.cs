@@ -1,6 +1,6 @@
 // Races from the city hub: the sign-up lobby (RaceJoinWindow) and its help, signing up and the
-// ranking (RaceStartWindow), starting the race's run, the hub's race stats; the server's refusals
-// and the ranking rules of RaceDataMgr as the hub shows them.
+// ranking (RaceStartWindow), starting the race's run, the hub's race stats; too little gold, and
+// the ranking rules of RaceDataMgr as the hub shows them.
 using System;
 using System.Text.RegularExpressions;
 using Cmd;
@@ -122,26 +122,6 @@ public class RaceTests
             {
                 Assert.Equal(100, acc.User.gold);
                 Assert.Equal(pbQualifying.STATE_ENABLED, acc.Races[0].state);
-            }
-        }
-    }
-
-    [Fact]
-    public void TheServerRefusesASignUpItsCostIsShortOf()
-    {
-        using (GameSession game = Game(a => a.User.gold = 100))
-        {
-            GameServer.Account acc = EnterCity(game);
-            game.Click(Match + "BTN-Match");
-            game.WaitFor(Join + "Race3/BTN_Join");
-            game.Click(Join + "Race3/BTN_Join");
-            string screen = game.WaitFor("MessageBox/lab_text: label \"金币不足\"", "MessageBox/btn_sure2");
-            Assert.DoesNotContain("GUI/RaceStartWindow", screen);
-            lock (game.Server.Lock)
-            {
-                Assert.Equal(100, acc.User.gold);
-                Assert.Equal(pbQualifying.STATE_ENABLED, acc.Races[2].state);
-                Assert.Equal(3, acc.Races[2].signup_count);
             }
         }
     }

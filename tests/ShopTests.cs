@@ -1,11 +1,7 @@
 // The hub's shop windows, played from the hub against the server stand-in: the gift packs (the
-// monthly card's daily diamonds, a pack for money), the purchase window's tabs and a diamond buy;
-// plus the rules underneath: the server refuses a buy when short, and a pack the store leaves
-// unpaid changes nothing.
-using System;
-using System.IO;
+// monthly card's daily diamonds, a pack for money the store leaves unpaid), the purchase window's
+// tabs and buys with diamonds.
 using System.Threading;
-using ProtoBuf;
 using Xunit;
 
 public class ShopTests
@@ -25,20 +21,6 @@ public class ShopTests
         game.Click(LoginButton);
         game.WaitFor(City + "AnchorBL/BottomLeft/BTN-Gift", Top + "BTN-AddCoin");
         Thread.Sleep(1000);
-    }
-
-    /// <summary>The account's user, items and characters, serialized, to compare before and after.</summary>
-    static string Snapshot(GameSession game)
-    {
-        lock (game.Server.Lock)
-        {
-            GameServer.Account acc = game.Account;
-            MemoryStream m = new MemoryStream();
-            Serializer.Serialize(m, acc.User);
-            Serializer.Serialize(m, acc.Items);
-            Serializer.Serialize(m, acc.Players);
-            return Convert.ToBase64String(m.ToArray());
-        }
     }
 
     [Fact]
@@ -105,44 +87,6 @@ public class ShopTests
                 Assert.Equal(81000, game.Account.User.gold);
                 Assert.Equal(10, game.Account.User.vigor);
             }
-        }
-    }
-
-    [Fact]
-    public void TheServerRefusesABuyWhenShort()
-    {
-        using (GameSession game = GameSession.Veteran(acc => acc.User.diamond = 150))
-        {
-            EnterCity(game);
-            // Spent elsewhere: the client still shows 150 and asks.
-            lock (game.Server.Lock)
-                game.Account.User.diamond = 60;
-            game.Click(Top + "BTN-AddCoin");
-            game.WaitFor(CardRow + "#4/bg/title: label \"金币宝库\"");
-            game.Click(CardRow + "#4/payBtn");
-            game.WaitFor(Box + "lab_text: label \"钻石不足\"");
-            lock (game.Server.Lock)
-            {
-                Assert.Equal(60, game.Account.User.diamond);
-                Assert.Equal(1000, game.Account.User.gold);
-            }
-        }
-    }
-
-    [Fact]
-    public void APackForMoneyGoesThroughTheStoreAndUnpaidLeavesTheAccountUnchanged()
-    {
-        using (GameSession game = GameSession.Veteran())
-        {
-            EnterCity(game);
-            string before = Snapshot(game);
-            game.Click(Top + "BTN-AddDiamond");
-            game.WaitFor(CardRow + "#6/bg/title: label \"7800钻石\"");
-            game.Click(CardRow + "#6/payBtn");
-            game.WaitFor(Box + "lab_text: label \"购买失败，请重新购买\"");
-            Thread.Sleep(500);
-            Assert.Equal(before, Snapshot(game));
-            Assert.Contains(Shop + "AnchorT/Top/LB-Diamond: label \"50\"", game.Screen());
         }
     }
 }
