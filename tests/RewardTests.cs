@@ -30,22 +30,59 @@ public class RewardTests
         return screen;
     }
 
-    [Fact]
-    public void TheAchievementListShowsProgressAndAFinishedOneIsClaimed()
+    /// <summary>
+    /// Flies challenge runs, each to its end (the first from the hub, the others by the result's
+    /// restart), then goes back to the hub.
+    /// </summary>
+    static string Fly(GameSession game, int runs)
     {
-        using (GameSession game = GameSession.Veteran())
+        RunTests.OpenFlyAway(game);
+        for (int i = 0; i < runs; ++i)
         {
-            Assert.Contains(City + "AnchorR/Right/BTN-Achievement/Tanhao", EnterCity(game));
+            if (i > 0)
+            {
+                game.Click("ResultWindow/ResultPanel/BTN_Restart");
+                game.WaitFor(" CityState", "FlyAwayWindow/AnchorBR/BottomRight/BTN-FlyAway");
+                Thread.Sleep(1000);
+            }
+            RunTests.StartRun(game);
+            RunTests.EndRun(game);
+        }
+        game.Click("ResultWindow/ResultPanel/BTN_Back");
+        string screen = game.WaitFor(" CityState", City + "AnchorR/Right/BTN-Achievement");
+        Thread.Sleep(1000);
+        return screen;
+    }
+
+    [Fact]
+    public void FlightsFinishAnAchievementWhichIsClaimed()
+    {
+        // Nothing flown yet: the first achievement wants 1000 metres in all.
+        using (GameSession game = RunTests.Game(acc =>
+        {
+            acc.Achievements[0].times = 0;
+            acc.Achievements[0].state = 1;
+        }))
+        {
+            Assert.Contains(City + "AnchorR/Right/BTN-Achievement/Tanhao", Fly(game, 2));
             game.Click(City + "AnchorR/Right/BTN-Achievement");
             // The finished one sorts first, above the ones in progress, whose buttons are off.
             string screen = game.WaitFor(Achievement + "title: label \"初次起飞\"", Achievement + "energybg/lb_progress: label \"1000/1000\"",
-                Achievement + "GetBtn: button\n", AchievementRow + "#2/title: label \"小有积蓄\"", AchievementRow + "#2/energybg/lb_progress: label \"500/1000\"",
-                AchievementRow + "#2/GetBtn: button disabled", AchievementRow + "#5/GetBtn: button disabled");
+                Achievement + "GetBtn: button\n", AchievementRow + "#2/title: label \"小有积蓄\"", AchievementRow + "#2/GetBtn: button disabled",
+                AchievementRow + "#5/GetBtn: button disabled");
+            int flown, gold;
+            lock (game.Server.Lock)
+            {
+                flown = game.Account.Achievements[0].times;
+                gold = game.Account.User.gold;
+                // The gold collected counts too.
+                Assert.True(game.Account.Achievements[1].times > 500, screen);
+            }
 
             game.Click(Achievement + "GetBtn");
             // The chain goes on with the count so far; the reward is on the bar and the badge is off.
-            screen = game.WaitFor(Achievement + "title: label \"长途飞行\"", Achievement + "energybg/lb_progress: label \"1000/10000\"",
-                Achievement + "energybg/energy: slider 0.10", Top + "LB-Coin: label \"1500\"");
+            screen = game.WaitFor(Achievement + "title: label \"长途飞行\"", Achievement + "energybg/lb_progress: label \"" + flown + "/10000\"",
+                Top + "LB-Coin: label \"" + (gold + 500) + "\"");
             Assert.DoesNotContain("GetBtn: button\n", screen);
             Assert.DoesNotContain(City + "AnchorR/Right/BTN-Achievement/Tanhao", screen);
             lock (game.Server.Lock)
@@ -53,28 +90,32 @@ public class RewardTests
                 pbAchievement a = game.Account.Achievements[0];
                 Assert.Equal(50102, a.base_id);
                 Assert.Equal(1, a.state);
-                Assert.Equal(1500, game.Account.User.gold);
             }
         }
     }
 
     [Fact]
-    public void TheDailyTaskShowsTheQuestAndClaimsItWhenDone()
+    public void ANewDayStartsTheDailyTasksWhoseFlightsAreCountedAndTheDoneOneClaimed()
     {
-        using (GameSession game = GameSession.Veteran(acc =>
+        // Yesterday's three quests were all rewarded.
+        using (GameSession game = RunTests.Game(acc =>
         {
-            acc.DailyQuest.times = acc.DailyQuest.need_times;
-            acc.DailyQuest.state = 2;
+            acc.DailyQuest.seq_n = GameServer.DailyQuestsPerDay;
+            acc.DailyQuest.state = 3;
+            acc.DailyQuestDay = GameServer.DayOf(GameServer.Now) - 1;
         }))
         {
-            Assert.Contains(City + "AnchorBL/BottomLeft/BTN-DailyQuest/Tanhao", EnterCity(game));
+            Assert.Contains(City + "AnchorBL/BottomLeft/BTN-DailyQuest/Tanhao", Fly(game, 3));
             game.Click(City + "AnchorBL/BottomLeft/BTN-DailyQuest");
-            game.WaitFor(Daily + "BG/LB_TaskNum: label \"(1/3)\"", DailyItem + "BG_Content/LB_Content: label \"完成3次飞行\"",
+            string screen = game.WaitFor(Daily + "BG/LB_TaskNum: label \"(1/3)\"", DailyItem + "BG_Content/LB_Content: label \"完成3次飞行\"",
                 DailyItem + "Bar_bg/LB_Task: label \"3/3\"", DailyItem + "Spr_Icon/Lb_Num: label \"1000\"", Daily + "BG/BTN_Get: sprite BTN-button002-normal, button\n");
+            int gold;
+            lock (game.Server.Lock)
+                gold = game.Account.User.gold;
 
             game.Click(Daily + "BG/BTN_Get");
-            string screen = game.WaitFor(Daily + "BG/LB_TaskNum: label \"(2/3)\"", DailyItem + "BG_Content/LB_Content: label \"单局飞行2000米\"",
-                DailyItem + "Bar_bg/LB_Task: label \"0/2000\"", Daily + "BG/BTN_Get: sprite BTN-button002-normal, button disabled", Top + "LB-Coin: label \"2000\"");
+            screen = game.WaitFor(Daily + "BG/LB_TaskNum: label \"(2/3)\"", DailyItem + "BG_Content/LB_Content: label \"单局飞行2000米\"",
+                DailyItem + "Bar_bg/LB_Task: label \"0/2000\"", Daily + "BG/BTN_Get: sprite BTN-button002-normal, button disabled", Top + "LB-Coin: label \"" + (gold + 1000) + "\"");
             Assert.DoesNotContain(City + "AnchorBL/BottomLeft/BTN-DailyQuest/Tanhao", screen);
         }
     }

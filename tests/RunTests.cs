@@ -26,7 +26,7 @@ public class RunTests
     /// An account past the guide, signed in today, at level 4 (the challenge opens there), without
     /// start items; change changes it further.
     /// </summary>
-    static GameSession Game(Action<GameServer.Account> change = null)
+    internal static GameSession Game(Action<GameServer.Account> change = null)
     {
         return GameSession.Veteran(acc =>
         {
@@ -46,7 +46,7 @@ public class RunTests
     }
 
     /// <summary>Logs in, closes the announcements and opens the fly-away view from the hub.</summary>
-    static string OpenFlyAway(GameSession game)
+    internal static string OpenFlyAway(GameSession game)
     {
         game.WaitFor(LoginButton);
         game.Click(LoginButton);
@@ -70,7 +70,7 @@ public class RunTests
     }
 
     /// <summary>Starts the run from the fly-away view and waits for its HUD.</summary>
-    static string StartRun(GameSession game)
+    internal static string StartRun(GameSession game)
     {
         game.Click("FlyAwayWindow/AnchorBR/BottomRight/BTN-FlyAway");
         return game.WaitFor(" KupaoModeChallengeState", Hud + "Panel_TopRight/lab_score");
@@ -220,7 +220,7 @@ public class RunTests
     }
 
     /// <summary>Waits for the revive dialog, turns it down and waits for the result's buttons.</summary>
-    static string EndRun(GameSession game)
+    internal static string EndRun(GameSession game)
     {
         game.WaitFor(60, Revive + "btn_close");
         game.Click(Revive + "btn_close");

@@ -40,8 +40,10 @@ public partial class GameServer
         public readonly List<pbMail> Mails = new List<pbMail>();
         /// <summary>id = slot (stable), base_id = achievement row; state 1 in progress, 2 reward ready, 3 rewarded.</summary>
         public readonly List<pbAchievement> Achievements = new List<pbAchievement>();
-        /// <summary>Today's quest: seq_n of 3, state 1 in progress, 2 reward ready.</summary>
+        /// <summary>Today's quest: seq_n of 3, state 1 in progress, 2 reward ready, 3 the day's quests rewarded.</summary>
         public pbDailyQuest DailyQuest = new pbDailyQuest();
+        /// <summary>The server's day (DayOf) the daily quests were started on.</summary>
+        public int DailyQuestDay;
         /// <summary>Played or unlocked levels; a level without a record is locked on the map.</summary>
         public readonly List<pbDungeon> Dungeons = new List<pbDungeon>();
         /// <summary>The three races (type 1 gold, 2 diamond, 3 toy), in type order.</summary>
@@ -207,12 +209,7 @@ public partial class GameServer
                 acc.Achievements.Add(a);
             }
 
-            int questId = FirstId(tables.Rows("DailyQuest"), null, 1);
-            acc.DailyQuest.seq_n = 1;
-            acc.DailyQuest.base_id = questId;
-            acc.DailyQuest.times = 0;
-            acc.DailyQuest.need_times = NeedTimes(tables.Row("DailyQuest", questId), 3);
-            acc.DailyQuest.state = 1;
+            acc.StartDailyQuests(tables, now);
 
             // The first level is open (a record with 0 stars); the others stay locked.
             pbDungeon first = new pbDungeon();
@@ -245,6 +242,18 @@ public partial class GameServer
             }
 
             return acc;
+        }
+
+        /// <summary>The day's first quest, the table's first row, on the server's day of now.</summary>
+        public void StartDailyQuests(Tables tables, int now)
+        {
+            int questId = FirstId(tables.Rows("DailyQuest"), null, 1);
+            DailyQuestDay = DayOf(now);
+            DailyQuest.seq_n = 1;
+            DailyQuest.base_id = questId;
+            DailyQuest.times = 0;
+            DailyQuest.need_times = NeedTimes(tables.Row("DailyQuest", questId), 3);
+            DailyQuest.state = 1;
         }
 
         void AddStartItem(Tables tables, int id, int num)

@@ -70,6 +70,7 @@ public partial class GameServer
         resp.data.update_list.Add(change);
         List<Command> answer = Paid(acc, itemId);
         answer.Add(resp);
+        answer.AddRange(Progress(acc, null, 0));
         s.Send(answer.ToArray());
     }
 }

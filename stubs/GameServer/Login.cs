@@ -50,6 +50,7 @@ public partial class GameServer
         acc.SessionExpiration = now + SessionSeconds;
         Bind(s, acc);
         acc.RecoverVigor(now);
+        StartNewDay(acc);
         OpenSpecialDungeons(acc, now);
 
         LoginRespUserCmd login = new LoginRespUserCmd();

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the hub's rewards (achievements, the daily quest, mail, the 7-day
 // sign-in), each claimed from the account's state and answered with the item, user and list updates
-// that follow; AccountChanges gives rewards and takes prices (the shop uses it too).
+// that follow; what the account does advances the daily quest and the achievements (Progress);
+// AccountChanges gives rewards and takes prices (the shop uses it too).
 using System.Collections.Generic;
 using Cmd;
 using LitJson;
@@ -236,6 +237,83 @@ public partial class GameServer
             q.state = 3;
         }
         SendAll(s, changes, DailyQuestOf(acc));
+    }
+
+    // ======================================================
+    // progress of the daily quest and the achievements
+    // ======================================================
+
+    /// <summary>The daily quests start again on a new server day (DayOf, as the sign-in counts); true when they did.</summary>
+    bool StartNewDay(Account acc)
+    {
+        if (DayOf(Now) == acc.DailyQuestDay)
+            return false;
+        acc.StartDailyQuests(RewardTables, Now);
+        return true;
+    }
+
+    /// <summary>
+    /// Counts what the account did toward today's quest and its achievements, each by its row's
+    /// trigger (its target, need_times, is the row's trigger_args): a run's result adds what the run
+    /// did, and what the account holds (stars, characters) is counted again. A count that reaches
+    /// its target makes the reward ready (state 2). Returns the updates of what changed.
+    /// </summary>
+    List<Command> Progress(Account acc, pbKuPaoResult run, int levelStars)
+    {
+        List<Command> updates = new List<Command>();
+        bool questChanged = StartNewDay(acc);
+        pbDailyQuest q = acc.DailyQuest;
+        int times = Counted(RewardTables.Row("DailyQuest", q.base_id), q.times, acc, run, levelStars);
+        if (q.state == 1 && times != q.times)
+        {
+            q.times = times;
+            q.state = times >= q.need_times ? 2 : 1;
+            questChanged = true;
+        }
+        if (questChanged)
+            updates.Add(DailyQuestOf(acc));
+
+        AchievementDataUpdateCmd achievements = new AchievementDataUpdateCmd();
+        foreach (pbAchievement a in acc.Achievements)
+        {
+            times = Counted(RewardTables.Row("Achievement", a.base_id), a.times, acc, run, levelStars);
+            if (a.state == 3 || times == a.times)
+                continue;
+            a.times = times;
+            if (times >= a.need_times)
+                a.state = 2;
+            achievements.data.update_list.Add(a);
+        }
+        if (achievements.data.update_list.Count > 0)
+            updates.Add(achievements);
+        return updates;
+    }
+
+    /// <summary>
+    /// A count after what the account did, by the trigger of the quest's or achievement's row: run
+    /// is the result of a run (null for none), levelStars the stars a level run won.
+    /// </summary>
+    static int Counted(Dictionary<string, JsonData> row, int times, Account acc, pbKuPaoResult run, int levelStars)
+    {
+        string trigger = Tables.Str(row, "trigger");
+        if (trigger == "dungeon_stars")
+            return acc.User.dungeon_total_stars;
+        if (trigger == "own_players")
+            return acc.Players.FindAll(p => p.state == 2).Count;
+        if (run == null)
+            return times;
+        switch (trigger)
+        {
+            case "kupao_times": return times + 1;
+            case "fly_distance": return times + run.fly_distance;
+            case "fly_distance_once": return System.Math.Max(times, run.fly_distance);
+            case "collect_gold": return times + run.gold;
+            case "jump_times": return times + run.jump_times;
+            case "rainbow_times": return times + run.rainbow_times;
+            case "use_skill": return times + run.use_player_skill;
+            case "dungeon_times": return levelStars > 0 ? times + 1 : times;
+            default: return times;
+        }
     }
 
     // ======================================================

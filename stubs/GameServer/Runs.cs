@@ -76,8 +76,9 @@ public partial class GameServer
     /// (each level completed gives its gold), its score kept as last (a challenge run's also as best
     /// and weekly best), each treasure box opened into a treasure award, other items got given; a race
     /// run enters its score in the race, a level run its stars (counted from what the run reports) with
-    /// their rewards, whose experience stands for the run's. The user, item, level and rank changes go
-    /// first, the answer last.
+    /// their rewards, whose experience stands for the run's; the run counts toward the daily quest
+    /// and the achievements. The user, item, level, rank and progress changes go first, the answer
+    /// last.
     /// </summary>
     void On(Session s, KuPaoResultCmd c)
     {
@@ -110,12 +111,13 @@ public partial class GameServer
         }
 
         int exp = r.exp;
+        int stars = 0;
         if (r.type == 3)
         {
             int id = acc.User.dungeon_last_id;
             Dictionary<string, JsonData> level = RewardTables.Row("Dungeon", id);
             pbDungeon before = acc.FindDungeon(id);
-            int stars = Stars(level, r);
+            stars = Stars(level, r);
             exp = 0;
             foreach (pbRewardItem reward in LevelRewards(level, before == null ? -1 : before.stars, stars))
             {
@@ -153,6 +155,7 @@ public partial class GameServer
             answer.Add(RaceRanks(acc));
         }
 
+        answer.AddRange(Progress(acc, r, stars));
         answer.Add(ack);
         SendAll(s, changes, answer.ToArray());
     }
