@@ -51,12 +51,23 @@ public class GuideTests
     [Fact]
     public void AGroupWhoseSkipConditionHoldsIsPassedOver()
     {
-        // Level 4 opens the team-slot group (1301-1302), which is skipped once slot 2 is filled.
-        using (GameSession open = new GameSession(account: a => { a.User.guide_id = 1 | 2 | 4 | 16; a.User.lv = 4; a.User.open_team_pos = 2; }))
+        // Level 4 opens team slot 2 and the team-slot group (1301-1302), which leads to the slot's
+        // picker; the group is skipped once slot 2 is filled. The first level's run passes level 3.
+        using (GameSession open = GameSession.Veteran(a => { a.User.guide_id = 1 | 2 | 4 | 16; a.User.lv = 3; a.User.exp = 283; }))
         {
-            open.WaitFor("LoginPanel/LoginBySoltetor/btn_soltetor");
-            open.Click("LoginPanel/LoginBySoltetor/btn_soltetor");
+            RunTests.StartLevel(open, "1001001", "1-1");
+            open.WaitFor(90, "LevelResultWindow/LevelPanel/AnchorCenter/BG_Score2/LB_Score: label \"4\"");
+            open.Click("LevelResultWindow/LevelPanel");
+            open.WaitFor("LevelResultWindow/ResultPanel/BTN_Back");
+            open.Click("LevelResultWindow/ResultPanel/BTN_Back");
+            open.WaitFor(" MapState", "MapWindow/AnchorTL/TopLeft/BTN_Return");
+            open.Click("MapWindow/AnchorTL/TopLeft/BTN_Return");
             open.WaitFor(" CityState", "第二个队伍位置开放了");
+            Assert.Equal(2, open.Account.User.open_team_pos);
+            open.Click(Trigger);
+            open.WaitFor("SetPlayerWindow/", "选择一名角色加入队伍。");
+            open.Click(Trigger);
+            open.WaitWithout(Trigger);
         }
         using (GameSession filled = new GameSession(account: a =>
         {

@@ -295,8 +295,8 @@ public class RunTests
         acc.Players.Add(coco);
     }
 
-    /// <summary>From the hub to the map, then the boss level's window and its start.</summary>
-    static string StartBossLevel(GameSession game)
+    /// <summary>From the hub to the map, then a level's window (by its marker and name) and its start.</summary>
+    internal static string StartLevel(GameSession game, string id = "1001010", string name = "1-10")
     {
         game.WaitFor(LoginButton);
         game.Click(LoginButton);
@@ -315,8 +315,8 @@ public class RunTests
             {
             }
         }
-        Assert.Equal("tapped Level_1/Guanqia_dunzi_pt/1001010", game.Do("tap Level_1/Guanqia_dunzi_pt/1001010"));
-        game.WaitFor("LevelWindow/AnchorL/Left/Title/LB-Name: label \"1-10\"");
+        Assert.Equal("tapped Level_1/Guanqia_dunzi_pt/" + id, game.Do("tap Level_1/Guanqia_dunzi_pt/" + id));
+        game.WaitFor("LevelWindow/AnchorL/Left/Title/LB-Name: label \"" + name + "\"");
         game.Click("LevelWindow/AnchorR/Right/BTN-Start");
         return game.WaitFor(" KupaoModeTaskState", Hud + "Panel_TopRight/QuestStatus/Quests/Quest1/lab_content");
     }
@@ -332,7 +332,7 @@ public class RunTests
         {
             using (GameSession game = GameSession.Veteran(acc => BossLevelOpen(server, acc), server))
             {
-                StartBossLevel(game);
+                StartLevel(game);
                 string screen = game.WaitFor(Quest + "Quests/Quest1/lab_content: label \"躲避Boss攻击3次\"");
                 Assert.DoesNotContain(Hud + "Panel_TopRight/lab_score", screen);
                 Assert.DoesNotContain(Hud + "Panel_BottomLeft/btn_skill", screen);   // the storm locks the buttons
@@ -421,7 +421,7 @@ public class RunTests
         {
             using (GameSession game = GameSession.Veteran(acc => BossLevelOpen(server, acc), server))
             {
-                StartBossLevel(game);
+                StartLevel(game);
                 // Three dodges make the first star; the goal moves on to the second.
                 string screen = game.WaitFor(60, Quest + "Quests/Quest1/lab_content: label \"躲避Boss攻击6次\"");
                 Assert.True(Number(screen, Quest + "Status/Tips/lab_tips") >= 3, screen);

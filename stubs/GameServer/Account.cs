@@ -134,7 +134,7 @@ public partial class GameServer
             u.vigor_recover_timestamp = 0;  // full: nothing to recover (the client's countdown hides)
             u.vigor_inf_timestamp = 0;
             u.all_items_free_timestamp = 0;
-            u.open_team_pos = 1;            // team slots 2 and 3 show locked
+            u.open_team_pos = 1;            // team slots 2 and 3 show locked until their levels (AddExp)
             u.login_reward_day = 0;
             u.login_reward_timestamp = 0;   // never signed in: the sign-in strip offers day 1
             u.super_vip_flag = 0;

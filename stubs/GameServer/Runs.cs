@@ -169,7 +169,13 @@ public partial class GameServer
         SendAll(s, changes, new KuPaoCloseDeductRespCmd());
     }
 
-    /// <summary>Experience added; each level completed (while the UserLv table goes on) gives its row's gold.</summary>
+    /// <summary>Levels at which team slots 2 and 3 open (CityWindow.OnTeamPos2/3, CharacterWindow.OnTeamThree).</summary>
+    public const int TeamSlot2Level = 4, TeamSlot3Level = 10;
+
+    /// <summary>
+    /// Experience added; each level completed (while the UserLv table goes on) gives its row's gold,
+    /// and the levels of the team slots open them.
+    /// </summary>
     void AddExp(Account acc, AccountChanges changes, int exp)
     {
         pbUser u = acc.User;
@@ -181,6 +187,12 @@ public partial class GameServer
             u.exp = u.exp - Tables.Int(row, "cur_need_exp");
             u.lv = u.lv + 1;
             changes.Give(Account.GoldItemId, Tables.Int(row, "gold"));
+        }
+        int slots = u.lv >= TeamSlot3Level ? 3 : u.lv >= TeamSlot2Level ? 2 : 1;
+        if (slots > u.open_team_pos)
+        {
+            u.open_team_pos = slots;
+            changes.UserUpdate.open_team_pos = slots;
         }
         changes.UserUpdate.exp = u.exp;
         changes.UserUpdate.lv = u.lv;
