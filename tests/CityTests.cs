@@ -3,9 +3,7 @@
 // refusals with their tips, a good name on the top bar); the marquee; the announcements popup (once
 // after login, again on BTN-Duihuan).
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using protobuf;
@@ -124,11 +122,6 @@ public class CityTests
         }
     }
 
-    static Process PlayerOf(GameSession game)
-    {
-        return (Process)typeof(GameSession).GetField("_player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
-    }
-
     [Fact]
     public void EscapeAsksThePlatformToExitUnlessAChildWindowIsOpen()
     {
@@ -143,11 +136,11 @@ public class CityTests
             game.WaitFor(Set + "Setting/BTN_About");
             Assert.Equal("key Escape", game.Do("key Escape"));   // so are the settings
             Thread.Sleep(1000);
-            Assert.False(PlayerOf(game).HasExited);
+            Assert.False(game.Exited(0));
             game.Click(Set + "Setting/BG/BTN_Close");
             Thread.Sleep(500);
             Assert.Equal("key Escape", game.Do("key Escape"));
-            Assert.True(PlayerOf(game).WaitForExit(10000), "the game did not exit\n" + game.Log);
+            Assert.True(game.Exited(10000), "the game did not exit\n" + game.Log);
         }
     }
 

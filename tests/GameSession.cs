@@ -196,6 +196,9 @@ public sealed class GameSession : IDisposable
 
     public string Log { get { lock (_log) return _log.ToString(); } }
 
+    /// <summary>Waits for the player to quit by itself; false while it still runs after the time.</summary>
+    public bool Exited(int milliseconds) { return _player.WaitForExit(milliseconds); }
+
     public void Quit()
     {
         if (_player == null || _player.HasExited) return;

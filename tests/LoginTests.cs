@@ -43,6 +43,25 @@ public class LoginTests
     }
 
     [Fact]
+    public void ASecondLoginOfTheAccountKicksTheFirstAndAStoppedServerSendsItsCloseNotice()
+    {
+        using (GameSession first = new GameSession())
+        {
+            LogIn(first);
+            // The same device folder started again: its saved login takes the account.
+            using (GameSession second = new GameSession(first.Server, first.Persistent))
+            {
+                second.WaitFor(" CityState");
+                first.WaitFor("MessageBox/lab_title: label \"下线通知\"", "您的帐号从别处登录，您已经被踢下线！");
+                first.Click("MessageBox/btn_sure2");
+                Assert.True(first.Exited(10000), "the first game did not quit\n" + first.Log);
+                second.Server.Stop();
+                second.WaitFor("服务器正在停服维护中，请稍后登录", "MessageBox/btn_sure2");
+            }
+        }
+    }
+
+    [Fact]
     public void ADroppedServerLeadsThroughRetriesToTheReconnectPromptAndBackToTheLoginPanel()
     {
         using (GameSession game = new GameSession())

@@ -73,11 +73,16 @@ public partial class GameServer
         Write("listening: tcp {0}:{1}, http http://{0}:{2}/, bundles {3}", Host, TcpPort, HttpPort, BundleDir);
     }
 
-    /// <summary>Closes both listeners and every connection, so a client sees the server gone.</summary>
+    /// <summary>
+    /// Sends the close notice to every connected client, then closes both listeners and every
+    /// connection, so a client sees the server gone.
+    /// </summary>
     public void Stop()
     {
         if (!m_running)
             return;
+        foreach (Session s in Sessions)
+            s.Send(CloseNotice(Now));
         m_running = false;
         StopHttp();
         StopTcp();
@@ -134,7 +139,7 @@ public partial class GameServer
     }
 
     // ======================================================
-    // test hooks
+    // sending to a client (tests use these too)
     // ======================================================
 
     /// <summary>Sends commands, as one frame, to the connection the account last logged in on.</summary>
@@ -160,11 +165,11 @@ public partial class GameServer
     }
 
     /// <summary>ServrCloseUserCmd: the server closes at time (unix seconds); the client stops and quits.</summary>
-    public bool CloseNotice(string udid, int time)
+    static ServrCloseUserCmd CloseNotice(int time)
     {
         ServrCloseUserCmd cmd = new ServrCloseUserCmd();
         cmd.data.id = time;
-        return SendTo(udid, cmd);
+        return cmd;
     }
 
     /// <summary>ErrorRespUserCmd with this code (see E_ERROR_CODE and the error code table).</summary>

@@ -30,9 +30,9 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// Finds or makes the account of the udid, opens a new session, and sends the login answer,
-    /// then everything the client keeps about the account, and the user last: its handler enters
-    /// the city, so the rest must be in place before.
+    /// Finds or makes the account of the udid, opens a new session (an older connection of the
+    /// account is kicked), and sends the login answer, then everything the client keeps about the
+    /// account, and the user last: its handler enters the city, so the rest must be in place before.
     /// </summary>
     void On(Session s, LoginUserCmd c)
     {
@@ -48,6 +48,8 @@ public partial class GameServer
         int now = Now;
         acc.SessionId = NewSessionId();
         acc.SessionExpiration = now + SessionSeconds;
+        if (acc.Session != null && acc.Session != s)
+            Kick(udid);
         Bind(s, acc);
         acc.RecoverVigor(now);
         StartNewDay(acc);

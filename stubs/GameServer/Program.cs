@@ -36,7 +36,8 @@ public static class Program
             }
         }
 
-        // Ctrl+C, SIGINT or SIGTERM: close the listeners and connections, then end.
+        // Ctrl+C, SIGINT or SIGTERM: the close notice to the connected games, then the listeners and
+        // connections close, and the program ends.
         ManualResetEvent stop = new ManualResetEvent(false);
         Action<PosixSignalContext> onSignal = context => { context.Cancel = true; stop.Set(); };
         using PosixSignalRegistration sigint = PosixSignalRegistration.Create(PosixSignal.SIGINT, onSignal);
