@@ -1,6 +1,7 @@
 // Player stand-in: what the screen shows, as text. Every active object under a UI root (UIRoot) that
 // carries a widget, an input, a slider or a button, with its path, label text, sprite name, input
-// value, slider value or button state. Objects of one name under one parent are told apart as Name#2, Name#3.
+// value, slider value or button state. Objects of one name under one parent are told apart as
+// Name#2, Name#3.
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,7 +17,7 @@ public static class ScreenDump
         return path;
     }
 
-    /// <summary>The object's name; the second and later active objects of one name under one parent add #2, #3, ...</summary>
+    /// <summary>The object's name; the second and later active objects of one name under one parent add #2, #3...</summary>
     static string NameOf(Transform t)
     {
         int n = 1;
