@@ -263,8 +263,8 @@ public partial class GameServer
         List<Command> updates = new List<Command>();
         bool questChanged = StartNewDay(acc);
         pbDailyQuest q = acc.DailyQuest;
-        int times = Counted(RewardTables.Row("DailyQuest", q.base_id), q.times, acc, run, levelStars);
-        if (q.state == 1 && times != q.times)
+        int times = q.state == 1 ? Counted(RewardTables.Row("DailyQuest", q.base_id), q.times, acc, run, levelStars) : q.times;
+        if (times != q.times)
         {
             q.times = times;
             q.state = times >= q.need_times ? 2 : 1;

@@ -1,7 +1,8 @@
 // Stand-in for the game's server: the server side of a run, from the account's state and the run
 // that EnterKuPaoUserCmd began (Map.cs): the revive (RevivePlayerUserCmd), the result
-// (KuPaoResultCmd: gold, experience and level, scores (a challenge's bests), treasure boxes, a race's score, a level's
-// stars and rewards) and the start items used in a run left early (KuPaoCloseDeductCmd).
+// (KuPaoResultCmd: gold, experience and level, scores (a challenge's bests), treasure boxes, a
+// race's score, a level's stars and rewards) and the start items used in a run left early
+// (KuPaoCloseDeductCmd).
 using System;
 using System.Collections.Generic;
 using Cmd;
