@@ -261,9 +261,9 @@ public class BossStrong : MonoBehaviour
 						m_delaySeconds = 0f;
 					}
 				} else {
-					// Runs every frame while the queue is empty and the state is still Attack, so
-					// several delayed callbacks can be registered before the first fires two
-					// seconds later.
+					// The state leaves Attack here, so only one delayed callback is registered;
+					// it fires two seconds later.
+					m_action = ActionTypes.None;
 					Scheduler.RegisterEvent(2000, () => {
 						Singleton<User>.Instance.AddKupaoResultKillBosses(1, 1);
 						SoundManager.PlayVoice("big_taopao");
