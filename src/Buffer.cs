@@ -2,15 +2,15 @@ using System.IO;
 
 public sealed class BufferReader : BinaryReader
 {
-    public BufferReader(byte[] data) : base(new MemoryStream(data))
+    public BufferReader(byte[] data) : base(new MemoryStream(data, 0, data.Length, true, true))
     {
     }
-    public BufferReader(byte[] data, int index, int count) : base(new MemoryStream(data, index, count))
+    public BufferReader(byte[] data, int index, int count) : base(new MemoryStream(data, index, count, true, true))
     {
     }
     /// <summary>
-    /// GetBuffer returns the whole backing array, not just the readable bytes, and a stream built
-    /// over a slice may refuse it and throw.
+    /// GetBuffer returns the whole backing array, not just the readable bytes, and for a stream
+    /// built over a slice that is the caller's whole array.
     /// </summary>
     public byte[] Buffer
     {
