@@ -644,6 +644,13 @@ public class CameraController : MonoBehaviour
 						{
 							return popCandidate == thePopState;
 						});
+						while (num >= 0 && list.Contains(num))
+						{
+							num = (num > 0) ? this.stateListStack.FindLastIndex(num - 1, delegate(ConfigCameraState popCandidate)
+							{
+								return popCandidate == thePopState;
+							}) : -1;
+						}
 						if (num < 0)
 						{
 							Logger.Error("CameraController : the stateStack can not find the pop state named : {0}", new object[]
@@ -1447,6 +1454,11 @@ public class CameraController : MonoBehaviour
 			{
 				secondRootConfig.specialOver = true;
 				this.secondRoot.localRotation = Quaternion.identity;
+				if (this.handleArray[1] != null)
+				{
+					this.handleArray[1].Invoke();
+					this.handleArray[1] = null;
+				}
 			}
 			break;
 		default:
@@ -1525,6 +1537,10 @@ public class CameraController : MonoBehaviour
 			this.handleArray[2] = null;
 		}
 		
+		if (this.storyRootAnimator == null)
+		{
+			return;
+		}
 		CameraController.StoryConfig storyConfig = this.currentConfigs[3] as CameraController.StoryConfig;
 		if (string.IsNullOrEmpty(storyConfig.storyAniStateName))
 		{
