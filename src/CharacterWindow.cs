@@ -1483,14 +1483,13 @@ public class CharacterWindow : SingletonWindow<CharacterWindow>
             if(mNumPage == 1)
             {
                 mCurrPageNum = 1;
-                mCurrSlotNum = 5;
+                mCurrSlotNum = idx % NumAvatarSlot + 1;
             }
             else
             {
-                // Only one or two pages are handled here: with more pages the last character would
-                // be placed on page 2, slot 1, whatever the real count is.
-                mCurrPageNum = 2;
-                mCurrSlotNum = 1;
+                // The page and slot are derived from the last character's index.
+                mCurrPageNum = idx / NumAvatarSlot + 1;
+                mCurrSlotNum = idx % NumAvatarSlot + 1;
             }
             CharacterInfo.Instance.RefreshData(CurrentCharacterId);
             mCurrSlotIcon.localPosition = mAvatarSlots[mCurrSlotNum - 1].tr.localPosition;
