@@ -57,6 +57,9 @@ public class CityManager : System.IDisposable{
         if (openCharacterScene == true) {
 
             SwitchToCharacterScene();
+            if (_state == State.Initialize) {
+                _state = State.None;
+            }
 
         } else if (openFlyAwayScene == true) {
             CityView.Instance.UnActiveCity();
@@ -280,8 +283,8 @@ public class CityManager : System.IDisposable{
         }
 
         /// <summary>
-        /// Loads are asynchronous; completion is detected by the callback of the last index, so an
-        /// earlier model that loads later is missed by the sort and the callback.
+        /// Loads are asynchronous; completion is detected when the loaded count reaches the team
+        /// size, whatever order the loads finish in.
         /// </summary>
         public void SetupTeam(System.Action cb = null) {
             _ClearTeam();
@@ -299,7 +302,7 @@ public class CityManager : System.IDisposable{
 
                         // With an empty team list this never runs, so the callback never fires and
                         // the state stays as it was.
-                        if (teamIdx == Singleton<User>.Instance.team.pos_list.Count - 1) {
+                        if (_team.Count == Singleton<User>.Instance.team.pos_list.Count) {
                             // Sorting by config id keeps the showcase order stable whatever order
                             // the loads finish in.
                             _team.Sort((CityPlayer a, CityPlayer b) => { return a.config.id - b.config.id; });
@@ -376,8 +379,8 @@ public class CityManager : System.IDisposable{
         void _UpdateTouch(){
             if(Input.touchCount == 1){
                 var t = UICamera.GetTouch(Input.touches[0].fingerId);
-                // Ignores the frame the touch begins, so only a held or moving touch is checked.
-                if (t == null || t.touchBegan) return;
+                // Acts only on the frame the touch begins, so a held touch is checked once.
+                if (t == null || Input.touches[0].phase != TouchPhase.Began) return;
 
                 _currTouchPos.x = Input.touches[0].position.x;
                 _currTouchPos.y = Input.touches[0].position.y;
