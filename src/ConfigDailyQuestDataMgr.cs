@@ -30,7 +30,7 @@ public static class ConfigDailyQuestDataMgr
         {
             Load();
         }
-        // If the bundle held no entries, the table stays null and this check throws.
+        // If the bundle held no entries, Load leaves an empty table and this returns null.
         if (_dailyQuestDataDict.ContainsKey(id))
         {
             return _dailyQuestDataDict[id];
@@ -40,7 +40,7 @@ public static class ConfigDailyQuestDataMgr
 
     /// <summary>
     /// Returns the live table, so callers that change it change it for every other caller. It is
-    /// null if the bundle was empty.
+    /// empty if the bundle was empty.
     /// </summary>
     public static Dictionary<int, ConfigDailyQuestData> GetDailyQuestData()
     {
@@ -72,6 +72,7 @@ public static class ConfigDailyQuestDataMgr
             else
             {
                 Logger.Debug("每天任务表为null。");
+                _dailyQuestDataDict = new Dictionary<int, ConfigDailyQuestData>();
             }
         }
     }
