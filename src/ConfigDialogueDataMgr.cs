@@ -78,6 +78,7 @@ public static class ConfigDialogueDataMgr
             }
             else
             {
+                _dataDict = new Dictionary<int, ConfigDialogueData>();
                 Logger.Debug("关卡剧情数据为null");
             }
         }
