@@ -47,7 +47,7 @@ public class ConfigDungeonSpecialDataMgr
         if (_dungeonSpecialDataDict == null)
             Load();
         List<ConfigDungeonSpecialData> retList = new List<ConfigDungeonSpecialData>();
-        // If the bundle held no entries, the table stays null and this loop throws.
+        // If the bundle held no entries, the table is empty and this loop adds nothing.
         foreach(var item in _dungeonSpecialDataDict)
         {
             retList.Add(item.Value);
@@ -75,6 +75,7 @@ public class ConfigDungeonSpecialDataMgr
             else
             {
                 Logger.Debug("特殊关卡数据为null");
+                _dungeonSpecialDataDict = new Dictionary<int, ConfigDungeonSpecialData>();
             }
         }
     }
