@@ -30,7 +30,7 @@ public static class ConfigLoginRewardDataMgr
         {
             Load();
         }
-        // If the bundle held no entries, the table stays null and this check throws.
+        // If the bundle held no entries, Load leaves an empty table and this returns null.
         if (_loginRewardDataDict.ContainsKey(id))
         {
             return _loginRewardDataDict[id];
@@ -58,6 +58,7 @@ public static class ConfigLoginRewardDataMgr
             else
             {
                 Logger.Debug("每天登陆配置表数据为null。");
+                _loginRewardDataDict = new Dictionary<int, ConfigLoginRewardData>();
             }
         }
     }
