@@ -164,8 +164,11 @@ public class ConfigManager : Singleton<ConfigManager>
                 return null;
         }
         List<T> records = new List<T>(); 
-        // GetAllConfig may return null when the sheet is missing, and foreach over null throws.
-        foreach (T record in GetAllConfig<T>())
+        // GetAllConfig may return null when the sheet is missing; null is returned then.
+        T[] allRecords = GetAllConfig<T>();
+        if (allRecords == null)
+            return null;
+        foreach (T record in allRecords)
         {
             bool isRecord = true;
             for (int i = 0; i < infos.Length; i++)
