@@ -101,6 +101,7 @@ public static class ConfigMapObjectDataMgr
             else
             {
                 Logger.Debug("地图对像列表数据为null。");
+                _mapObjectDataDict = new Dictionary<int, ConfigMapObjectData>();
             }
         }
     }
