@@ -21,8 +21,7 @@ public static class ConfigMapObjectDungeonDataMgr
     /// <param name="data">关卡地图对像列表数据</param>
     public static void Add(ConfigMapObjectDungeonData data)
     {
-        // The dictionary is created on first Add, so a Load that adds nothing leaves it null and
-        // the next Get or Loop loads again.
+        // The dictionary is created on first Add; a Load that adds nothing creates it empty.
         if (_mapObjectDungeonDataDict == null)
         {
             _mapObjectDungeonDataDict = new Dictionary<int, ConfigMapObjectDungeonData>();
@@ -45,8 +44,7 @@ public static class ConfigMapObjectDungeonDataMgr
     /// <returns>关卡地图对像列表数据</returns>
     public static ConfigMapObjectDungeonData Get(int id)
     {
-        // Loads lazily on first use; if the table held no rows, the dictionary stays null and the
-        // ContainsKey below throws.
+        // Loads lazily on first use; if the table held no rows, the dictionary is left empty.
         if (_mapObjectDungeonDataDict == null)
         {
             Load();
@@ -144,6 +142,7 @@ public static class ConfigMapObjectDungeonDataMgr
             else
             {
                 Logger.Debug("关卡地图对像列表数据为null。");
+                _mapObjectDungeonDataDict = new Dictionary<int, ConfigMapObjectDungeonData>();
             }
         }
     }
