@@ -99,9 +99,13 @@ public class ConfigPurchaseDataMgr
         {
             list.Sort( (big, small) =>
             {
-                // This comparer never returns 0, even for equal sort_index values, so rows with
-                // equal values end up in no fixed order.
-                if ( big.sort_index >= small.sort_index )
+                // This comparer returns 0 for equal sort_index values; the sort is not stable, so
+                // rows with equal values end up in no fixed order.
+                if ( big.sort_index == small.sort_index )
+                {
+                    return 0;
+                }
+                if ( big.sort_index > small.sort_index )
                 {
                     return 1;
                 }
