@@ -316,6 +316,10 @@ public class FlyAwayWindow : SingletonWindow<FlyAwayWindow>
                     curCount.text = pro.num.ToString();
                 }
             }
+            else
+            {
+                icoItem.SetActive(false);
+            }
 
             //全部道具免费倒计时
             int all_items_free_timeleft = Singleton<User>.Instance.user.all_items_free_timestamp - (int)(Utils.UnixNowTicks() / 1000);
