@@ -638,7 +638,10 @@ public class HandleHelper
 
                     tipsData = ConfigTipsDataMgr.Get(28001);
                     msg = string.Format(tipsData.content, itemNum, itemName);
-                    SingletonWindow<TreasureWindow>.Instance.RefreshTreasureNum();
+                    if (SingletonWindow<TreasureWindow>.Instance != null)
+                    {
+                        SingletonWindow<TreasureWindow>.Instance.RefreshTreasureNum();
+                    }
                     break;
             }
             if (!string.IsNullOrEmpty(msg))
