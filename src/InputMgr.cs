@@ -152,8 +152,8 @@ public class InputMgr : MonoBehaviour
 			{
 				//监听方向事件
 				OnSwipe(dir);
-				// Only a swipe clears started; after a tap, started stays true, so the move
-				// handler below keeps reporting horizontal drag with the button up.
+				// A swipe clears started here and a tap clears it below, so the move
+				// handler stops reporting once the button is up.
 				_currentSwipe.started = false;
 			}
 			//点击操作
@@ -171,6 +171,7 @@ public class InputMgr : MonoBehaviour
 				}
 				// Swipes leave this time unchanged, so only taps feed the double-tap window.
 				_lastTapTime = Time.time;
+				_currentSwipe.started = false;
 			}
 			// A zero move tells listeners the drag has ended.
 			if (OnTouchMoveEvent != null)
