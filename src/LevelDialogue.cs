@@ -39,6 +39,10 @@ public class LevelDialogue : SingletonWindow<LevelDialogue> {
 
         ConfigDialogueData data = ConfigDialogueDataMgr.Get(_currDialogId);
         if (data == null) {
+            if (type == 2)
+            {
+                Module<KupaoModeMgr>.Instance.KupaoMode.Play();
+            }
             Close();
             return;
         }
@@ -67,6 +71,10 @@ public class LevelDialogue : SingletonWindow<LevelDialogue> {
                 Open();
         }
         else {
+            if (type == 2)
+            {
+                Module<KupaoModeMgr>.Instance.KupaoMode.Play();
+            }
             Close();
         }
     }
