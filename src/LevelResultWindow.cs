@@ -151,8 +151,8 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
                 // Example: StartExp 40, SubExp 100, 0.25s elapsed with RunTime 0.5 gives 40 +
                 // 100*0.5 = 90.
                 RunExp = StartExp + (int)(StartTime / RunTime * SubExp);
-                // Crossing the current level's requirement rolls the bar over. RunExp and EndExp
-                // are both lowered by that requirement so the rest of the gain carries into the
+                // Crossing the current level's requirement rolls the bar over. RunExp, EndExp and
+                // StartExp are lowered by that requirement so the rest of the gain carries into the
                 // next level. Example: need 100, RunExp 120, EndExp 150 becomes 20 of 50 at level
                 // StartLevel+1.
                 if (RunExp >= cfg.cur_need_exp)
@@ -161,6 +161,7 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
                     // animation, so any further level-up waits until the panel is clicked.
                     RunExp -= cfg.cur_need_exp;
                     EndExp -= cfg.cur_need_exp;
+                    StartExp -= cfg.cur_need_exp;
                     StartLevel++;
                     cfg = ConfigUserLvDataMgr.Get(StartLevel);
 
@@ -294,6 +295,7 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
     {
         ResultPanel.SetActive(true);
         Background.SetActive(true);
+        StartTime = 0;
         _isPlayingAni = true;
     }
 
@@ -343,6 +345,11 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
 
         // The layout is picked by reward count, so a child named RewardCount plus that count must
         // exist for each possible count. Item slots are looked up as Item0 and upward.
+        foreach (Transform child in Reward.transform)
+        {
+            if (child.name.StartsWith("RewardCount"))
+                child.gameObject.SetActive(false);
+        }
         Transform item = Reward.transform.Find("RewardCount" + RewardList.Count);
         item.gameObject.SetActive(true);
 
