@@ -176,7 +176,7 @@ public class LiveUpdateMgr : Singleton<LiveUpdateMgr>
 				localMd5Bytes = File.ReadAllBytes(localMd5FilePath);
 				File.Delete(localMd5FilePath);
 			}
-			File.WriteAllBytes(localMd5FilePath, www.bytes);
+			byte[] remoteMd5Bytes = www.bytes;
 			_bundleMd5Data = www.assetBundle.mainAsset as ConfigBundleMd5Data;
 			
 			www.assetBundle.Unload(false);
@@ -244,6 +244,7 @@ public class LiveUpdateMgr : Singleton<LiveUpdateMgr>
 				
 				yield return new WaitForEndOfFrame();
 				
+				File.WriteAllBytes(localMd5FilePath, remoteMd5Bytes);
 				OnUpdateResourceFinish();
 			}
 		}
@@ -252,7 +253,7 @@ public class LiveUpdateMgr : Singleton<LiveUpdateMgr>
 	public string GetDownloadUrl(string bundleName)
     {
         string downloadUrl = null;
-        downloadUrl = AndroidResUrl;
+        downloadUrl = Application.platform == RuntimePlatform.IPhonePlayer ? IOSResUrl : AndroidResUrl;
         if (downloadUrl != null)
             return downloadUrl + bundleName;
         else

@@ -9,6 +9,7 @@ namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum ScreenOrientation { LandscapeLeft = 3 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
@@ -21,6 +22,9 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static string loadedLevelName { get { return s_loadedLevelName; } }
         public static bool isLoadingLevel { get { return Runtime.IsLoadingLevel; } }
+
+        /// <summary>The player stand-in runs as an Android device.</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         /// <summary>The player stand-in may set it; a device with Wi-Fi by default.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
