@@ -368,6 +368,7 @@ public class LoadingWindow : MonoBehaviour
 					progress.text = string.Format("{0}%", displayProgress);
 					yield return new WaitForEndOfFrame();
 				}
+				yield return null;
 			}
 			
 			toProgress = 100;
