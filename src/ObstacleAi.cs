@@ -199,7 +199,12 @@ public class ObstacleAi : MonoBehaviour
             string[] positions = randomPositionX.Split(',');
             Vector3 pos = item.transform.position;
             if (float.TryParse(positions[Utils.Rnd(0, positions.Length)], out pos.x))
+            {
+                float shiftX = pos.x - item.transform.position.x;
                 item.transform.position = pos;
+                m_originPos.x += shiftX;
+                m_actionDstPos.x += shiftX;
+            }
         }
 
         // A bound of zero or less means no limit on that side. The item is shown only while the
@@ -291,6 +296,7 @@ public class ObstacleAi : MonoBehaviour
             return;
 
         Vector3 pos = this.transform.position;
+        Vector3 bounceOffset = Vector3.zero;
 
         // motion
         if (m_motionTriggered)
@@ -303,7 +309,8 @@ public class ObstacleAi : MonoBehaviour
                 // Bounce runs one cycle per real second and moves plus or minus 0.5 units from the
                 // origin. Multiplying by timeScale stops the swing when the game is paused.
                 float ptm = Mathf.Sin(Time.realtimeSinceStartup * Mathf.PI * 2) * Time.timeScale;
-                pos = m_originPos + m_motionDir * ptm * 0.5f;
+                pos = m_originPos;
+                bounceOffset = m_motionDir * ptm * 0.5f;
             }
         }
         else
@@ -316,6 +323,7 @@ public class ObstacleAi : MonoBehaviour
         }
 
         // action
+        Vector3 actionStartPos = pos;
         if (m_actionTriggered)
         {
             if (actionType == ActionTypes.KeepLeft)
@@ -400,7 +408,9 @@ public class ObstacleAi : MonoBehaviour
 
         // Motion and action both change pos. It is written back once, so their offsets add
         // together in one frame.
-        this.transform.position = pos;
+        if (motionType == MotionTypes.Bounce)
+            m_originPos += pos - actionStartPos;
+        this.transform.position = pos + bounceOffset;
 
         _UpdateSndPlay();
     }
