@@ -538,7 +538,7 @@ public class PieceController : MonoBehaviour {
 		for (int i = 0; i < m_mapObjects.Count; ++i)
 		{
 			Transform trans = m_mapObjects[i].root.transform;
-			for (int j = 0; j < trans.childCount; ++j)
+			for (int j = trans.childCount - 1; j >= 0; --j)
 			{
 				Singleton< CachePools >.Instance.Free(trans.GetChild(j).gameObject);
 			}
