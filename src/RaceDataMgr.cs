@@ -106,8 +106,12 @@ class RaceDataMgr : Singleton<RaceDataMgr>
     public List<pbQualifyingUser> GetQualifyingUser(int id)
     {
         List<pbQualifyingUser> temp_qualifyingList = m_qualifyings[id].user_list;
-        temp_qualifyingList.Sort(new QualifyingUserTimeComparer());
-        temp_qualifyingList.Sort(new QualifyingUserComparer());
+        List<pbQualifyingUser> sorted = temp_qualifyingList
+            .OrderBy(u => u, new QualifyingUserComparer())
+            .ThenBy(u => u, new QualifyingUserTimeComparer())
+            .ToList();
+        temp_qualifyingList.Clear();
+        temp_qualifyingList.AddRange(sorted);
         temp_qualifyingList.Reverse();
         return temp_qualifyingList;
     }
