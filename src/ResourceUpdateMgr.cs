@@ -89,6 +89,7 @@ public class ResourceUpdateMgr : Singleton<ResourceUpdateMgr>
                 yield break;
             }
             
+            Directory.CreateDirectory(PathUtils.AssetRoot);
             using (FileStream writeStream = new FileStream(destFilename, FileMode.Create, FileAccess.Write))
             {
                 writeStream.Write(bytes, 0, bytes.Length);
