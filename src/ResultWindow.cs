@@ -188,6 +188,8 @@ public class ResultWindow : SingletonWindow<ResultWindow> {
             lbScore.text = StartScore.ToString();
             lbAddScore.text = Module.Singleton<User>.Instance.GetAllAddScore().ToString();
             lbAddScore.gameObject.SetActive(false);
+            isPlayingExpAni = false;
+            StartTime = 0;
 
             // 等级
             StartLevel = Module.Singleton<User>.Instance.lv;
@@ -225,7 +227,7 @@ public class ResultWindow : SingletonWindow<ResultWindow> {
             StartTime += Time.deltaTime;
 
             // 播放分数动画
-            if (RunScore < EndScore) {
+            if (!isPlayingExpAni) {
                 // This is linear in elapsed time. With start 1000, SubScore 400 and 0.25 s
                 // elapsed, it reaches 1200, and it is clamped to the end at 0.5 s.
                 RunScore = StartScore + (int)(StartTime / RunTime * SubScore);
@@ -294,7 +296,7 @@ public class ResultWindow : SingletonWindow<ResultWindow> {
             }
 
             // Once the target is reached, the whole update loop stops.
-            if (RunExp == EndExp) {
+            if (isPlayingExpAni && RunExp == EndExp) {
                 _isPlayingAni = false;
             }
         }
