@@ -431,8 +431,8 @@ public class SetPlayerWindow : SingletonWindow<SetPlayerWindow>
     //===================通过GO得到信息----begin===================//
     private int getPlayerIDByGO(GameObject go)
     {
-        // Each character is identified by its button's background sprite name. Any other sprite
-        // returns 0.
+        // Each character is identified by its button's background sprite name. Other sprites are
+        // matched against the players' config icons; an unmatched sprite returns 0.
         int id = 0;
         UISprite hero_bk = (UISprite)go.transform.Find("Background").GetComponent<UISprite>();
         string spriteName = hero_bk.spriteName;
@@ -444,6 +444,18 @@ public class SetPlayerWindow : SingletonWindow<SetPlayerWindow>
             case "BG-touxiang003-dissabled":id=10004;          break;
             case "BG-touxiang005-dissabled":id=10005;          break;
             case "BG-touxiang002-dissabled":id=10006;          break;
+        }
+        if (id == 0)
+        {
+            List<pbPlayer> playerList = Singleton<User>.Instance.players;
+            for (int i = 0; i < playerList.Count; ++i)
+            {
+                if (ConfigPlayerDataMgr.Get(playerList[i].base_id).icon == spriteName)
+                {
+                    id = playerList[i].base_id;
+                    break;
+                }
+            }
         }
         return id;
     }
