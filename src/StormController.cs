@@ -112,7 +112,7 @@ public class StormController : SceneController
 		// In task mode the boss is not spawned here. ManualStart must start Job instead.
 		if (!Module<KupaoModeMgr>.Instance.taskMode)
 		{
-			StartCoroutine(Job());
+			StartCoroutine("Job");
 		}
 
         GameObject go = Utils.Find(LayerDefine.Instance.Effects.gameObject, "Boss_Portal");
@@ -161,6 +161,7 @@ public class StormController : SceneController
 	void OnEnd()
 	{
         controllers[0].Clear();	// 风暴只显示一场景，场景segID为0
+		StopCoroutine("Job");
 		
 		// Destroy the boss so the next show spawns a fresh one.
 		if (this.m_bossObject != null)
@@ -190,6 +191,6 @@ public class StormController : SceneController
 
 	public void ManualStart()
 	{
-		StartCoroutine(Job());
+		StartCoroutine("Job");
 	}
 }

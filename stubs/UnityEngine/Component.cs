@@ -60,7 +60,13 @@ namespace UnityEngine
             return Runtime.StartCoroutine(this, routine, null);
         }
 
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return Runtime.StartCoroutine(this, (IEnumerator)Runtime.FindMethod(GetType(), methodName).Invoke(this, null), methodName);
+        }
+
         public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutines(this, c => c.m_root == routine); }
+        public void StopCoroutine(string methodName) { Runtime.StopCoroutines(this, c => c.m_method == methodName); }
         public void StopAllCoroutines() { Runtime.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time, -1f); }
