@@ -297,8 +297,11 @@ public class TreasureSceneWindow : SingletonWindow<TreasureSceneWindow>
                     if (_awardConfig.IsItem()) 
                     {
                         // Count goes up before indexing, so the first item goes to slot 0 and
-                        // later to ItemPos1; more than four items overflows the four-slot array.
-                        _itemEatsCount ++;
+                        // later to ItemPos1; items past the fourth reuse the last slot.
+                        if (_itemEatsCount < _itemIcons.Length)
+                        {
+                            _itemEatsCount ++;
+                        }
 
                         Find("C/C/GetItem").SetActive(true);
                         Find("C/C/GetDiamond").SetActive(false);
