@@ -37,6 +37,7 @@ public class TreasureState : IState
 
     public void OnExit()
     {
+        SceneManager.Instance.onSceneLoadedEvent -= OnSceneLoaded;
         Module<TreasureManager>.Destroy();
     }
 
