@@ -30,9 +30,9 @@ public class TxtConfig
             string[] pair = item.Split(new char[] { ' ', '=' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (pair.Length == 2)
             {
-                // A repeated key throws and stops the parse part-way. Lines that split into fewer
+                // A repeated key keeps the value from its last line. Lines that split into fewer
                 // than two parts are skipped.
-                _paramMap.Add(pair[0], pair[1]);
+                _paramMap[pair[0]] = pair[1];
             }
             if (pair.Length > 2)
             {
@@ -49,7 +49,7 @@ public class TxtConfig
                         value += pair[i];
                     }
                 }
-                _paramMap.Add(pair[0], value);
+                _paramMap[pair[0]] = value;
             }
         }
         return true;
