@@ -262,12 +262,13 @@ public class ResultWindow : SingletonWindow<ResultWindow> {
                 ConfigUserLvData lv_data = ConfigUserLvDataMgr.Get(StartLevel);
                 RunExp = StartExp + (int)(StartTime / RunTime * SubExp);
 
-                // Crossing the level requirement subtracts it from both the current and target
+                // Crossing the level requirement subtracts it from the start, current and target
                 // exp. The bar then restarts at the next level while the remaining gain is still
                 // animated.
                 if (RunExp >= lv_data.cur_need_exp) {
                     RunExp -= lv_data.cur_need_exp;
                     EndExp -= lv_data.cur_need_exp;
+                    StartExp -= lv_data.cur_need_exp;
                     StartLevel++;
                     lv_data = ConfigUserLvDataMgr.Get(StartLevel);
 
