@@ -58,6 +58,7 @@ public class CityState : IState
     public void OnExit()
     {
         Logger.Debug("Exit CityState...");
+        SceneManager.Instance.onSceneLoadedEvent -= OnSceneLoaded;
 
         Module<CityManager>.Destroy();
     }

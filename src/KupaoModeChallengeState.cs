@@ -69,6 +69,7 @@ public class KupaoModeChallengeState : IState
     
     public virtual void OnExit()
     {
+        SceneManager.Instance.onSceneLoadedEvent -= OnSceneLoaded;
         Module<KupaoModeMgr>.Destroy();
 
         // Pooled objects belong to the run's scene and are dropped with it.

@@ -42,6 +42,7 @@ public class MapState : IState
     public void OnExit()
     {
         Logger.Debug("Exit MapState...");
+        SceneManager.Instance.onSceneLoadedEvent -= OnSceneLoaded;
     }
 
     public void Update()

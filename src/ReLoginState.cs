@@ -40,6 +40,7 @@ public class ReLoginState : IState
     public void OnExit()
     {
         Logger.Debug("Exit ReLoginState...");
+        SceneManager.Instance.onSceneLoadedEvent -= OnSceneLoaded;
     }
 
     public void Update()
