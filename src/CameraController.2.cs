@@ -125,8 +125,8 @@ public class ConfigCameraDataMgr
     }
 
     /// <summary>
-    /// Does nothing once the tables exist. If the bundle holds no configs, the tables stay null and
-    /// every later Get loads the bundle again.
+    /// Does nothing once the tables exist. If the bundle holds no configs, Load leaves the tables
+    /// empty, so a later Get does not load the bundle again.
     /// </summary>
     public static void Load()
     {
@@ -154,6 +154,10 @@ public class ConfigCameraDataMgr
             else
             {
                 Logger.Debug("相机数据为null");
+                _cameraRootConfigDict = new Dictionary<int, CameraController.RootConfig>();
+                _cameraSecRootConfigDict = new Dictionary<int, CameraController.SecondRootConfig>();
+                _cameraThdRootConfigDict = new Dictionary<int, CameraController.ThirdRootConfig>();
+                _cameraStoryRootConfigDict = new Dictionary<int, CameraController.StoryConfig>();
             }
         }
     }
@@ -213,7 +217,7 @@ public class ConfigCameraStateMgr
             return null;
         }
 
-        // If the bundle held no entries, the table is still null here and this loop throws.
+        // If the bundle held no entries, Load leaves an empty table and this returns null.
         foreach (var v in _cameraStateDict.Values)
         {
             if (v.name == name)
@@ -245,6 +249,7 @@ public class ConfigCameraStateMgr
             else
             {
                 Logger.Debug("相机操作数据为null");
+                _cameraStateDict = new Dictionary<int, ConfigCameraState>();
             }
         }
     }

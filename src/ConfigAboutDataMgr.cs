@@ -58,8 +58,8 @@ public class ConfigAboutDataMgr
     }
 
     /// <summary>
-    /// Runs only once; afterwards the table is cached even when empty, unless the bundle yields no
-    /// rows, which leaves the dictionary null so later lookups try again.
+    /// Runs only once; afterwards the table is cached even when empty: if the bundle yields no
+    /// rows, Load leaves an empty dictionary, so later lookups do not try again.
     /// </summary>
     public static void Load()
     {
@@ -84,6 +84,7 @@ public class ConfigAboutDataMgr
             else
             {
                 Logger.Debug("关于表为null。");
+                _aboutDataDict = new Dictionary<int, ConfigAboutData>();
             }
         }
     }

@@ -65,6 +65,7 @@ public static class ConfigAchievementDataMgr
             else
             {
                 Logger.Debug("成就表为null。");
+                _achievementDataDict = new Dictionary<int, ConfigAchievementData>();
             }
         }
     }

@@ -60,8 +60,8 @@ public static class ConfigBuffDataMgr
     }
 
     /// <summary>
-    /// Same one-time load as the other tables; if no rows come back the dictionary stays null and
-    /// the next call loads again.
+    /// Same one-time load as the other tables; if no rows come back the dictionary is left empty,
+    /// so the next call does not load again.
     /// </summary>
     public static void Load()
     {
@@ -84,6 +84,7 @@ public static class ConfigBuffDataMgr
             else
             {
                 Logger.Debug("BUFF信息配置表获取为null。");
+                _buffDataDict = new Dictionary<int, ConfigBuffData>();
             }
         }
     }

@@ -30,7 +30,7 @@ public static class ConfigDungeonDataMgr
         {
             Load();
         }
-        // If the bundle held no entries, the table is still null here and this throws.
+        // If the bundle held no entries, Load leaves an empty table and this returns null.
         if (_dungeonDataDict.ContainsKey(id))
         {
             return _dungeonDataDict[id];
@@ -100,6 +100,7 @@ public static class ConfigDungeonDataMgr
             else
             {
                 Logger.Debug("Dungeon列表数据为null。");
+                _dungeonDataDict = new Dictionary<int, ConfigDungeonData>();
             }
         }
     }

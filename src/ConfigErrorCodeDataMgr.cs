@@ -26,7 +26,7 @@ public static class ConfigErrorCodeDataMgr
     }
 
     /// <summary>
-    /// Returns null for an unknown code. If the bundle held no entries, this throws instead.
+    /// Returns null for an unknown code, or for any code if the bundle held no entries.
     /// </summary>
     public static ConfigErrorCodeData Get(int error_code)
     {
@@ -61,6 +61,7 @@ public static class ConfigErrorCodeDataMgr
             else
             {
                 Logger.Debug("错误代码配置表数据为null");
+                _errorCodeDataDict = new Dictionary<int, ConfigErrorCodeData>();
             }
         }
     }

@@ -119,6 +119,7 @@ public static class ConfigGuideDataMgr
             else
             {
                 Logger.Debug("新手引导数据为null。");
+                _guideDataDict = new Dictionary<int, ConfigGuideData>();
             }
         }
     }

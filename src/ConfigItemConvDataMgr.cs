@@ -30,7 +30,7 @@ public static class ConfigItemConvDataMgr
         {
             Load();
         }
-        // If the bundle held no entries, the table stays null and this check throws.
+        // If the bundle held no entries, Load leaves an empty table and this returns null.
         if (_itemConvDataDict.ContainsKey(id))
         {
             return _itemConvDataDict[id];
@@ -58,6 +58,7 @@ public static class ConfigItemConvDataMgr
             else
             {
                 Logger.Debug("物品转换表数据为null");
+                _itemConvDataDict = new Dictionary<int, ConfigItemConvData>();
             }
         }
     }

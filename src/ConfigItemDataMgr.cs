@@ -99,6 +99,7 @@ public static class ConfigItemDataMgr
             else
             {
                 Logger.Debug("��Ʒ���ñ�����Ϊnull��");
+                _itemDataDict = new Dictionary<int, ConfigItemData>();
             }
         }
     }

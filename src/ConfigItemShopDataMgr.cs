@@ -117,6 +117,7 @@ public static class ConfigItemShopDataMgr
             else
             {
                 Logger.Debug("��Ʒ�̵����ñ�����Ϊnull��");
+                _itemShopDataDict = new Dictionary<int, ConfigItemShopData>();
             }
         }
     }

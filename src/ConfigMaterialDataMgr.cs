@@ -13,8 +13,8 @@ public class ConfigMaterialDataMgr
     #endregion 数据
 
     /// <summary>
-    /// Returns null for an unknown id; if the table is empty, the dictionary stays null and
-    /// ContainsKey throws.
+    /// Returns null for an unknown id; if the table is empty, Load leaves an empty dictionary and
+    /// this returns null for every id.
     /// </summary>
     public static ConfigMaterialData Get(int id)
     {
@@ -74,6 +74,7 @@ public class ConfigMaterialDataMgr
             else
             {
                 Logger.Debug("材质表为null。");
+                _matsDataDict = new Dictionary<int, ConfigMaterialData>();
             }
         }
     }

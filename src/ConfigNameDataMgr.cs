@@ -45,7 +45,7 @@ public static class ConfigNameDataMgr
     /// <returns>名字表--数据</returns>
     public static ConfigNameData Get(int id)
     {
-        // Loads on first call; an empty table leaves the dictionary null, so ContainsKey throws.
+        // Loads on first call; an empty table leaves the dictionary empty, so this returns null.
         if (_nameDataDict == null)
         {
             Load();
@@ -146,6 +146,7 @@ public static class ConfigNameDataMgr
             else
             {
                 Logger.Debug("名字表为null。");
+                _nameDataDict = new Dictionary<int, ConfigNameData>();
             }
         }
     }

@@ -20,7 +20,7 @@ public static class ConfigNameFilterDataMgr
     /// <returns>是否包含过滤词(true:包含,false：不包含)</returns>
     public static bool Contains(string name)
     {
-        // When the table is empty, nameFilterArray stays null, so Length below throws.
+        // When the table is empty, Load leaves nameFilterArray empty, so this returns false.
         if (nameFilterArray == null)
         {
             Load();
@@ -45,8 +45,8 @@ public static class ConfigNameFilterDataMgr
     /// </summary>
     public static void Load()
     {
-        // The array is only assigned when rows exist, so this guard reloads the table on every
-        // call while it is empty.
+        // The array is set to an empty one when no rows exist, so this guard loads the table
+        // only once, even when it is empty.
         if (nameFilterArray == null)
         {
             AssetBundle bundle = Singleton<AssetMgr>.Instance.LoadSingleBundle("ConfigNameFilterData");
@@ -69,6 +69,7 @@ public static class ConfigNameFilterDataMgr
             else
             {
                 Logger.Debug("filterDatas is null");
+                nameFilterArray = new string[0];
             }
         }
     }

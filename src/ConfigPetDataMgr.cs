@@ -45,7 +45,7 @@ public class ConfigPetDataMgr
     /// <returns>宠物表--数据</returns>
     public static ConfigPetData Get(int id)
     {
-        // Loads on first use; an empty table leaves the dictionary null, so ContainsKey throws.
+        // Loads on first use; an empty table leaves the dictionary empty, so this returns null.
         if (_petDataDict == null)
         {
             Load();
@@ -84,6 +84,7 @@ public class ConfigPetDataMgr
             else
             {
                 Logger.Debug("宠物表为null。");
+                _petDataDict = new Dictionary<int, ConfigPetData>();
             }
         }
     }

@@ -45,8 +45,8 @@ public class ConfigPetLvDataMgr
     /// <returns>宠物等级表--数据</returns>
     public static ConfigPetLvData Get(int id)
     {
-        // Loads on first use; if the table is empty, the dictionary stays null and ContainsKey
-        // throws.
+        // Loads on first use; if the table is empty, Load leaves an empty dictionary and this
+        // returns null.
         if (_petLvDataDict == null)
         {
             Load();
@@ -85,6 +85,7 @@ public class ConfigPetLvDataMgr
             else
             {
                 Logger.Debug("宠物等级表为null。");
+                _petLvDataDict = new Dictionary<int, ConfigPetLvData>();
             }
         }
     }

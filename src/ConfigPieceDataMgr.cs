@@ -45,8 +45,8 @@ public static class ConfigPieceDataMgr
     /// <returns>章节列表数据</returns>
     public static ConfigPieceData Get(int id)
     {
-        // Loads on first use; if the table is empty, the dictionary stays null and ContainsKey
-        // throws.
+        // Loads on first use; if the table is empty, Load leaves an empty dictionary and this
+        // returns null.
         if (_pieceDataDict == null)
         {
             Load();
@@ -85,6 +85,7 @@ public static class ConfigPieceDataMgr
             else
             {
                 Logger.Debug("Piece列表数据为null。");
+                _pieceDataDict = new Dictionary<int, ConfigPieceData>();
             }
         }
     }

@@ -44,8 +44,8 @@ public static class ConfigPlayerAnimMatDataMgr
     /// <returns>角色动画材质映射数据</returns>
     public static ConfigPlayerAnimMatData Get(int id)
     {
-        // Loads on first use; if the table is empty, the dictionary stays null and ContainsKey
-        // throws.
+        // Loads on first use; if the table is empty, Load leaves an empty dictionary and this
+        // returns null.
         if ( _playerAnimMatDataDict == null )
         {
             Load();
@@ -84,6 +84,7 @@ public static class ConfigPlayerAnimMatDataMgr
             else
             {
                 Logger.Debug( "角色动画材质映射表为null。" );
+                _playerAnimMatDataDict = new Dictionary<int, ConfigPlayerAnimMatData>();
             }
         }
     }

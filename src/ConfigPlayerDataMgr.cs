@@ -63,7 +63,7 @@ public static class ConfigPlayerDataMgr
         {
             Load();
         }
-        // Returns the live dictionary, so changes made by the caller change the table; it is null
+        // Returns the live dictionary, so changes made by the caller change the table; it is empty
         // if the table was empty.
         return _playerDataDict;
     }
@@ -136,6 +136,7 @@ public static class ConfigPlayerDataMgr
             else
             {
                 Logger.Debug( "角色信息配置表数据为null。" );
+                _playerDataDict = new Dictionary<int, ConfigPlayerData>();
             }
         }
     }

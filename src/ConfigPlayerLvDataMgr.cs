@@ -106,6 +106,7 @@ public static class ConfigPlayerLvDataMgr
             else
             {
                 Logger.Debug( "角色等级信息配置表数据为null。" );
+                _playerLvDataDict = new Dictionary<int, ConfigPlayerLvData>();
             }
         }
     }

@@ -240,6 +240,7 @@ public class ConfigPurchaseDataMgr
             else
             {
                 Logger.Debug( "Purchase列表数据为null。" );
+                _purchaseDataDict = new Dictionary<int, ConfigPurchaseData>();
             }
         }
     }

@@ -46,8 +46,8 @@ public static class ConfigQualifyingDataMgr
     /// <returns>比赛表--数据</returns>
     public static ConfigQualifyingData Get(int id)
     {
-        // Loads on first use; if the table is empty, the dictionary stays null and ContainsKey
-        // throws.
+        // Loads on first use; if the table is empty, Load leaves an empty dictionary and this
+        // returns null.
         if (_expDataDict == null)
         {
             Load();
@@ -85,6 +85,7 @@ public static class ConfigQualifyingDataMgr
             else
             {
                 Logger.Debug("比赛列表数据为null。");
+                _expDataDict = new Dictionary<int, ConfigQualifyingData>();
             }
         }
     }

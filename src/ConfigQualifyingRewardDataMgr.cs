@@ -84,6 +84,7 @@ public static class ConfigQualifyingRewardDataMgr
             else
             {
                 Logger.Debug( "比赛奖励列表数据为null。" );
+                _expDataDict = new Dictionary<int, ConfigQualifyingRewardData>();
             }
         }
     }

@@ -45,8 +45,8 @@ public class ConfigSceneDataMgr
     /// <returns>场景列表数据</returns>
     public static ConfigSceneData Get(int id)
     {
-        // Loads on first use; if the table is empty, the dictionary stays null and ContainsKey
-        // throws.
+        // Loads on first use; if the table is empty, Load leaves an empty dictionary and this
+        // returns null.
         if (_sceneDataDict == null)
         {
             Load();
@@ -102,6 +102,7 @@ public class ConfigSceneDataMgr
             else
             {
                 Logger.Debug("场景列表数据为null");
+                _sceneDataDict = new Dictionary<int, ConfigSceneData>();
             }
         }
     }

@@ -113,6 +113,7 @@ public static class ConfigSkillDataMgr
 			else
 			{
 				Logger.Debug("技能信息配置表数据为null。");
+				_skillDataDict = new Dictionary<int, ConfigSkillData>();
 			}
 		}
 	}

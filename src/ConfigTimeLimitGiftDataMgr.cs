@@ -147,6 +147,7 @@ public class ConfigTimeLimitGiftDataMgr
 			else
 			{
 				Logger.Debug("TimeLimitGift列表数据为null。");
+				_giftDataDict = new Dictionary<int, ConfigTimeLimitGiftData>();
 			}
 		}
 	}

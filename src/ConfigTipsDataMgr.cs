@@ -91,6 +91,7 @@ public static class ConfigTipsDataMgr
 			else
 			{
 				Logger.Debug("提示表为null。");
+				_tipsDataDict = new Dictionary<int, ConfigTipsData>();
 			}
 		}
 	}

@@ -58,6 +58,7 @@ public static class ConfigTreasureAwardDataMgr
 			else
 			{
 				Logger.Debug("宝藏奖励数据为null。");
+				_treasureAwardDataDict = new Dictionary<int, ConfigTreasureAwardData>();
 			}
 		}
 	}

@@ -58,6 +58,7 @@ public static class ConfigTreasureMapDataMgr
 			else
 			{
 				Logger.Debug("宝藏地图数据为null。");
+				_treasureMapDataDict = new Dictionary<int, ConfigTreasureMapData>();
 			}
 		}
 	}

@@ -58,6 +58,7 @@ public static class ConfigUserLvDataMgr
 			else
 			{
 				Logger.Debug("等级经验配置表数据为null。");
+				_expDataDict = new Dictionary<int, ConfigUserLvData>();
 			}
 		}
 	}
