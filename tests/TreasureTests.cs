@@ -141,6 +141,23 @@ public class TreasureTests
     }
 
     [Fact]
+    public void FiveItemsInOneHuntAreEachShownAndPutAway()
+    {
+        // A roll of 2, then rolls of 3, reach the item tiles 2, 5, 8, 11 and 14.
+        using (GameSession game = NewGame(null, 2, 3, 3, 3, 3))
+        {
+            EnterMap1(game);
+            Roll(game, "磁铁 X1", 4);
+            Roll(game, "开局加速 X1", 3);
+            Roll(game, "金星 X1", 2);
+            Roll(game, "能量护盾 X1", 1);
+            Roll(game, "磁铁 X1", 0);
+            game.WaitFor(Scene + "C/Over/BTN-Return");
+            Assert.Equal(2, game.Account.FindItem(21007).num);
+        }
+    }
+
+    [Fact]
     public void TheAwardsAreAddedByKindAndTheDieAwardKeepsTheDiceCount()
     {
         // Tile 3 holds 5 diamonds, tile 7 one more die.
