@@ -287,8 +287,8 @@ public class SetPlayerWindow : SingletonWindow<SetPlayerWindow>
         }
         else
         {
-            UISprite sp_bk = (UISprite)avatar[0].transform.Find("Background").GetComponent<UISprite>();
-            UISprite sp_pos = (UISprite)avatar[0].transform.Find("TeamPos").GetComponent<UISprite>();
+            UISprite sp_bk = avatar[0].transform.Find("Background").GetComponent<UISprite>();
+            UISprite sp_pos = avatar[0].transform.Find("TeamPos").GetComponent<UISprite>();
             sp_bk.spriteName = "LAB-xiexia001-normal";
             sp_bk.MakePixelPerfect();
             sp_pos.gameObject.SetActive(false);
@@ -309,8 +309,8 @@ public class SetPlayerWindow : SingletonWindow<SetPlayerWindow>
             // On the last page, button endIndex holds the "more" entry, not a character.
             if (currentPage == PageCount - 1 && i == endIndex)
             {
-                UISprite sp_bk = (UISprite)avatar[endIndex].transform.Find("Background").GetComponent<UISprite>();
-                UISprite sp_pos = (UISprite)avatar[endIndex].transform.Find("TeamPos").GetComponent<UISprite>();
+                UISprite sp_bk = avatar[endIndex].transform.Find("Background").GetComponent<UISprite>();
+                UISprite sp_pos = avatar[endIndex].transform.Find("TeamPos").GetComponent<UISprite>();
 
                 sp_bk.spriteName = "LAB-gengduofeixia001-normal";
                 sp_pos.gameObject.SetActive(false);
@@ -320,8 +320,8 @@ public class SetPlayerWindow : SingletonWindow<SetPlayerWindow>
                 break;
             }
 
-            UISprite hero_bk = (UISprite)avatar[i].transform.Find("Background").GetComponent<UISprite>();
-            UISprite pos_bk = (UISprite)avatar[i].transform.Find("TeamPos").GetComponent<UISprite>();
+            UISprite hero_bk = avatar[i].transform.Find("Background").GetComponent<UISprite>();
+            UISprite pos_bk = avatar[i].transform.Find("TeamPos").GetComponent<UISprite>();
 
             int item = 0;
             if (startIndex != 0)
@@ -434,7 +434,7 @@ public class SetPlayerWindow : SingletonWindow<SetPlayerWindow>
         // Each character is identified by its button's background sprite name. Other sprites are
         // matched against the players' config icons; an unmatched sprite returns 0.
         int id = 0;
-        UISprite hero_bk = (UISprite)go.transform.Find("Background").GetComponent<UISprite>();
+        UISprite hero_bk = go.transform.Find("Background").GetComponent<UISprite>();
         string spriteName = hero_bk.spriteName;
         switch (spriteName)
         {
