@@ -39,7 +39,7 @@ public class LevelDialogue : SingletonWindow<LevelDialogue> {
 
         ConfigDialogueData data = ConfigDialogueDataMgr.Get(_currDialogId);
         if (data == null) {
-            if (type == 2)
+            if (type == Trigger.Prelude)
             {
                 Module<KupaoModeMgr>.Instance.KupaoMode.Play();
             }
@@ -50,7 +50,7 @@ public class LevelDialogue : SingletonWindow<LevelDialogue> {
         // A type mismatch closes the window; for type 2 the kupao mode resumes playing since no
         // dialogue will pause it.
         if (data.type != type) {
-            if (type == 2)
+            if (type == Trigger.Prelude)
             {
                 Module<KupaoModeMgr>.Instance.KupaoMode.Play();
             }
@@ -71,7 +71,7 @@ public class LevelDialogue : SingletonWindow<LevelDialogue> {
                 Open();
         }
         else {
-            if (type == 2)
+            if (type == Trigger.Prelude)
             {
                 Module<KupaoModeMgr>.Instance.KupaoMode.Play();
             }
@@ -123,7 +123,7 @@ public class LevelDialogue : SingletonWindow<LevelDialogue> {
             if (_currDialogConfig.type == 1) {
                 LevelManager.Instance.SetTouchAndDragActive(false);
             }
-            else if(_currDialogConfig.type == 2)
+            else if(_currDialogConfig.type == Trigger.Prelude)
             {
                 Module<KupaoModeMgr>.Instance.KupaoMode.Pause(true,true);
             }
