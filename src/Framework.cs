@@ -222,7 +222,6 @@ public class Framework
         var tipsTemp = ConfigTipsDataMgr.Get(27001);
         string header = tipsTemp.caption;
         string message = tipsTemp.content;
-        int flag = (int)MessageBox.Mode.OkCancel;
         Action<Array> confirm = delegate(Array args)
         {
             // Confirming calls Reconnect, which re-arms the timeout and its retry cycle.
@@ -234,7 +233,7 @@ public class Framework
             StateManager.Instance.ChangeState("ReLoginState");
         };
 
-        MessageBox.Open(header, message, (MessageBox.Mode)flag, confirm, null, cb);
+        MessageBox.Open(header, message, MessageBox.Mode.OkCancel, confirm, null, cb);
     }
 
     /// <summary>
