@@ -417,11 +417,11 @@ public class CameraController : MonoBehaviour
 			// With no follow target, the target is rebuilt from the root position minus the root
 			// offset, and x is divided back by globalXaxisModulus to undo the scaling in
 			// GetFollowTargetOffset. For example, root x 12, offset x 2 and modulus 2 give 5.
-			Vector3 vector = this.root.position - ((this.currentConfigs[0] != null) ? 
+			Vector3 scaledTargetPos = this.root.position - ((this.currentConfigs[0] != null) ? 
 				((CameraController.RootConfig)this.currentConfigs[0]).positionOffset : 
 				Vector3.zero);
 			
-			return new Vector3(vector.x / this.globalXaxisModulus, vector.y, vector.z);
+			return new Vector3(scaledTargetPos.x / this.globalXaxisModulus, scaledTargetPos.y, scaledTargetPos.z);
 		}
 	}
 
@@ -449,24 +449,24 @@ public class CameraController : MonoBehaviour
 
 		// Index 0 of each per-root array holds the values used when the state starts and index 1
 		// the values used when it ends.
-		int num = (!_isStart) ? 1 : 0;
-		if (_data.rootOperate[num])
+		int phaseIndex = (!_isStart) ? 1 : 0;
+		if (_data.rootOperate[phaseIndex])
 		{
-			this.ChangeRootState(_data.rootCameraDataId[num], _data.rootTransitionMode[num], _data.rootLerpTime[num], null);
+			this.ChangeRootState(_data.rootCameraDataId[phaseIndex], _data.rootTransitionMode[phaseIndex], _data.rootLerpTime[phaseIndex], null);
 		}
-		if (_data.secRootOperate[num])
+		if (_data.secRootOperate[phaseIndex])
 		{
 			// Only on start, with auto_over equal to 1 and callBackType 2, does the second root's
 			// end callback run this state's exit data; callBackType 3 does the same for the third
 			// root.
-			this.ChangeSecRootState(_data.secRootCameraDataId[num], _data.secRootTransitionMode[num], _data.secRootLerpTime[num], null, (!_isStart || _data.auto_over != 1 || _data.callBackType != 2) ? null : new Utils.VoidHandle(delegate
+			this.ChangeSecRootState(_data.secRootCameraDataId[phaseIndex], _data.secRootTransitionMode[phaseIndex], _data.secRootLerpTime[phaseIndex], null, (!_isStart || _data.auto_over != 1 || _data.callBackType != 2) ? null : new Utils.VoidHandle(delegate
 			{
 				this.ChangeState(_data, false);
 			}));
 		}
-		if (_data.thdRootOperate[num])
+		if (_data.thdRootOperate[phaseIndex])
 		{
-			this.ChangeThdRootState(_data.thdRootCameraDataId[num], _data.thdRootTransitionMode[num], _data.thdRootLerpTime[num], null, (!_isStart || _data.auto_over != 1 || _data.callBackType != 3) ? null : new Utils.VoidHandle(delegate
+			this.ChangeThdRootState(_data.thdRootCameraDataId[phaseIndex], _data.thdRootTransitionMode[phaseIndex], _data.thdRootLerpTime[phaseIndex], null, (!_isStart || _data.auto_over != 1 || _data.callBackType != 3) ? null : new Utils.VoidHandle(delegate
 			{
 				this.ChangeState(_data, false);
 			}));
@@ -601,7 +601,7 @@ public class CameraController : MonoBehaviour
 	/// </summary>
 	private void StateStackHandle()
 	{
-		List<int> list = new List<int>();
+		List<int> popIndexList = new List<int>();
 		List<ConfigCameraState> tempPopStateList = new List<ConfigCameraState>();
 
 		for (int i = 0; i < this.stateOrderList.Count; i++)
@@ -640,18 +640,18 @@ public class CameraController : MonoBehaviour
 					{
 						// FindLastIndex picks the highest copy when the same state was pushed more
 						// than once, so a pop removes the most recent instance.
-						int num = this.stateListStack.FindLastIndex(delegate(ConfigCameraState popCandidate)
+						int popIndex = this.stateListStack.FindLastIndex(delegate(ConfigCameraState popCandidate)
 						{
 							return popCandidate == thePopState;
 						});
-						while (num >= 0 && list.Contains(num))
+						while (popIndex >= 0 && popIndexList.Contains(popIndex))
 						{
-							num = (num > 0) ? this.stateListStack.FindLastIndex(num - 1, delegate(ConfigCameraState popCandidate)
+							popIndex = (popIndex > 0) ? this.stateListStack.FindLastIndex(popIndex - 1, delegate(ConfigCameraState popCandidate)
 							{
 								return popCandidate == thePopState;
 							}) : -1;
 						}
-						if (num < 0)
+						if (popIndex < 0)
 						{
 							Logger.Error("CameraController : the stateStack can not find the pop state named : {0}", new object[]
 							{
@@ -660,7 +660,7 @@ public class CameraController : MonoBehaviour
 						}
 						else
 						{
-							list.Add(num);
+							popIndexList.Add(popIndex);
 							tempPopStateList.Add(thePopState);
 						}
 					}
@@ -681,25 +681,25 @@ public class CameraController : MonoBehaviour
 				{
 					// A state popped and also still waiting to be pushed later in this batch is
 					// not ended here; its exit is skipped.
-					int num2 = this.pushStateListHelper.FindLastIndex(delegate(ConfigCameraState cs)
+					int pendingPushIndex = this.pushStateListHelper.FindLastIndex(delegate(ConfigCameraState cs)
 					{
 						return cs == tempPopStateList[j];
 					});
-					if (num2 < 0)
+					if (pendingPushIndex < 0)
 					{
 						this.ChangeState(tempPopStateList[j], false);
 						// When the popped state was the top of the stack and nothing is left to
 						// push, the nearest lower state not also being popped is re-entered so the
 						// camera falls back to it.
-						if (list[j] == this.stateListStack.Count - 1 && this.pushStateListHelper.Count <= 0)
+						if (popIndexList[j] == this.stateListStack.Count - 1 && this.pushStateListHelper.Count <= 0)
 						{
 							for (int k = this.stateListStack.Count - 2; k >= 0; k--)
 							{
-								int num3 = list.FindLastIndex(delegate(int _indexTemp)
+								int popIndexPosition = popIndexList.FindLastIndex(delegate(int _indexTemp)
 								{
 									return _indexTemp == k;
 								});
-								if (num3 < 0)
+								if (popIndexPosition < 0)
 								{
 									this.ChangeState(this.stateListStack[k], true);
 									break;
@@ -711,31 +711,31 @@ public class CameraController : MonoBehaviour
 				// Sorts the collected indices in descending order so each RemoveAt leaves the
 				// smaller indices still pointing at the same entries. For example, indices 1 and 3
 				// are removed as 3 then 1.
-				int count = list.Count;
+				int count = popIndexList.Count;
 				for (int l = 0; l < count; l++)
 				{
-					bool flag = false;
+					bool swapped = false;
 					
-					for (int m = 0; m < list.Count - l - 1; m++)
+					for (int m = 0; m < popIndexList.Count - l - 1; m++)
 					{
-						if (list[m] < list[m + 1])
+						if (popIndexList[m] < popIndexList[m + 1])
 						{
-							flag = true;
-							int num4 = list[m];
-							list[m] = list[m + 1];
-							list[m + 1] = num4;
+							swapped = true;
+							int swapTemp = popIndexList[m];
+							popIndexList[m] = popIndexList[m + 1];
+							popIndexList[m + 1] = swapTemp;
 						}
 					}
-					if (!flag)
+					if (!swapped)
 					{
 						break;
 					}
 				}
-				for (int n = 0; n < list.Count; n++)
+				for (int n = 0; n < popIndexList.Count; n++)
 				{
-					this.stateListStack.RemoveAt(list[n]);
+					this.stateListStack.RemoveAt(popIndexList[n]);
 				}
-				list.Clear();
+				popIndexList.Clear();
 				tempPopStateList.Clear();
 			}
 		}
@@ -970,7 +970,7 @@ public class CameraController : MonoBehaviour
 	private bool InitRootState(CameraController.TransitionMode _transitionMode)
 	{
 		CameraController.RootConfig rootConfig = this.currentConfigs[0] as CameraController.RootConfig;
-		Vector3 a = this.GetFollowTargetOffset() + rootConfig.positionOffset;
+		Vector3 rootTargetPos = this.GetFollowTargetOffset() + rootConfig.positionOffset;
 
 		CameraController.TransitionMode transitionMode = _transitionMode;
 		if (transitionMode != CameraController.TransitionMode.DEFAULT && transitionMode != CameraController.TransitionMode.Immediately)
@@ -995,7 +995,7 @@ public class CameraController : MonoBehaviour
 		else
 		{
 			this.isInTransition[0] = false;
-			this.root.position = a;
+			this.root.position = rootTargetPos;
 			this.CalculateRootRot(rootConfig);
 			this.secondRootInitPos = this.secondRoot.position;
 		}
@@ -1135,8 +1135,8 @@ public class CameraController : MonoBehaviour
 	{
 		this.StopAllAnimator();
 		CameraController.StoryConfig storyConfig = this.currentConfigs[3] as CameraController.StoryConfig;
-		GameObject gameObject = GameObject.Find(storyConfig.storySceneName);
-		if (gameObject == null)
+		GameObject sceneRootObject = GameObject.Find(storyConfig.storySceneName);
+		if (sceneRootObject == null)
 		{
 			Logger.Error("sceneRoot is null ,named {0}", new object[]
 			{
@@ -1144,7 +1144,7 @@ public class CameraController : MonoBehaviour
 			});
 			return false;
 		}
-		this.sceneRoot = gameObject.transform;
+		this.sceneRoot = sceneRootObject.transform;
 		if (this.storyRoot == null)
 		{
 			this.storyRoot = new GameObject("StoryRoot").transform;
@@ -1215,35 +1215,35 @@ public class CameraController : MonoBehaviour
 	private void CalculateRoot()
 	{
 		CameraController.RootConfig rootConfig = this.currentConfigs[0] as CameraController.RootConfig;
-		Vector3 a = this.GetFollowTargetOffset() + rootConfig.positionOffset;
-		Vector3 a2 = a - this.root.position;
+		Vector3 rootTargetPos = this.GetFollowTargetOffset() + rootConfig.positionOffset;
+		Vector3 rootMoveDelta = rootTargetPos - this.root.position;
 		// Each axis closes only a fraction of the gap each frame: a modulus of 1 snaps to the goal
 		// and 0.2 closes a fifth of it per frame. This runs per frame, not scaled by deltaTime, so
 		// the speed depends on frame rate.
-		float x = (!rootConfig.XaxisFollow) ? 0f : (a2.x * rootConfig.XaxisModulus);
-		float y = (!rootConfig.YaxisFollow) ? 0f : (a2.y * rootConfig.YaxisModulus);
-		float z = (!rootConfig.ZaxisFollow) ? 0f : (a2.z * rootConfig.ZaxisModulus);
+		float x = (!rootConfig.XaxisFollow) ? 0f : (rootMoveDelta.x * rootConfig.XaxisModulus);
+		float y = (!rootConfig.YaxisFollow) ? 0f : (rootMoveDelta.y * rootConfig.YaxisModulus);
+		float z = (!rootConfig.ZaxisFollow) ? 0f : (rootMoveDelta.z * rootConfig.ZaxisModulus);
 
-		a2 = new Vector3(x, y, z);
+		rootMoveDelta = new Vector3(x, y, z);
 
-		this.root.position += a2;
+		this.root.position += rootMoveDelta;
 		this.CalculateRootRot(rootConfig);
 	}
 
 	private void CalculateRootRot(CameraController.RootConfig _config)
 	{
-		Quaternion quaternion = Quaternion.Euler(_config.rotationOffset);
+		Quaternion offsetRotation = Quaternion.Euler(_config.rotationOffset);
 		if (_config.lookAt)
 		{
 			// LookAt runs first and the rotation offset is applied afterwards in local space, so
 			// the offset tilts the camera relative to the look direction. Without lookAt the
 			// offset becomes the absolute rotation.
 			this.root.LookAt(this.GetFollowTargetOffset());
-			this.root.rotation *= quaternion;
+			this.root.rotation *= offsetRotation;
 		}
 		else
 		{
-			this.root.rotation = quaternion;
+			this.root.rotation = offsetRotation;
 		}
 	}
 
@@ -1311,48 +1311,48 @@ public class CameraController : MonoBehaviour
 			if (!this.startBack)
 			{
 				this.secondRoot.localPosition += this.dir * Time.deltaTime * secondRootConfig.shakeStrength;
-				bool flag = false;
-				int num = 0;
-				float value = 0f;
-				float value2 = 0f;
+				bool hasHitEdge = false;
+				int hitEdge = 0;
+				float edgeX = 0f;
+				float edgeY = 0f;
 				// The offset is converted into shake-plane space so it can be tested against a
 				// square of half-width shakeRange. When an edge is crossed, the point is pulled
 				// back along its own direction onto that edge.
-				Vector3 vector = this.secondRoot.localPosition - this.secondRootShakeInitPos;
-				Vector3 vector2 = Quaternion.Inverse(this.secondRootShakeInitRot) * vector;
-				if (vector2.x >= secondRootConfig.shakeRange)
+				Vector3 shakeOffset = this.secondRoot.localPosition - this.secondRootShakeInitPos;
+				Vector3 shakeLocalOffset = Quaternion.Inverse(this.secondRootShakeInitRot) * shakeOffset;
+				if (shakeLocalOffset.x >= secondRootConfig.shakeRange)
 				{
-					value = secondRootConfig.shakeRange;
-					value2 = vector2.y * value / vector2.x;
-					flag = true;
-					num = 0;
+					edgeX = secondRootConfig.shakeRange;
+					edgeY = shakeLocalOffset.y * edgeX / shakeLocalOffset.x;
+					hasHitEdge = true;
+					hitEdge = 0;
 				}
-				else if (vector2.x <= -secondRootConfig.shakeRange)
+				else if (shakeLocalOffset.x <= -secondRootConfig.shakeRange)
 				{
-					value = -secondRootConfig.shakeRange;
-					value2 = vector2.y * value / vector2.x;
-					flag = true;
-					num = 2;
+					edgeX = -secondRootConfig.shakeRange;
+					edgeY = shakeLocalOffset.y * edgeX / shakeLocalOffset.x;
+					hasHitEdge = true;
+					hitEdge = 2;
 				}
-				else if (vector2.y >= secondRootConfig.shakeRange)
+				else if (shakeLocalOffset.y >= secondRootConfig.shakeRange)
 				{
-					value2 = secondRootConfig.shakeRange;
-					value = vector2.x * value2 / vector2.y;
-					flag = true;
-					num = 1;
+					edgeY = secondRootConfig.shakeRange;
+					edgeX = shakeLocalOffset.x * edgeY / shakeLocalOffset.y;
+					hasHitEdge = true;
+					hitEdge = 1;
 				}
-				else if (vector2.y <= -secondRootConfig.shakeRange)
+				else if (shakeLocalOffset.y <= -secondRootConfig.shakeRange)
 				{
-					value2 = -secondRootConfig.shakeRange;
-					value = vector2.x * value2 / vector2.y;
-					flag = true;
-					num = 3;
+					edgeY = -secondRootConfig.shakeRange;
+					edgeX = shakeLocalOffset.x * edgeY / shakeLocalOffset.y;
+					hasHitEdge = true;
+					hitEdge = 3;
 				}
-				if (flag)
+				if (hasHitEdge)
 				{
-					this.secondRoot.localPosition = this.secondRootShakeInitPos + this.secondRootShakeInitRot * new Vector3(value, value2, 0f);
+					this.secondRoot.localPosition = this.secondRootShakeInitPos + this.secondRootShakeInitRot * new Vector3(edgeX, edgeY, 0f);
 					// Bounces alternate between a fresh random direction and a mirror reflection
-					// off the edge that was hit. The num values 0 to 3 select the right, top, left
+					// off the edge that was hit. The hitEdge values 0 to 3 select the right, top, left
 					// and bottom edges respectively.
 					if (this.oddEven == 0)
 					{
@@ -1360,7 +1360,7 @@ public class CameraController : MonoBehaviour
 					}
 					else
 					{
-						this.dir = Vector3.Reflect(this.dir, (num == 0) ? (this.secondRootShakeInitRot * Vector3.left) : ((num == 1) ? (this.secondRootShakeInitRot * Vector3.down) : ((num == 2) ? (this.secondRootShakeInitRot * Vector3.right) : (this.secondRootShakeInitRot * Vector3.up))));
+						this.dir = Vector3.Reflect(this.dir, (hitEdge == 0) ? (this.secondRootShakeInitRot * Vector3.left) : ((hitEdge == 1) ? (this.secondRootShakeInitRot * Vector3.down) : ((hitEdge == 2) ? (this.secondRootShakeInitRot * Vector3.right) : (this.secondRootShakeInitRot * Vector3.up))));
 					}
 					this.oddEven = (this.oddEven + 1) % 2;
 				}
@@ -1379,10 +1379,10 @@ public class CameraController : MonoBehaviour
 				}
 				this.shakeBackTime += Time.deltaTime;
 				this.secondRoot.localPosition = Vector3.Lerp(this.startBackPos, this.secondRootShakeInitPos, this.shakeBackTime / this.shakeBackTotalTime);
-				Vector3 vector3 = this.secondRoot.localPosition - this.secondRootShakeInitPos;
+				Vector3 backOffset = this.secondRoot.localPosition - this.secondRootShakeInitPos;
 				// Finishing when within 0.1 units, instead of at an exact match, avoids depending
 				// on the lerp landing precisely on the start point.
-				if (vector3.magnitude < 0.1f)
+				if (backOffset.magnitude < 0.1f)
 				{
 					secondRootConfig.specialOver = true;
 					this.secondRoot.localPosition = this.secondRootShakeInitPos;
@@ -1422,12 +1422,12 @@ public class CameraController : MonoBehaviour
 			// The goal is the point nearPercent of the way along world z from the root toward the
 			// target, turned into root-local space. For example, a root at z 0, a target at 10 and
 			// 0.3 give z 3.
-			Vector3 b = this.root.InverseTransformPoint(new Vector3(this.root.position.x, this.root.position.y, this.root.position.z + (this.followTarget.position.z - this.root.position.z) * secondRootConfig.nearPercent));
-			float num2 = Mathf.Clamp01((Time.time - this.nearStartTime) / this.nearRealNeedTime);
+			Vector3 nearTargetLocalPos = this.root.InverseTransformPoint(new Vector3(this.root.position.x, this.root.position.y, this.root.position.z + (this.followTarget.position.z - this.root.position.z) * secondRootConfig.nearPercent));
+			float nearLerpFraction = Mathf.Clamp01((Time.time - this.nearStartTime) / this.nearRealNeedTime);
 			// Lerping from the current position by a growing fraction eases in faster than linear,
 			// and it arrives exactly when the fraction reaches 1.
-			this.secondRoot.localPosition = Vector3.Lerp(this.secondRoot.localPosition, b, num2);
-			if (num2 >= 1f)
+			this.secondRoot.localPosition = Vector3.Lerp(this.secondRoot.localPosition, nearTargetLocalPos, nearLerpFraction);
+			if (nearLerpFraction >= 1f)
 			{
 				secondRootConfig.hasReached = true;
 			}
@@ -1445,12 +1445,12 @@ public class CameraController : MonoBehaviour
 			}
 			// The x of the curve points is in seconds but is sampled here by a normalized
 			// parameter. Only y is used, and it is capped at t equal to 1.
-			float num3 = (Time.time - this.rotateShakeStartTime) / secondRootConfig.maxRotateShakeTime;
-			num3 = Mathf.Min(num3, 1f);
-			float y = this.rotateShakeBezier.GetPoint(num3).y;
-			Vector3 vector4 = secondRootConfig.rotateShakeRange * y;
-			this.secondRoot.localRotation = Quaternion.Euler(new Vector3(UnityEngine.Random.Range(vector4.x * -1f, vector4.x), UnityEngine.Random.Range(vector4.y * -1f, vector4.y), UnityEngine.Random.Range(vector4.z * -1f, vector4.z)));
-			if (num3 >= 1f)
+			float rotateShakeProgress = (Time.time - this.rotateShakeStartTime) / secondRootConfig.maxRotateShakeTime;
+			rotateShakeProgress = Mathf.Min(rotateShakeProgress, 1f);
+			float y = this.rotateShakeBezier.GetPoint(rotateShakeProgress).y;
+			Vector3 jitterRange = secondRootConfig.rotateShakeRange * y;
+			this.secondRoot.localRotation = Quaternion.Euler(new Vector3(UnityEngine.Random.Range(jitterRange.x * -1f, jitterRange.x), UnityEngine.Random.Range(jitterRange.y * -1f, jitterRange.y), UnityEngine.Random.Range(jitterRange.z * -1f, jitterRange.z)));
+			if (rotateShakeProgress >= 1f)
 			{
 				secondRootConfig.specialOver = true;
 				this.secondRoot.localRotation = Quaternion.identity;
@@ -1654,10 +1654,10 @@ public class CameraController : MonoBehaviour
 			// The camera is moved up a level while its parent jumps to the clip's first-frame
 			// pose, so its world pose is unchanged, and the blend starts from there.
 			this.cameraComponentTr.parent = ((_clipType != 0) ? this.thirdRoot : this.storyRoot);
-			Transform transform = (_clipType != 0) ? this.dynamicCameraParent : this.storyCameraParent;
-			transform.localPosition = animationData.firstFrameParentPos;
-			transform.localRotation = animationData.firstFrameParentRot;
-			this.cameraComponentTr.parent = transform;
+			Transform cameraParent = (_clipType != 0) ? this.dynamicCameraParent : this.storyCameraParent;
+			cameraParent.localPosition = animationData.firstFrameParentPos;
+			cameraParent.localRotation = animationData.firstFrameParentRot;
+			this.cameraComponentTr.parent = cameraParent;
 			this.transitionCameraTrInitPos[2] = this.cameraComponentTr.localPosition;
 			this.transitionCameraTrinitRot[2] = this.cameraComponentTr.localRotation;
 			this.transitionCameraTrInitFOV[2] = this.cameraComponentTr.camera.fieldOfView;
@@ -1691,10 +1691,10 @@ public class CameraController : MonoBehaviour
 			tempCamera.enabled = false;
 		}
 		this.tempCameraTr.gameObject.name = "MainCamera";
-		int num = _clipType;
-		if (num != 0)
+		int clipType = _clipType;
+		if (clipType != 0)
 		{
-			if (num != 1)
+			if (clipType != 1)
 			{
 				Debug.LogError("CameraController:unexcepted type in CreateStoryStruct(),type = " + _clipType);
 			}
@@ -1762,12 +1762,12 @@ public class CameraController : MonoBehaviour
 	private void GetFirstFrameState(AnimationClip _clip, int _clipType)
 	{
 		
-		Transform transform = (_clipType != 0) ? this.thirdRoot : this.storyRoot;
-		Transform transform2 = (_clipType != 0) ? this.dynamicCameraParent : this.storyCameraParent;
+		Transform sampleRoot = (_clipType != 0) ? this.thirdRoot : this.storyRoot;
+		Transform cameraParent = (_clipType != 0) ? this.dynamicCameraParent : this.storyCameraParent;
 		Animator animator = (_clipType != 0) ? this.cameraAnimator : this.storyRootAnimator;
 		// Sampling at time 0 poses the hidden temp camera, which is named like the animated path,
 		// so the real camera is left where it is.
-		transform.gameObject.SampleAnimation(_clip, 0f);
+		sampleRoot.gameObject.SampleAnimation(_clip, 0f);
 		this.tempCameraTr.gameObject.name = "tempCamera";
 		Vector3 eulerAngles = this.tempCameraTr.rotation.eulerAngles;
 		Quaternion localRotation = this.tempCameraTr.localRotation;
@@ -1806,8 +1806,8 @@ public class CameraController : MonoBehaviour
 		animationData.firstFramePos = this.tempCameraTr.localPosition;
 		animationData.firstFrameRot = localRotation;
 		animationData.firstFrameFOV = this.transitionCameraTrTargetFOV[2];
-		animationData.firstFrameParentPos = transform2.localPosition;
-		animationData.firstFrameParentRot = transform2.localRotation;
+		animationData.firstFrameParentPos = cameraParent.localPosition;
+		animationData.firstFrameParentRot = cameraParent.localRotation;
 		if (_clipType == 0)
 		{
 			// Dictionary.Add throws if the clip name is already cached. It is only reached for
@@ -1819,7 +1819,7 @@ public class CameraController : MonoBehaviour
 			this.dynamicClipsDataDic.Add(animationData.animationName, animationData);
 		}
 		this.cameraComponentTr.gameObject.name = "MainCamera";
-		this.cameraComponentTr.parent = transform2;
+		this.cameraComponentTr.parent = cameraParent;
 		this.transitionCameraTrInitPos[2] = this.cameraComponentTr.localPosition;
 		this.transitionCameraTrinitRot[2] = this.cameraComponentTr.localRotation;
 		this.transitionCameraTrInitFOV[2] = this.cameraComponentTr.camera.fieldOfView;
@@ -1856,18 +1856,18 @@ public class CameraController : MonoBehaviour
 	{
 		this.secondRootInitPos = this.secondRoot.position;
 		CameraController.RootConfig rootConfig = this.currentConfigs[0] as CameraController.RootConfig;
-		Vector3 b = this.GetFollowTargetOffset() + rootConfig.positionOffset;
+		Vector3 rootTargetPos = this.GetFollowTargetOffset() + rootConfig.positionOffset;
 		// The target rotation is computed on the transform and then undone, because
 		// CalculateRootRot writes the rotation directly.
-		Quaternion rotation = this.root.rotation;
+		Quaternion savedRotation = this.root.rotation;
 		this.CalculateRootRot(rootConfig);
-		Quaternion rotation2 = this.root.rotation;
-		this.root.rotation = rotation;
+		Quaternion targetRotation = this.root.rotation;
+		this.root.rotation = savedRotation;
 		// FixedLinear blends from the pose saved at the start, which gives a true linear move.
 		// Other modes blend from the current pose each frame, so they ease out and end through the
 		// match threshold.
-		this.root.position = Vector3.Lerp((this.transitionMode[0] != CameraController.TransitionMode.FixedLinear) ? this.root.position : this.transitionCameraTrInitPos[0], b, _time);
-		this.root.rotation = Quaternion.Slerp((this.transitionMode[0] != CameraController.TransitionMode.FixedLinear) ? this.root.rotation : this.transitionCameraTrinitRot[0], rotation2, _time);
+		this.root.position = Vector3.Lerp((this.transitionMode[0] != CameraController.TransitionMode.FixedLinear) ? this.root.position : this.transitionCameraTrInitPos[0], rootTargetPos, _time);
+		this.root.rotation = Quaternion.Slerp((this.transitionMode[0] != CameraController.TransitionMode.FixedLinear) ? this.root.rotation : this.transitionCameraTrinitRot[0], targetRotation, _time);
 		if (_time >= 1f)
 		{
 			this.isInTransition[0] = false;
@@ -1875,18 +1875,18 @@ public class CameraController : MonoBehaviour
 		}
 		if (this.transitionMode[0] != CameraController.TransitionMode.FixedLinear)
 		{
-			bool flag = false;
-			bool flag2 = false;
-			Vector3 a = this.root.position - b;
-			flag = (a.sqrMagnitude <= this.matchValue);
+			bool positionMatched = false;
+			bool rotationMatched = false;
+			Vector3 positionDelta = this.root.position - rootTargetPos;
+			positionMatched = (positionDelta.sqrMagnitude <= this.matchValue);
 			// Comparing Euler angles can miss equal rotations that wrap, for example 359 and -1.
 			// When that happens, the transition ends at time 1 instead.
-			flag2 = ((this.root.rotation.eulerAngles - rotation2.eulerAngles).sqrMagnitude <= this.matchValue);
-			if (flag && flag2)
+			rotationMatched = ((this.root.rotation.eulerAngles - targetRotation.eulerAngles).sqrMagnitude <= this.matchValue);
+			if (positionMatched && rotationMatched)
 			{
 				this.isInTransition[0] = false;
-				this.root.position = b;
-				this.root.rotation = rotation2;
+				this.root.position = rootTargetPos;
+				this.root.rotation = targetRotation;
 			}
 		}
 	}
@@ -1902,12 +1902,12 @@ public class CameraController : MonoBehaviour
 		}
 		if (this.transitionMode[1] != CameraController.TransitionMode.FixedLinear)
 		{
-			bool flag = false;
-			bool flag2 = false;
-			Vector3 a = this.secondRoot.localPosition - this.transitionCameraTrTargetPos[1];
-			flag = (a.sqrMagnitude <= this.matchValue);
-			flag2 = ((this.secondRoot.localRotation.eulerAngles - this.transitionCameraTrTargetRot[1].eulerAngles).sqrMagnitude <= this.matchValue);
-			if (flag && flag2)
+			bool positionMatched = false;
+			bool rotationMatched = false;
+			Vector3 positionDelta = this.secondRoot.localPosition - this.transitionCameraTrTargetPos[1];
+			positionMatched = (positionDelta.sqrMagnitude <= this.matchValue);
+			rotationMatched = ((this.secondRoot.localRotation.eulerAngles - this.transitionCameraTrTargetRot[1].eulerAngles).sqrMagnitude <= this.matchValue);
+			if (positionMatched && rotationMatched)
 			{
 				this.isInTransition[1] = false;
 				this.secondRoot.localPosition = this.transitionCameraTrTargetPos[1];
@@ -1941,18 +1941,18 @@ public class CameraController : MonoBehaviour
 	/// </summary>
 	private bool IsAlmostMatch()
 	{
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		Vector3 a = this.cameraComponentTr.localPosition - this.transitionCameraTrTargetPos[2];
-		flag = (a.sqrMagnitude <= this.matchValue);
-		flag2 = ((this.cameraComponentTr.localRotation.eulerAngles - this.transitionCameraTrTargetRot[2].eulerAngles).sqrMagnitude <= this.matchValue);
-		flag3 = (Mathf.Abs(this.camera.fieldOfView - this.transitionCameraTrTargetFOV[2]) <= this.matchValue);
-		if (!flag || !flag2)
+		bool positionMatched = false;
+		bool rotationMatched = false;
+		bool fovMatched = false;
+		Vector3 positionDelta = this.cameraComponentTr.localPosition - this.transitionCameraTrTargetPos[2];
+		positionMatched = (positionDelta.sqrMagnitude <= this.matchValue);
+		rotationMatched = ((this.cameraComponentTr.localRotation.eulerAngles - this.transitionCameraTrTargetRot[2].eulerAngles).sqrMagnitude <= this.matchValue);
+		fovMatched = (Mathf.Abs(this.camera.fieldOfView - this.transitionCameraTrTargetFOV[2]) <= this.matchValue);
+		if (!positionMatched || !rotationMatched)
 		{
 			return false;
 		}
-		if (!flag3)
+		if (!fovMatched)
 		{
 			return false;
 		}
@@ -1998,33 +1998,33 @@ public class CameraController : MonoBehaviour
 			return null;
 		}
 		
-		foreach (CameraController.RootConfig current in this.rootConfigArray)
+		foreach (CameraController.RootConfig rootConfig in this.rootConfigArray)
 		{
-			if (current.configID == _id)
+			if (rootConfig.configID == _id)
 			{
-				return current;
+				return rootConfig;
 			}
 		}
 		
-		foreach (CameraController.SecondRootConfig current2 in this.secRootConfigArray)
+		foreach (CameraController.SecondRootConfig secondRootConfig in this.secRootConfigArray)
 		{
-			if (current2.configID == _id)
+			if (secondRootConfig.configID == _id)
 			{
-				return current2;
+				return secondRootConfig;
 			}
 		}
-		foreach (CameraController.ThirdRootConfig current3 in this.thdRootConfigArray)
+		foreach (CameraController.ThirdRootConfig thirdRootConfig in this.thdRootConfigArray)
 		{
-			if (current3.configID == _id)
+			if (thirdRootConfig.configID == _id)
 			{
-				return current3;
+				return thirdRootConfig;
 			}
 		}
-		foreach (CameraController.StoryConfig current4 in this.storyConfigArray)
+		foreach (CameraController.StoryConfig storyConfig in this.storyConfigArray)
 		{
-			if (current4.configID == _id)
+			if (storyConfig.configID == _id)
 			{
-				return current4;
+				return storyConfig;
 			}
 		}
 		Logger.Error("cannot find any cameraConfig ID {0} !", new object[]
@@ -2040,11 +2040,11 @@ public class CameraController : MonoBehaviour
 		{
 			return null;
 		}
-		foreach (CameraController.RootConfig current in this.rootConfigArray)
+		foreach (CameraController.RootConfig rootConfig in this.rootConfigArray)
 		{
-			if (current.configID == _id)
+			if (rootConfig.configID == _id)
 			{
-				return current;
+				return rootConfig;
 			}
 		}
 		return null;
@@ -2056,11 +2056,11 @@ public class CameraController : MonoBehaviour
 		{
 			return null;
 		}
-		foreach (CameraController.SecondRootConfig current in this.secRootConfigArray)
+		foreach (CameraController.SecondRootConfig secondRootConfig in this.secRootConfigArray)
 		{
-			if (current.configID == _id)
+			if (secondRootConfig.configID == _id)
 			{
-				return current;
+				return secondRootConfig;
 			}
 		}
 		return null;
@@ -2072,11 +2072,11 @@ public class CameraController : MonoBehaviour
 		{
 			return null;
 		}
-		foreach (CameraController.ThirdRootConfig current in this.thdRootConfigArray)
+		foreach (CameraController.ThirdRootConfig thirdRootConfig in this.thdRootConfigArray)
 		{
-			if (current.configID == _id)
+			if (thirdRootConfig.configID == _id)
 			{
-				return current;
+				return thirdRootConfig;
 			}
 		}
 		return null;
@@ -2088,11 +2088,11 @@ public class CameraController : MonoBehaviour
 		{
 			return null;
 		}
-		foreach (CameraController.StoryConfig current in this.storyConfigArray)
+		foreach (CameraController.StoryConfig storyConfig in this.storyConfigArray)
 		{
-			if (current.configID == _id)
+			if (storyConfig.configID == _id)
 			{
-				return current;
+				return storyConfig;
 			}
 		}
 		return null;
