@@ -39,22 +39,13 @@ public class LevelDialogue : SingletonWindow<LevelDialogue> {
 
         ConfigDialogueData data = ConfigDialogueDataMgr.Get(_currDialogId);
         if (data == null) {
-            if (type == Trigger.Prelude)
-            {
-                Module<KupaoModeMgr>.Instance.KupaoMode.Play();
-            }
-            Close();
+            CloseAndPlay(type);
             return;
         }
 
-        // A type mismatch closes the window; for type 2 the kupao mode resumes playing since no
-        // dialogue will pause it.
+        // A type mismatch closes the window as well.
         if (data.type != type) {
-            if (type == Trigger.Prelude)
-            {
-                Module<KupaoModeMgr>.Instance.KupaoMode.Play();
-            }
-            Close();
+            CloseAndPlay(type);
             return;
         }
 
@@ -71,12 +62,18 @@ public class LevelDialogue : SingletonWindow<LevelDialogue> {
                 Open();
         }
         else {
-            if (type == Trigger.Prelude)
-            {
-                Module<KupaoModeMgr>.Instance.KupaoMode.Play();
-            }
-            Close();
+            CloseAndPlay(type);
         }
+    }
+
+    /// <summary>
+    /// Closes the window with no line to show; for a prelude the kupao mode plays on, since no
+    /// dialogue holds it paused.
+    /// </summary>
+    private void CloseAndPlay(int type) {
+        if (type == Trigger.Prelude)
+            Module<KupaoModeMgr>.Instance.KupaoMode.Play();
+        Close();
     }
 
     private void CheckDialogInternal() {
