@@ -90,12 +90,12 @@ public class PlayerAnimatorController : MonoBehaviour
 
     public void PlayCityPlaneIdle001()
     {
-        Play(ANIM_STAT_CITY_PLANE_IDLE);
+        Play(ANIM_STAT_CITY_PLANE_IDLE_1);
     }
 
     public void PlayCityPlaneIdle002()
     {
-        Play(ANIM_STAT_CITY_PLANE_IDLE_1);
+        Play(ANIM_STAT_CITY_PLANE_IDLE_2);
     }
 	
 	public void PlayCityRobotIdle()
