@@ -56,8 +56,7 @@ public class RewardWindow : SingletonWindow<RewardWindow>
 	protected override void OnActive(bool active)
 	{
 		base.OnActive(active);
-		// The items are built on every opening. OnClickClose is the only place that destroys
-		// them, so closing any other way leaves the old items in place.
+		// The items are built on every opening, in place of those of the last one.
 		if (active)
 			Singleton<AssetMgr>.Instance.LoadUI("ui_mainscene_reward_item", delegate(GameObject prefab)
 			{
@@ -84,12 +83,11 @@ public class RewardWindow : SingletonWindow<RewardWindow>
 			pbMail mail = Singleton<EmailDataMgr>.Instance.OldEmailList[i];
 			foreach (pbRewardItem item in mail.item_list)
 			{
-				// Rewards are merged by base_id. Note that the first item found is then changed in
-				// place, so its num in the mail data grows as later items are added to it.
+				// Rewards are merged by base_id into copies, so the mails' own items keep their num.
 				pbRewardItem reward_old = m_reward_items.Find((pbRewardItem pbrt) => item.base_id == pbrt.base_id);
 				if (reward_old == null)
 				{
-					m_reward_items.Add(item);
+					m_reward_items.Add(new pbRewardItem { base_id = item.base_id, num = item.num });
 				}
 				else
 				{
@@ -101,6 +99,11 @@ public class RewardWindow : SingletonWindow<RewardWindow>
 
 	private void CreateItems(GameObject itemPref)
 	{
+		foreach (RewardItem reward in m_rewards)
+		{
+			reward.Destroy();
+		}
+		m_rewards.Clear();
 		for (int i = 0; i < m_reward_items.Count; i++)
 		{
 			GameObject gameObject = Utils.Instantiate(itemPref, m_item_list);
