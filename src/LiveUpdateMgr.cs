@@ -8,8 +8,8 @@ using ICSharpCode.SharpZipLib.Zip;
 
 public class LiveUpdateMgr : Singleton<LiveUpdateMgr>
 {
-    private const string AndroidResUrl = "http://res.example/sw_res/latest/Android/";
-    private const string IOSResUrl = "http://res.example/sw_res/latest/iOS/";
+    private const string AndroidResUrl = "https://res.example/sw_res/latest/Android/";
+    private const string IOSResUrl = "https://res.example/sw_res/latest/iOS/";
     private const string BundleMd5FileName = "VersionMD5.a";
 
     private ConfigBundleMd5Data _bundleMd5Data;

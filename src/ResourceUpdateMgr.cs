@@ -30,7 +30,7 @@ public class ResourceUpdateMgr : Singleton<ResourceUpdateMgr>
 
     public string GetDownloadUrl(string bundleName)
     {
-        return string.Format("http://cdn.example/sw_res/latest/Android/{0}", bundleName);
+        return string.Format("https://cdn.example/sw_res/latest/Android/{0}", bundleName);
     }
 
     void OnUpdateResourceError(string msg, string errorMsg)

@@ -1,7 +1,8 @@
 // Unity engine stand-in: asset bundles, Resources and WWW. A bundle file holds one layout (see
-// Layout.cs); Resources are layouts in <dataPath>/Resources. WWW reads http:// (HttpClient), file://
-// and jar:file://<dataPath>!/assets/<file> (read as <dataPath>/assets/<file>). The setting GAME_HTTP
-// (host:port) points every http request the game makes at that server on this machine.
+// Layout.cs); Resources are layouts in <dataPath>/Resources. WWW reads http:// and https://
+// (HttpClient), file:// and jar:file://<dataPath>!/assets/<file> (read as <dataPath>/assets/<file>).
+// The setting GAME_HTTP (host:port) points every http or https request the game makes at that
+// server on this machine, which serves plain http.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -88,7 +89,7 @@ namespace UnityEngine
             if (url.StartsWith("file://")) return File.ReadAllBytes(new Uri(url).LocalPath);
             string target = Environment.GetEnvironmentVariable("GAME_HTTP");
             Uri uri = new Uri(url);
-            if (!string.IsNullOrEmpty(target)) uri = new UriBuilder(uri) { Host = target.Split(':')[0], Port = int.Parse(target.Split(':')[1]) }.Uri;
+            if (!string.IsNullOrEmpty(target)) uri = new UriBuilder(uri) { Scheme = "http", Host = target.Split(':')[0], Port = int.Parse(target.Split(':')[1]) }.Uri;
             using (HttpResponseMessage response = s_http.GetAsync(uri).GetAwaiter().GetResult())
             {
                 if (!response.IsSuccessStatusCode) throw new IOException((int)response.StatusCode + " " + response.ReasonPhrase);
