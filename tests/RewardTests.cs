@@ -175,6 +175,29 @@ public class RewardTests
     }
 
     [Fact]
+    public void ASecondMailTappedBeforeTheFirstReplyShowsItsMergedRewardsOnce()
+    {
+        using (GameSession game = GameSession.Veteran(acc => acc.AddMail("补偿", "维护补偿", GameServer.Now - 60, GameServer.Account.GoldItemId, 200, GameServer.Account.GoldItemId, 100)))
+        {
+            EnterCity(game);
+            game.Click(City + "AnchorR/Right/BTN-Email");
+            game.WaitFor(MailRow + "#3/title: label \"补偿\"");
+            // Both taps land before the server answers, so the window opens twice on the last
+            // snapshot, the third mail: its two gold items make one row each time, not two rows.
+            lock (game.Server.Lock)
+            {
+                game.Click(MailRow);
+                game.Click(MailRow + "#3");
+            }
+            game.WaitFor(Top + "LB-Coin: label \"1800\"");
+            Thread.Sleep(1000);
+            string screen = game.Screen();
+            Assert.Contains(RewardRow + "/num: label \"X300\"", screen);
+            Assert.DoesNotContain(RewardRow + "#2/", screen);
+        }
+    }
+
+    [Fact]
     public void TheSignInOpensOnANewDayAndClaimsTheDaysRewardOnce()
     {
         using (GameSession game = GameSession.Veteran(acc =>
